@@ -1,0 +1,120 @@
+using System.Text;
+using System;
+using System.Net.Mail;
+using System.Net.Mime;
+using System.Text.RegularExpressions;
+
+namespace CalsaVel.Support
+{
+  public class HtmlParserUtils
+  {
+    /// <summary>
+    /// Removes every tag except those starting with br, so line breaks survive; tags may span new
+    /// lines.
+    /// </summary>
+    private static readonly Regex brRegEx = new Regex ("<(?![bB][rR])(.|\n)*?>", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+    /// <summary>
+    /// Captures the text between the opening and closing body tags, greedy over several lines.
+    /// </summary>
+    private static readonly Regex bodyTagRegEx = new Regex ("<\\s*body[^>]*>(.*)<[\\s/]*body[^>]*>", RegexOptions.Multiline | RegexOptions.Compiled | RegexOptions.Singleline | RegexOptions.IgnorePatternWhitespace | RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+    public static string StripHTML (string _htmlString)
+    {           
+      string convertedString = _htmlString;
+      if (!string.IsNullOrEmpty(convertedString))
+        convertedString = brRegEx.Replace (convertedString, string.Empty);
+      return convertedString;
+    }
+
+    public static string ReplaceNewLineByBrTag(string _text)
+    {
+      // CRLF is replaced first so a pair does not turn into two tags.
+      string convertedText = _text.Replace(Environment.NewLine, "<br />");
+      convertedText = convertedText.Replace("\n", "<br />");
+
+      return convertedText;
+    }
+
+    public static string ReplaceBrTagByNewLine(string _text)
+    {
+      return Regex.Replace(_text, @"(?:\<\s*br\s*/?\s*\>)", Environment.NewLine, RegexOptions.Compiled |
+                                                                                RegexOptions.IgnoreCase |
+                                                                                RegexOptions.CultureInvariant);
+    }
+
+    public static string StripIllegalXmlChars (string _text)
+    {
+      var convertedText = new StringBuilder();
+
+      if (_text != null)
+      {
+        foreach (char t in _text)
+        {
+          // Keeps only characters allowed by XML 1.0; a char never exceeds 0xFFFF, so surrogate
+          // halves are dropped.
+          if ((t >= 0x00020 && t <= 0xD7FF) ||
+            (t >= 0xE000 && t <= 0xFFFD) ||
+            (t >= 0x10000 && t <= 0x10FFFF) ||
+            (t == 0x0009 || t == 0x000A || t == 0x000D))
+          {
+            convertedText.Append (t);
+          }
+        }
+      }
+      return convertedText.ToString();
+    }
+
+    public static string AddSpaceAfterLessThenCharacter(string _text)
+    {
+      // Normalising first keeps existing "< " from becoming "<  ".
+      string convertedText = _text.Replace ("< ", "<");
+      convertedText = convertedText.Replace ("<", "< ");
+
+      return convertedText;
+    }
+
+    public static string stripLTandGT (string htmlString)
+    {
+      string convertedString = htmlString.Replace ("<", "&lt;").Replace (">", "&gt;");
+
+      return convertedString;
+    }
+
+    public static string readdLTandGT(string htmlString)
+    {
+      string convertedString = htmlString.Replace("&lt;", "<").Replace("&gt;", ">");
+
+      return convertedString;
+    }
+
+    public static string AddStringToBodyTag (string _htmlString, string _value, bool _prefix)
+    {
+      string convertedString = _htmlString;
+      Match bodyMatch = bodyTagRegEx.Match (convertedString);
+      if (bodyMatch.Success)
+      {
+        string bodyContent = bodyMatch.Groups[1].Value;
+        if (_prefix)
+        {
+          // Replace affects every occurrence of the body text, not only the one inside body.
+          convertedString = convertedString.Replace (bodyContent, _value + bodyContent);
+        }
+        else
+        {
+          convertedString = convertedString.Replace (bodyContent, bodyContent + _value);
+        }
+      }
+      else
+      {
+        if (_prefix)
+        {
+          convertedString = _value + convertedString;
+        }
+        else
+        {
+          convertedString += _value;
+        }
+      }
+      return convertedString;
+    }
+  }
+}

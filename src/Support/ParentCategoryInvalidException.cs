@@ -1,0 +1,11 @@
+using System;
+
+namespace CalsaVel.Support
+{
+  public class ParentCategoryInvalidException : Exception
+  {
+    public ParentCategoryInvalidException(String _message)
+      : base(_message)
+    {}
+  }
+}

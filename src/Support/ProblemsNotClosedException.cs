@@ -1,0 +1,11 @@
+using System;
+
+namespace CalsaVel.Support
+{
+  public class  ProblemsNotClosedException : Exception
+  {
+    public ProblemsNotClosedException()
+        : base()
+    {}
+  }
+}
