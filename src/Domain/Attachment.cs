@@ -21,7 +21,7 @@ namespace CalsaVel.Domain
         /// Association, so only the tbAttachmentHeader_ID key is stored on this row, not the
         /// header's data.
         /// </summary>
-        [PersistentProperty("tbAttachmentHeader_ID", Type = RelationshipType.Association)]
+        [PersistentProperty("tbAttachmentHeader_ID", Type = PersistentProperty.FK)]
         public virtual AttachmentHeader AttachmentHeader
         {
             get { return attachmentHeader; }

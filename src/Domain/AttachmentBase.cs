@@ -113,7 +113,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Association: only the tbUser_ID key is stored.
         /// </summary>
-        [PersistentProperty("tbUser_ID", Type = RelationshipType.Association)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         public virtual User user
         {
             get { return _user; }

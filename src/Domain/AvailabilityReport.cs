@@ -71,13 +71,13 @@ namespace CalsaVel.Domain
         /// <summary>
         /// locale and mandator are associations, so only their keys are stored on the report row.
         /// </summary>
-        [PersistentProperty("tbLocale_ID", Type = RelationshipType.Association)]
+        [PersistentProperty("tbLocale_ID", Type = PersistentProperty.FK)]
         public virtual Locale locale
         {
             get { return _locale; }
             set { _locale = value; }
         }
-        [PersistentProperty("tbMandator_ID", Type = RelationshipType.Association)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         public virtual Mandator mandator
         {
             get { return _mandator; }

@@ -342,7 +342,7 @@ namespace CalsaVel.Domain
 
 		private Customer _customer;
 
-		[PersistentProperty("tbCustomer_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbCustomer_ID", Type = PersistentProperty.FK)]
 		public virtual Customer customer
 		{
 			get	{ return _customer; }
@@ -351,7 +351,7 @@ namespace CalsaVel.Domain
 
 		private Customer _customerDelivery;
 
-		[PersistentProperty("tbCustomerDelivery_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbCustomerDelivery_ID", Type = PersistentProperty.FK)]
 		public virtual Customer customerDelivery
 		{
 			get	{ return _customerDelivery; }
@@ -360,7 +360,7 @@ namespace CalsaVel.Domain
 
 		private Customer _customerAssociate;
 
-		[PersistentProperty("tbCustomerAssociate_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbCustomerAssociate_ID", Type = PersistentProperty.FK)]
 		public virtual Customer customerAssociate
 		{
 			get	{ return _customerAssociate; }
@@ -369,7 +369,7 @@ namespace CalsaVel.Domain
 
 		private CasePriority _priority;
 
-		[PersistentProperty("tbPriority_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbPriority_ID", Type = PersistentProperty.FK)]
 		public virtual CasePriority priority
 		{
 			get	{ return _priority; }
@@ -382,7 +382,7 @@ namespace CalsaVel.Domain
 		/// </summary>
 		private CasePriority _reactionTimePriority;
 
-		[PersistentProperty("tbReactionTimePriority_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbReactionTimePriority_ID", Type = PersistentProperty.FK)]
 		public virtual CasePriority reactionTimePriority
 		{
 			get	{ return _reactionTimePriority; }
@@ -391,7 +391,7 @@ namespace CalsaVel.Domain
 
 		private SupportCategory _supportCategory;
 
-		[PersistentProperty("tbSupportCategory_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbSupportCategory_ID", Type = PersistentProperty.FK)]
 		public virtual SupportCategory supportCategory
 		{
 			get	{ return _supportCategory; }
@@ -400,7 +400,7 @@ namespace CalsaVel.Domain
 
 		private Locale _supportLocale;
 
-		[PersistentProperty("tbLocale_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbLocale_ID", Type = PersistentProperty.FK)]
 		public virtual Locale supportLocale
 		{
 			get	{ return _supportLocale; }
@@ -409,7 +409,7 @@ namespace CalsaVel.Domain
 
 		private SupportLevel _supportLevel;
 
-		[PersistentProperty("tbSupportLevel_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbSupportLevel_ID", Type = PersistentProperty.FK)]
 		public virtual SupportLevel supportLevel
 		{
 			get	{ return _supportLevel; }
@@ -418,7 +418,7 @@ namespace CalsaVel.Domain
 
 		private User _user;
 
-		[PersistentProperty("tbUser_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
 		public virtual User user
 		{
 			get	{ return _user; }
@@ -427,7 +427,7 @@ namespace CalsaVel.Domain
 		
 		private User _lastUser;
 
-		[PersistentProperty("tbLastUser_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbLastUser_ID", Type = PersistentProperty.FK)]
 		public virtual User lastUser
 		{
 			get	{ return _lastUser; }
@@ -436,7 +436,7 @@ namespace CalsaVel.Domain
 		
 		private User _createdByUser;
 
-		[PersistentProperty("tbCreatedByUser_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbCreatedByUser_ID", Type = PersistentProperty.FK)]
 		public virtual User createdByUser
 		{
 			get	{ return _createdByUser; }
@@ -445,7 +445,7 @@ namespace CalsaVel.Domain
 		
 		private User _ownerUser;
 
-		[PersistentProperty("tbOwnerUser_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbOwnerUser_ID", Type = PersistentProperty.FK)]
 		public virtual User ownerUser
 		{
 			get	{ return _ownerUser; }
@@ -454,7 +454,7 @@ namespace CalsaVel.Domain
 
 		private SupportTeam _supportTeam;
 
-		[PersistentProperty("tbSupportTeam_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbSupportTeam_ID", Type = PersistentProperty.FK)]
 		public virtual SupportTeam supportTeam
 		{
 			get	{ return _supportTeam; }
@@ -463,7 +463,7 @@ namespace CalsaVel.Domain
 
 		private CustomAttributeHeader _customAttributeHeader;
 
-		[PersistentProperty("tbCustomAttributeHeader_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbCustomAttributeHeader_ID", Type = PersistentProperty.FK)]
 		public virtual CustomAttributeHeader customAttributeHeader
 		{
 			get	{ return _customAttributeHeader; }
@@ -472,7 +472,7 @@ namespace CalsaVel.Domain
 
 		private TaskHeader _taskHeader;
 
-		[PersistentProperty("tbTaskHeader_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbTaskHeader_ID", Type = PersistentProperty.FK)]
 		public virtual TaskHeader TaskHeader
 		{
 			get	{ return _taskHeader; }

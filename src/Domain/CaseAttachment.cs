@@ -43,7 +43,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbSupportCase_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbSupportCase_ID", Type = PersistentProperty.FK)]
 
         public virtual Case supportCase
         {

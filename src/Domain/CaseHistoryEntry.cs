@@ -202,7 +202,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbSupportCase_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbSupportCase_ID", Type = PersistentProperty.FK)]
         public virtual Case supportCase
         {
             get { return _supportCase; }
@@ -213,7 +213,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         public virtual User user
         {
             get { return _user; }
@@ -227,7 +227,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentProperty.FK)]
         public virtual User substituteUser
         {
             get { return _substituteUser; }

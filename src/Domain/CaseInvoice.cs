@@ -160,7 +160,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbSupportCase_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbSupportCase_ID", Type = PersistentProperty.FK)]
         public virtual Case supportCase
         {
             get { return _supportCase; }
@@ -171,7 +171,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         public virtual User user
         {
             get { return _user; }

@@ -17,7 +17,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPoll_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPoll_ID", Type = PersistentProperty.FK)]
         public virtual Poll poll
         {
             get { return _poll; }
@@ -28,7 +28,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbSupportCase_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbSupportCase_ID", Type = PersistentProperty.FK)]
         public virtual Case supportCase
         {
             get { return _supportCase; }
@@ -54,7 +54,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer01_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer01_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer01
         {
             get { return _answer01; }
@@ -65,7 +65,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer02_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer02_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer02
         {
             get { return _answer02; }
@@ -76,7 +76,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer03_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer03_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer03
         {
             get { return _answer03; }
@@ -87,7 +87,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer04_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer04_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer04
         {
             get { return _answer04; }
@@ -98,7 +98,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer05_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer05_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer05
         {
             get { return _answer05; }
@@ -109,7 +109,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer06_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer06_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer06
         {
             get { return _answer06; }
@@ -120,7 +120,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer07_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer07_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer07
         {
             get { return _answer07; }
@@ -131,7 +131,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer08_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer08_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer08
         {
             get { return _answer08; }
@@ -142,7 +142,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer09_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer09_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer09
         {
             get { return _answer09; }
@@ -153,7 +153,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Getter/Setter
         /// </summary>
-        [PersistentProperty("tbPollAnswer10_ID", Type = PersistentPropertyAttribute.PersistentType.Object)]
+        [PersistentProperty("tbPollAnswer10_ID", Type = PersistentProperty.FK)]
         public virtual PollAnswer answer10
         {
             get { return _answer10; }

@@ -93,7 +93,7 @@ namespace CalsaVel.Domain
 
 		private CasePriorityGroup _priorityGroup;
 
-		[PersistentProperty("tbPriorityGroup_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbPriorityGroup_ID", Type = PersistentProperty.FK)]
 		public virtual CasePriorityGroup priorityGroup
 		{
 			get	{ return _priorityGroup; }

@@ -23,7 +23,7 @@ namespace CalsaVel.Domain
 
 		private Mandator _mandator;
 
-		[PersistentProperty("tbMandator_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
 		public virtual Mandator mandator
 		{
 			get	{ return _mandator; }

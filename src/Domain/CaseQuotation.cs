@@ -91,7 +91,7 @@ namespace CalsaVel.Domain
         /// Association: only tbCaseQuotationContact_ID is stored. The contact can be null until
         /// assigned.
         /// </summary>
-        [PersistentProperty("tbCaseQuotationContact_ID", Type = RelationshipType.Association)]
+        [PersistentProperty("tbCaseQuotationContact_ID", Type = PersistentProperty.FK)]
         public virtual CaseQuotationContact caseQuotationContact
         {
             get { return _caseQuotationContact; }
@@ -101,7 +101,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Association: only tbSupportCase_ID is stored on the quotation.
         /// </summary>
-        [PersistentProperty("tbSupportCase_ID", Type = RelationshipType.Association)]
+        [PersistentProperty("tbSupportCase_ID", Type = PersistentProperty.FK)]
         public virtual Case supportCase
         {
             get { return _supportCase; }

@@ -31,7 +31,7 @@ namespace CalsaVel.Domain
         /// </summary>
         private CaseQuotation _caseQuotation;
 
-        [PersistentProperty("tbCaseQuotation_ID", Type = RelationshipType.Association)]
+        [PersistentProperty("tbCaseQuotation_ID", Type = PersistentProperty.FK)]
         public virtual CaseQuotation caseQuotation
         {
             get { return _caseQuotation; }

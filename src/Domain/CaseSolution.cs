@@ -58,23 +58,23 @@ namespace CalsaVel.Domain {
 		/// The ManyToOne links below store only the foreign key column named in the attribute;
 		/// virtual lets the persistence layer substitute the referenced object.
 		/// </summary>
-		[ PersistentProperty( "tbUser_ID" , Type = RelationType.ManyToOne) ]
+		[ PersistentProperty( "tbUser_ID" , Type = PersistentProperty.FK) ]
 		public virtual User user { get; set; }
 
-		[ PersistentProperty( "tbSupportCase_ID" , Type = RelationType.ManyToOne) ]
+		[ PersistentProperty( "tbSupportCase_ID" , Type = PersistentProperty.FK) ]
 		public virtual Case supportCase { get; set; }
 
 		/// <summary>
 		/// The error and solution classifications are separate columns that both point to
 		/// ClassificationItem rows.
 		/// </summary>
-		[ PersistentProperty( "tbErrorClassificationItem_ID" , Type = RelationType.ManyToOne) ]
+		[ PersistentProperty( "tbErrorClassificationItem_ID" , Type = PersistentProperty.FK) ]
 		public virtual ClassificationItem ErrClassificationItem { get; set; }
 
-		[ PersistentProperty( "tbSolutionClassificationItem_ID" , Type = RelationType.ManyToOne) ]
+		[ PersistentProperty( "tbSolutionClassificationItem_ID" , Type = PersistentProperty.FK) ]
 		public virtual ClassificationItem SolClassificationItem { get; set; }
 
-		[ PersistentProperty( "tbCustomAttributeHeader_ID" , Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbCustomAttributeHeader_ID" , Type = PersistentProperty.FK ) ]
 		public virtual CustomAttributeHeader customAttributeHeader { get; set; }
 
 		public CaseSolution() {

@@ -190,7 +190,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbUser_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbUser_ID", Type = PersistentProperty.FK ) ]
 		virtual public User user {
 			get {
 				return this._user;
@@ -200,7 +200,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbCreatedByUser_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbCreatedByUser_ID", Type = PersistentProperty.FK ) ]
 		virtual public User createdByUser {
 			get {
 				return this._createdByUser;
@@ -210,7 +210,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbSupervisorUser_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbSupervisorUser_ID", Type = PersistentProperty.FK ) ]
 		virtual public User supervisorUser {
 			get {
 				return this._supervisorUser;
@@ -220,7 +220,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbProcessorUser_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbProcessorUser_ID", Type = PersistentProperty.FK ) ]
 		virtual public User processorUser {
 			get {
 				return this._processorUser;
@@ -230,7 +230,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbChangeCategory_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbChangeCategory_ID", Type = PersistentProperty.FK ) ]
 		virtual public ChangeCategory changeCategory {
 			get {
 				return this._changeCategory;
@@ -240,7 +240,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbMandator_ID", Type =  RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbMandator_ID", Type =  PersistentProperty.FK ) ]
 		virtual public Mandator mandator {
 			get {
 				return this._mandator;
@@ -254,7 +254,7 @@ namespace CalsaVel.Domain {
 		/// The property is named Release, the same as its type, unlike the lower-case names used
 		/// elsewhere.
 		/// </summary>
-		[ PersistentProperty( "tbRelease_ID", Type =  RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbRelease_ID", Type =  PersistentProperty.FK ) ]
 		virtual public Release Release {
 			get {
 				return this._release;

@@ -12,7 +12,13 @@ namespace CalsaVel.Domain {
 	public class ChangeCategory : Persistent {
 		private string _boChangeCategoryId = string.Empty;
 		/// <summary>
-		/// Stored as a plain int with no matching constant set in this class.
+		/// The category whose changes skip acceptance: they start at status 5 and get their
+		/// forward schedule of changes at once.
+		/// </summary>
+		public const int CATEGORY_AUTO = 0;
+
+		/// <summary>
+		/// Stored as a plain int; CATEGORY_AUTO is the only named value.
 		/// </summary>
 		private int _category;
 		private bool _releaseByOwner;
@@ -52,7 +58,7 @@ namespace CalsaVel.Domain {
 		/// Change and ChangeTemplate also carry their own mandator link, apart from the one on
 		/// their category.
 		/// </summary>
-		[ PersistentProperty( "tbMandator_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbMandator_ID", Type = PersistentProperty.FK ) ]
 		virtual public Mandator mandator {
 			get {
 				return this._mandator;

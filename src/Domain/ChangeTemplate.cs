@@ -173,7 +173,7 @@ namespace CalsaVel.Domain {
 		/// <summary>
 		/// The supervisor and processor links match the same columns on Change.
 		/// </summary>
-		[ PersistentProperty( "tbSupervisorUser_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbSupervisorUser_ID", Type = PersistentProperty.FK ) ]
 		virtual public User supervisorUser {
 			get {
 				return this._supervisorUser;
@@ -183,7 +183,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbProcessorUser_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbProcessorUser_ID", Type = PersistentProperty.FK ) ]
 		virtual public User processorUser {
 			get {
 				return this._processorUser;
@@ -193,7 +193,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbMandator_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbMandator_ID", Type = PersistentProperty.FK ) ]
 		virtual public Mandator mandator {
 			get {
 				return this._mandator;
@@ -203,7 +203,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbChangeCategory_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbChangeCategory_ID", Type = PersistentProperty.FK ) ]
 		virtual public ChangeCategory changeCategory {
 			get {
 				return this._changeCategory;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using CalsaVel.Domain.PersistenceSupport;
-using CalsaVel.Logger;
 
 namespace CalsaVel.Domain
 {
@@ -43,7 +42,7 @@ namespace CalsaVel.Domain
             set { classificationItems = value; }
         }
 
-        [PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         public virtual Mandator Mandator
         {
             get { return mandator; }

@@ -25,7 +25,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Association: only tbClassification_ID is stored on the item.
         /// </summary>
-        [PersistentProperty("tbClassification_ID", Type = RelationshipType.Association)]
+        [PersistentProperty("tbClassification_ID", Type = PersistentProperty.FK)]
         public virtual Classification Classification
         {
             get { return classification; }

@@ -137,7 +137,7 @@ namespace CalsaVel.Domain
 		/// Association: only tbCustomAttributeHeader_ID is stored. The value is null until
 		/// assigned.
 		/// </summary>
-		[PersistentProperty("tbCustomAttributeHeader_ID", Type = RelationshipType.Association)]
+		[PersistentProperty("tbCustomAttributeHeader_ID", Type = PersistentProperty.FK)]
 		public virtual CustomAttributeHeader CustomAttributeHeader
 		{
 			get { return this.customAttributeHeader; }
@@ -146,7 +146,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// Association: only tbCountry_ID is stored.
 		/// </summary>
-		[PersistentProperty("tbCountry_ID", Type = RelationshipType.Association)]
+		[PersistentProperty("tbCountry_ID", Type = PersistentProperty.FK)]
 		public virtual Country Country
 		{
 			get { return this.country; }

@@ -34,7 +34,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// The parent company of the relationship.
         /// </summary>
-        [PersistentProperty("tbParentCompany_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbParentCompany_ID", Type = PersistentProperty.FK)]
         public virtual Company ParentCompany
         {
             // Parent and child are separate columns, so the relation has a direction; swapping the
@@ -52,7 +52,7 @@ namespace CalsaVel.Domain
 		/// <summary>
         /// The child company of the relationship.
 		/// </summary>
-        [PersistentProperty("tbChildCompany_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbChildCompany_ID", Type = PersistentProperty.FK)]
         public virtual Company ChildCompany
         {
             get
@@ -69,7 +69,7 @@ namespace CalsaVel.Domain
         /// The related dynamic attribute header.
         /// </summary>
         [PersistentProperty("tbCustomAttributeHeader_ID",
-             Type = PersistentPropertyType.Reference)]
+             Type = PersistentProperty.FK)]
         public virtual CustomAttributeHeader CustomAttributeHeader
         {
             // CompanyRelation is also a known owner class, so this header links the relation's

@@ -134,7 +134,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbMandator_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbMandator_ID", Type = PersistentProperty.FK ) ]
 		virtual public Mandator mandator {
 			get {
 				return this._mandator;
@@ -148,7 +148,7 @@ namespace CalsaVel.Domain {
 		/// This property and AttachmentHeader are capitalised, unlike the other properties; any
 		/// code that refers to them by name must match.
 		/// </summary>
-		[ PersistentProperty( "tbCustomAttributeHeader_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbCustomAttributeHeader_ID", Type = PersistentProperty.FK ) ]
 		virtual public CustomAttributeHeader CustomAttributeHeader {
 			get {
 				return this._customAttributeHeader;
@@ -158,7 +158,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbAttachmentHeader_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbAttachmentHeader_ID", Type = PersistentProperty.FK ) ]
 		virtual public AttachmentHeader AttachmentHeader {
 			get {
 				return this._attachmentHeader;

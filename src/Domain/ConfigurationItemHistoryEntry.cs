@@ -105,7 +105,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbConfigurationItem_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbConfigurationItem_ID", Type = PersistentProperty.FK ) ]
 		virtual public ConfigurationItem configurationItem {
 			get {
 				return this._configurationItem;
@@ -115,7 +115,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbTask_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbTask_ID", Type = PersistentProperty.FK ) ]
 		virtual public Task task {
 			get {
 				return this._task;
@@ -125,7 +125,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbUser_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbUser_ID", Type = PersistentProperty.FK ) ]
 		virtual public User user {
 			get {
 				return this._user;
@@ -135,7 +135,7 @@ namespace CalsaVel.Domain {
 			}
 		}
 
-		[ PersistentProperty( "tbSubstituteUser_ID", Type = RelationType.ManyToOne ) ]
+		[ PersistentProperty( "tbSubstituteUser_ID", Type = PersistentProperty.FK ) ]
 		virtual public User substituteUser {
 			get {
 				return this._substituteUser;

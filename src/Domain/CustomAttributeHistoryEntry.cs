@@ -85,7 +85,7 @@ namespace CalsaVel.Domain
 			set { field = value; }
 		}
 
-		[PersistentProperty("tbUser_ID", Type = RelationshipType.Association)]
+		[PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
 		public virtual User User
 		{
 			get { return user; }
@@ -94,7 +94,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// A second user link for the substitute. It is stored separately from User.
 		/// </summary>
-		[PersistentProperty("tbSubstituteUser_ID", Type = RelationshipType.Association)]
+		[PersistentProperty("tbSubstituteUser_ID", Type = PersistentProperty.FK)]
 		public virtual User SubstituteUser
 		{
 			get { return substituteUser; }

@@ -129,7 +129,7 @@ namespace CalsaVel.Domain
         /// Virtual so the persistence layer can replace the association; null until a mandator is
         /// assigned.
         /// </summary>
-        [PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         virtual public Mandator mandator
         {
             set { _mandator = value; }

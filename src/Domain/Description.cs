@@ -28,13 +28,13 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Null until assigned; a description without a locale cannot be matched to a language.
         /// </summary>
-        [PersistentProperty("tbLocale_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbLocale_ID", Type = PersistentProperty.FK)]
         virtual public Locale locale
         {
             set { _locale = value; }
             get { return _locale; }
         }
-        [PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         virtual public Mandator mandator
         {
             set { _mandator = value; }

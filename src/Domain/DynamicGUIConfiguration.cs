@@ -26,9 +26,9 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// Associations: only the type and mandator keys are stored.
 		/// </summary>
-		[PersistentProperty("tbDynamicGUIType_ID", Type = RelationshipType.Association)]
+		[PersistentProperty("tbDynamicGUIType_ID", Type = PersistentProperty.FK)]
 		public virtual DynamicGUIType DynamicGUIType { get; set; }
-		[PersistentProperty("tbMandator_ID", Type = RelationshipType.Association)]
+		[PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
 		public virtual Mandator Mandator { get; set; }
 	}
 }

@@ -23,7 +23,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The related 8d report.
 		/// </summary>
-        [PersistentProperty("tb8DReport_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tb8DReport_ID", Type = PersistentProperty.FK)]
         public virtual EightDReport EightDReport
         {
             // Plain field access with no lazy loading or validation, so the reference may be null

@@ -273,7 +273,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The related 8d report.
 		/// </summary>
-        [PersistentProperty("tb8DReport_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tb8DReport_ID", Type = PersistentProperty.FK)]
 		public virtual EightDReport EightDReport
 		{
 			get
@@ -289,7 +289,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The user.
 		/// </summary>
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
 		public virtual User User
 		{
 			// The recorded user; SubstituteUser is set when a substitute acted for this user.
@@ -306,7 +306,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The substitute user of the user.
 		/// </summary>
-        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentProperty.FK)]
 		public virtual User SubstituteUser
 		{
 			get

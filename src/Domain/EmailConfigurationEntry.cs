@@ -15,19 +15,19 @@ namespace CalsaVel.Domain
 		/// <summary>
 	    /// The related EmailTemplate.
 		/// </summary>
-        [PersistentProperty("tbEmailTemplate_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbEmailTemplate_ID", Type = PersistentProperty.FK)]
         public virtual EmailTemplate EmailTemplate { get; set; }
         
         /// <summary>
         /// The related User (can be null).
         /// </summary>
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         public virtual User User { get; set; }
         
         /// <summary>
         /// The related SupportCategory (can be null).
         /// </summary>
-        [PersistentProperty("tbSupportCategory_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbSupportCategory_ID", Type = PersistentProperty.FK)]
         public virtual SupportCategory SupportCategory { get; set; }
         
         /// <summary>

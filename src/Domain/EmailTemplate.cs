@@ -29,7 +29,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// The Mandator.
         /// </summary>
-	    [PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.Reference)]
+	    [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         public virtual Mandator Mandator { get; set; }
 		#endregion
 	}

@@ -115,21 +115,21 @@ namespace CalsaVel.Domain
         /// Three separate User links: the owner, the processor and the creator may all be different
         /// people.
         /// </summary>
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         virtual public User user
         {
             set { _user = value; }
             get { return _user; }
         }
 
-        [PersistentProperty("tbProcessorUser_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbProcessorUser_ID", Type = PersistentProperty.FK)]
         virtual public User processorUser
         {
             set { _processorUser = value; }
             get { return _processorUser; }
         }
 
-        [PersistentProperty("tbCreatedByUser_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbCreatedByUser_ID", Type = PersistentProperty.FK)]
         virtual public User createdByUser
         {
             set { _createdByUser = value; }
@@ -139,13 +139,13 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Null when the schedule entry is not tied to a change.
         /// </summary>
-        [PersistentProperty("tbChange_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbChange_ID", Type = PersistentProperty.FK)]
         virtual public Change change
         {
             set { _change = value; }
             get { return _change; }
         }
-        [PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         virtual public Mandator mandator
         {
             set { _mandator = value; }

@@ -78,7 +78,7 @@ namespace CalsaVel.Domain
         #endregion
 
         #region Associations
-        [PersistentProperty("tbForwardScheduleOfChanges_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbForwardScheduleOfChanges_ID", Type = PersistentProperty.FK)]
         virtual public ForwardScheduleOfChanges forwardScheduleOfChanges
         {
             set { _forwardScheduleOfChanges = value; }
@@ -88,13 +88,13 @@ namespace CalsaVel.Domain
         /// Null unless the event concerns a task; task keys such as HISTORY_FSC_TASK_STATUS_CHANGED
         /// are the ones that set it.
         /// </summary>
-        [PersistentProperty("tbTask_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbTask_ID", Type = PersistentProperty.FK)]
         virtual public Task task
         {
             set { _task = value; }
             get { return _task; }
         }
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         virtual public User user
         {
             set { _user = value; }
@@ -103,7 +103,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Filled when a substitute acted on behalf of user; null otherwise.
         /// </summary>
-        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentProperty.FK)]
         virtual public User substituteUser
         {
             set { _substituteUser = value; }

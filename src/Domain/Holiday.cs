@@ -29,7 +29,7 @@ namespace CalsaVel.Domain
         /// A holiday without a group applies to no working hour group, since the link is the only
         /// scope.
         /// </summary>
-        [PersistentProperty("tbWorkingHourGroup_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbWorkingHourGroup_ID", Type = PersistentProperty.FK)]
         virtual public WorkingHourGroup workingHourGroup
         {
             get { return _workingHourGroup; }

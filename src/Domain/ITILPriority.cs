@@ -41,7 +41,7 @@ namespace CalsaVel.Domain
         }
 		#endregion
 		#region Association properties
-		[PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.Object)]
+		[PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
 		virtual public Mandator mandator
 		{
 			set { _mandator = value; }

@@ -100,21 +100,21 @@ namespace CalsaVel.Domain
         #endregion
 
         #region Associations
-        [PersistentProperty("tbSupportCategory_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbSupportCategory_ID", Type = PersistentProperty.FK)]
         virtual public SupportCategory supportCategory
         {
             set { _supportCategory = value;; }
             get { return _supportCategory; }
         }
 
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         virtual public User user
         {
             set { _user = value;; }
             get { return _user; }
         }
 
-        [PersistentProperty("tbConfigurationItem_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbConfigurationItem_ID", Type = PersistentProperty.FK)]
         virtual public ConfigurationItem configurationItem
         {
             set { _configurationItem = value;; }
@@ -124,13 +124,13 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Links the article to the case it arose from; null when written independently.
         /// </summary>
-        [PersistentProperty("tbSupportCase_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbSupportCase_ID", Type = PersistentProperty.FK)]
         virtual public Case supportCase
         {
             set { _supportCase = value; }
             get { return _supportCase; }
         }
-        [PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         virtual public Mandator mandator
         {
             set { _mandator = value; }

@@ -105,19 +105,19 @@ namespace CalsaVel.Domain
         #endregion
 
         #region Associations
-        [PersistentProperty("tbKnowledgeBaseArticle_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbKnowledgeBaseArticle_ID", Type = PersistentProperty.FK)]
         virtual public KnowledgeBaseArticle knowledgeBaseArticle
         {
             set { _knowledgeBaseArticle = value; }
             get { return _knowledgeBaseArticle; }
         }
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         virtual public User user
         {
             set { _user = value; }
             get { return _user; }
         }
-        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentPropertyType.Object)]
+        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentProperty.FK)]
         virtual public User substituteUser
         {
             set { _substituteUser = value; }

@@ -12,7 +12,7 @@ namespace CalsaVel.Domain
     public class KnowledgeBaseAttachment : AttachmentBase
     {
 		#region Associations
-		[PersistentProperty("tbKnowledgeBaseArticle_ID", Type = PersistentPropertyType.Object)]
+		[PersistentProperty("tbKnowledgeBaseArticle_ID", Type = PersistentProperty.FK)]
 		virtual public KnowledgeBaseArticle knowledgeBaseArticle
 		{
 			set { _knowledgeBaseArticle = value; }

@@ -114,13 +114,13 @@ namespace CalsaVel.Domain
 			get {return this._isPrivate;}
 			set {this._isPrivate=value;}
 		}
-		[PersistentProperty("tbUser_ID", Type=typeof(User))]
+		[PersistentProperty("tbUser_ID", Type=PersistentProperty.FK)]
 		public virtual User User
 		{
 			get {return this._user;}
 			set {this._user=value;}
 		}
-		[PersistentProperty("tbSupportCase_ID", Type=typeof(Case))]
+		[PersistentProperty("tbSupportCase_ID", Type=PersistentProperty.FK)]
 		public virtual Case SupportCase
 		{
 			get {return this._supportCase;}

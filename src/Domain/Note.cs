@@ -44,7 +44,7 @@ namespace CalsaVel.Domain
 			set { text = value; }
 		}
 
-		[PersistentProperty("tbUser_ID" , Type=typeof(User) )]
+		[PersistentProperty("tbUser_ID" , Type=PersistentProperty.FK )]
 		public virtual User User
 		{
 			get { return user; }

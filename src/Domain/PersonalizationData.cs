@@ -31,7 +31,7 @@ namespace CalsaVel.Domain
 			get { return _data; }
 			set { _data = value; }
 		}
-		[PersistentProperty("tbPersonalizationEntry_ID", Type=typeof(PersonalizationEntry))]
+		[PersistentProperty("tbPersonalizationEntry_ID", Type=PersistentProperty.FK)]
 		public virtual PersonalizationEntry PersonalizationEntry
 		{
 			get { return _personalizationEntry; }

@@ -16,19 +16,19 @@ namespace CalsaVel.Domain
 		Role   role = null;
 		Mandator mandator = null;
 
-		[PersistentProperty("tbUser_ID", Type=typeof(User))]
+		[PersistentProperty("tbUser_ID", Type=PersistentProperty.FK)]
 		public virtual User User
 		{
 			get {return this.user;}
 			set {this.user=value;}
 		}
-		[PersistentProperty("tbRole_ID", Type=typeof(Role))]
+		[PersistentProperty("tbRole_ID", Type=PersistentProperty.FK)]
 		public virtual Role Role
 		{
 			get {return this.role;}
 			set {this.role=value;}
 		}
-		[PersistentProperty("tbMandator_ID", Type=typeof(Mandator))]
+		[PersistentProperty("tbMandator_ID", Type=PersistentProperty.FK)]
 		public virtual Mandator Mandator
 		{
 			get {return this.mandator;}

@@ -144,7 +144,7 @@ namespace CalsaVel.Domain
 		/// Maps to tbParentPoll_ID, a Poll pointing at another Poll of the same table; null when
 		/// the poll has no parent.
 		/// </summary>
-		[PersistentProperty("tbParentPoll_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbParentPoll_ID", Type = PersistentProperty.FK)]
 		public virtual Poll parentPoll
 		{
 			get { return _parentPoll; }
@@ -155,7 +155,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// Together with the mandator relation, this scopes a poll to one locale and one mandator.
 		/// </summary>
-		[PersistentProperty("tbLocale_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbLocale_ID", Type = PersistentProperty.FK)]
 		public virtual Locale locale
 		{
 			get	{ return _locale; }
@@ -163,7 +163,7 @@ namespace CalsaVel.Domain
 		}
 		private Locale _locale;
 
-		[PersistentProperty("tbMandator_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
 		public virtual Mandator Mandator
 		{
 			get	{ return _mandator; }

@@ -64,7 +64,7 @@ namespace CalsaVel.Domain
 		/// Self-reference through tbParentPollAnswer_ID, in the same way Poll links to its parent
 		/// poll.
 		/// </summary>
-		[PersistentProperty("tbParentPollAnswer_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbParentPollAnswer_ID", Type = PersistentProperty.FK)]
 		public virtual PollAnswer parentPollAnswer
 		{
 			get { return _parentPollAnswer; }
@@ -72,7 +72,7 @@ namespace CalsaVel.Domain
 		}
 		private PollAnswer _parentPollAnswer;
 
-		[PersistentProperty("tbPoll_ID", Type = PersistentPropertyTypes.Relationship)]
+		[PersistentProperty("tbPoll_ID", Type = PersistentProperty.FK)]
 		public virtual Poll poll
 		{
 			get	{ return _poll; }

@@ -75,19 +75,19 @@ namespace CalsaVel.Domain
 			get {return _datePlannedEnd;}
 			set {_datePlannedEnd = value;}
 		}
-		[PersistentProperty("tbCreatedByUser_ID", Type=typeof(User))]
+		[PersistentProperty("tbCreatedByUser_ID", Type=PersistentProperty.FK)]
 		public virtual User createdByUser
 		{
 			get { return this._createdByUser;  }
 			set { this._createdByUser = value; }
 		}
-		[PersistentProperty("tbSupervisorUser_ID", Type=typeof(User))]
+		[PersistentProperty("tbSupervisorUser_ID", Type=PersistentProperty.FK)]
 		public virtual User supervisorUser
 		{
 			get { return this._supervisorUser;  }
 			set { this._supervisorUser = value; }
 		}
-		[PersistentProperty("tbProcessorUser_ID", Type=typeof(User))]
+		[PersistentProperty("tbProcessorUser_ID", Type=PersistentProperty.FK)]
 		public virtual User processorUser
 		{
 			get { return this._processorUser;  }

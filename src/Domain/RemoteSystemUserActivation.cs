@@ -15,13 +15,13 @@ namespace CalsaVel.Domain
 		/// <summary>
         /// The related remote system connection.
 		/// </summary>
-        [PersistentProperty("tbRemoteSystemConnection_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbRemoteSystemConnection_ID", Type = PersistentProperty.FK)]
         public virtual RemoteSystemConnection RemoteSystemConnection { get; set; }
 
         /// <summary>
         /// The related user.
         /// </summary>
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         public virtual User User { get; set; }
 
         /// <summary>

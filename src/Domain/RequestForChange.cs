@@ -250,42 +250,42 @@ namespace CalsaVel.Domain
         /// Four properties map to User through four separate columns, so each role can point to a
         /// different user or to the same one.
         /// </summary>
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         public virtual User user
         {
             get { return _user; }
             set { _user = value; }
         }
 
-        [PersistentProperty("tbCreatedByUser_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbCreatedByUser_ID", Type = PersistentProperty.FK)]
         public virtual User createdByUser
         {
             get { return _createdByUser; }
             set { _createdByUser = value; }
         }
 
-        [PersistentProperty("tbSupervisorUser_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbSupervisorUser_ID", Type = PersistentProperty.FK)]
         public virtual User supervisorUser
         {
             get { return _supervisorUser; }
             set { _supervisorUser = value; }
         }
 
-        [PersistentProperty("tbProcessorUser_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbProcessorUser_ID", Type = PersistentProperty.FK)]
         public virtual User processorUser
         {
             get { return _processorUser; }
             set { _processorUser = value; }
         }
 
-        [PersistentProperty("tbChangeCategory_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbChangeCategory_ID", Type = PersistentProperty.FK)]
         public virtual ChangeCategory changeCategory
         {
             get { return _changeCategory; }
             set { _changeCategory = value; }
         }
 		
-		[PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+		[PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
 		public virtual Mandator mandator
 		{
 			get { return _mandator; }
@@ -296,28 +296,28 @@ namespace CalsaVel.Domain
         /// The column is tbSupportCase_ID while the property and type are named Case; keep the
         /// column text when renaming the property.
         /// </summary>
-        [PersistentProperty("tbSupportCase_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbSupportCase_ID", Type = PersistentProperty.FK)]
         public virtual Case Case
         {
             get { return _case; }
             set { _case = value; }
         }
 
-        [PersistentProperty("tbChange_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbChange_ID", Type = PersistentProperty.FK)]
         public virtual Change Change
         {
             get { return _change; }
             set { _change = value; }
         }
 
-        [PersistentProperty("tbRelease_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbRelease_ID", Type = PersistentProperty.FK)]
         public virtual Release Release
         {
             get { return _release; }
             set { _release = value; }
         }
 
-        [PersistentProperty("tbAttachmentHeader_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbAttachmentHeader_ID", Type = PersistentProperty.FK)]
         public virtual AttachmentHeader AttachmentHeader
         {
             get { return _attachmentHeader; }

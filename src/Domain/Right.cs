@@ -1,7 +1,6 @@
 using System;
 
 using CalsaVel.Domain.PersistenceSupport;
-using CalsaVel.Logger;
 
 
 namespace CalsaVel.Domain

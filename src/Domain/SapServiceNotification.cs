@@ -34,7 +34,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// The related Case.
         /// </summary>
-        [PersistentProperty("tbSupportCase_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbSupportCase_ID", Type = PersistentProperty.FK)]
         public virtual Case Case { get; set; }
 	    #endregion
     }

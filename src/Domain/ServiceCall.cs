@@ -22,31 +22,31 @@ namespace CalsaVel.Domain
 		/// </summary>
 		public const string SignatureAttachment = "signature";
 
-		[PersistentProperty("tbAttachmentHeader_ID", Type=typeof(AttachmentHeader))]
+		[PersistentProperty("tbAttachmentHeader_ID", Type=PersistentProperty.FK)]
 		public virtual AttachmentHeader AttachmentHeader { set; get; }
 
-		[PersistentProperty("tbServiceCallAttachmentHeader_ID", Type=typeof(AttachmentHeader))]
+		[PersistentProperty("tbServiceCallAttachmentHeader_ID", Type=PersistentProperty.FK)]
 		public virtual AttachmentHeader ServiceCallAttachmentHeader { set; get; }
 
-		[PersistentProperty("tbCustomAttributeHeader_ID", Type=typeof(CustomAttributeHeader))]
+		[PersistentProperty("tbCustomAttributeHeader_ID", Type=PersistentProperty.FK)]
 		public virtual CustomAttributeHeader CustomAttributeHeader { set; get; }
 
-		[PersistentProperty("tbCustomer_ID", Type=typeof(Customer))]
+		[PersistentProperty("tbCustomer_ID", Type=PersistentProperty.FK)]
 		public virtual Customer Customer { set; get; }
 
 		/// <summary>
 		/// A second Customer reference in its own column, so it may differ from Customer.
 		/// </summary>
-		[PersistentProperty("tbCustomerDelivery_ID", Type=typeof(Customer))]
+		[PersistentProperty("tbCustomerDelivery_ID", Type=PersistentProperty.FK)]
 		public virtual Customer CustomerDelivery { set; get; }
 
-		[PersistentProperty("tbTask_ID", Type=typeof(Task))]
+		[PersistentProperty("tbTask_ID", Type=PersistentProperty.FK)]
 		public virtual Task Task { set; get; }
 
-		[PersistentProperty("tbUser_ID", Type=typeof(User))]
+		[PersistentProperty("tbUser_ID", Type=PersistentProperty.FK)]
 		public virtual User User { set; get; }
 
-		[PersistentProperty("tbHiddenAttachmentHeader_ID", Type=typeof(AttachmentHeader))]
+		[PersistentProperty("tbHiddenAttachmentHeader_ID", Type=PersistentProperty.FK)]
 		public virtual AttachmentHeader HiddenAttachmentHeader { set; get; }
 
 		[PersistentProperty("workReport")]

@@ -28,7 +28,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// the ServiceCall
         /// </summary>
-        [PersistentProperty("tbServiceCall_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbServiceCall_ID", Type = PersistentProperty.FK)]
         public virtual ServiceCall ServiceCall
         {
             // Links a service call to a configuration item; each row holds one pair.
@@ -45,7 +45,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// The related ConfigurationItem
         /// </summary>
-        [PersistentProperty("tbConfigurationItem_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbConfigurationItem_ID", Type = PersistentProperty.FK)]
         public virtual ConfigurationItem ConfigurationItem
         {
             // Together with ServiceCall, this forms the pair a row represents.

@@ -48,13 +48,13 @@ namespace CalsaVel.Domain
 		[PersistentProperty("price")]
 		public Decimal Price { set; get; }
 		
-		[PersistentProperty("tbServiceCall_ID", Type=typeof(ServiceCall))]
+		[PersistentProperty("tbServiceCall_ID", Type=PersistentProperty.FK)]
 		public virtual ServiceCall ServiceCall { set; get; }
 		
-		[PersistentProperty("tbConfigurationItem_ID", Type=typeof(ConfigurationItem))]
+		[PersistentProperty("tbConfigurationItem_ID", Type=PersistentProperty.FK)]
 		public virtual ConfigurationItem ConfigurationItem { set; get; }
 
-		[PersistentProperty("tbMaterialStorageLocationItem_ID", Type = typeof(ClassificationItem))]
+		[PersistentProperty("tbMaterialStorageLocationItem_ID", Type = PersistentProperty.FK)]
 		public virtual ClassificationItem MaterialStorageLocationItem { set; get; }
 	}
 }

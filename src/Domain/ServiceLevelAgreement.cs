@@ -232,7 +232,7 @@ namespace CalsaVel.Domain
 	    /// <summary>
 		/// The company for which the SLA is valid.
 		/// </summary>
-        [PersistentProperty("tbCompany_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbCompany_ID", Type = PersistentProperty.FK)]
 		public virtual Company Company
 		{
 			// Changes are logged as SLA.CompanyChanged in the history entries.
@@ -249,7 +249,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The mandator of the SLA.
 		/// </summary>
-        [PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
 		public virtual Mandator Mandator
 		{
 			get
@@ -266,7 +266,7 @@ namespace CalsaVel.Domain
 		/// The related custom attribute header.
 		/// </summary>
         [PersistentProperty("tbCustomAttributeHeader_ID",
-             Type = PersistentPropertyType.Reference)]
+             Type = PersistentProperty.FK)]
 		public virtual CustomAttributeHeader CustomAttributeHeader
 		{
 			get
@@ -283,7 +283,7 @@ namespace CalsaVel.Domain
 		/// The related attachment header.
 		/// </summary>
         [PersistentProperty("tbAttachmentHeader_ID",
-             Type = PersistentPropertyType.Reference)]
+             Type = PersistentProperty.FK)]
 		public virtual AttachmentHeader AttachmentHeader
 		{
 			// ServiceLevelAgreement is registered as the owner class "Contract", the value this

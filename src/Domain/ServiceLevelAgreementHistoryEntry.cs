@@ -236,7 +236,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The related SLA.
 		/// </summary>
-        [PersistentProperty("tbServiceLevelAgreement_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbServiceLevelAgreement_ID", Type = PersistentProperty.FK)]
 		public virtual ServiceLevelAgreement ServiceLevelAgreement
 		{
 			// Every entry belongs to an SLA; the SLAPOSITION entries also set
@@ -254,7 +254,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The related SLA position.
 		/// </summary>
-        [PersistentProperty("tbServiceLevelAgreementPosition_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbServiceLevelAgreementPosition_ID", Type = PersistentProperty.FK)]
 		public virtual ServiceLevelAgreementPosition ServiceLevelAgreementPosition
 		{
 			// Null for SLA-level changes; set only for entries that record a change to a position.
@@ -271,7 +271,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The user.
 		/// </summary>
-        [PersistentProperty("tbUser_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
 		public virtual User User
 		{
 			// The user who made the change.
@@ -288,7 +288,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// The substitute user of the user.
 		/// </summary>
-        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentPropertyType.Reference)]
+        [PersistentProperty("tbSubstituteUser_ID", Type = PersistentProperty.FK)]
 		public virtual User SubstituteUser
 		{
 			// Set when the change was made by a substitute on behalf of User.

@@ -18,21 +18,21 @@ namespace CalsaVel.Domain
 		ConfigurationItem configurationItem = null;
         CustomAttributeHeader customAttributeHeader = null;
 
-		[PersistentProperty("tbSupportCase_ID", Type=typeof(Case))]
+		[PersistentProperty("tbSupportCase_ID", Type=PersistentProperty.FK)]
 		public virtual Case SupportCase 
 		{
 			get { return this.supportCase; }
 			set { this.supportCase = value; }
 		}
 
-		[PersistentProperty("tbConfigurationItem_ID", Type=typeof(ConfigurationItem))]
+		[PersistentProperty("tbConfigurationItem_ID", Type=PersistentProperty.FK)]
 		public virtual ConfigurationItem ConfigurationItem 
 		{
 			get { return this.configurationItem; }
 			set { this.configurationItem = value; }
 		}
         
-		[PersistentProperty("tbCustomAttributeHeader_ID", Type = typeof(CustomAttributeHeader))]
+		[PersistentProperty("tbCustomAttributeHeader_ID", Type = PersistentProperty.FK)]
         public virtual CustomAttributeHeader CustomAttributeHeader
         {
             get { return this.customAttributeHeader; }

@@ -97,29 +97,29 @@ namespace CalsaVel.Domain
         /// parentCategory points back to this same table, so categories form a tree; a null parent
         /// is possible, since nothing here sets one.
         /// </summary>
-        [PersistentProperty("tbParentCategory_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbParentCategory_ID", Type = PersistentProperty.FK)]
         public virtual SupportCategory parentCategory { get; set; }
 
-        [PersistentProperty("tbPriorityGroup_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbPriorityGroup_ID", Type = PersistentProperty.FK)]
         public virtual CasePriorityGroup priorityGroup { get; set; }
 
         /// <summary>
         /// ErrClassification, SolClassification and ServiceClassification all map to Classification
         /// through separate columns.
         /// </summary>
-        [PersistentProperty("tbErrorClassification_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbErrorClassification_ID", Type = PersistentProperty.FK)]
         public virtual Classification ErrClassification { get; set; }
 
-        [PersistentProperty("tbSolutionClassification_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbSolutionClassification_ID", Type = PersistentProperty.FK)]
         public virtual Classification SolClassification { get; set; }
         
-        [PersistentProperty("tbWorkingHourGroup_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbWorkingHourGroup_ID", Type = PersistentProperty.FK)]
         public virtual WorkingHourGroup workingHourGroup { get; set; }
         
-        [PersistentProperty("tbConfigurationItem_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbConfigurationItem_ID", Type = PersistentProperty.FK)]
         public virtual ConfigurationItem configurationItem { get; set; }
 
-        [PersistentProperty("tbMandator_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         public virtual Mandator mandator { get; set; }
 
         [PersistentProperty("timeTrackingEnabled")]
@@ -128,7 +128,7 @@ namespace CalsaVel.Domain
         [PersistentProperty("timeTrackingMandatory")]
         public virtual bool TimeTrackingMandatory { get; set; }
 
-        [PersistentProperty("tbServiceClassification_ID", Type = PersistentPropertyType.AssociationOneToMany)]
+        [PersistentProperty("tbServiceClassification_ID", Type = PersistentProperty.FK)]
         public virtual Classification ServiceClassification { get; set; }
         
         #endregion

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using CalsaVel.Domain.PersistenceSupport;
-using CalsaVel.Logger;
 
 namespace CalsaVel.Domain
 {
@@ -29,7 +28,7 @@ namespace CalsaVel.Domain
             set { _name = value; }
         }
 	
-		[PersistentProperty("tbMandator_ID", Type= PersistentPropertyType.AssociationOneToMany)]
+		[PersistentProperty("tbMandator_ID", Type= PersistentProperty.FK)]
 		public virtual Mandator mandator
 		{
 			get { return _mandator; }
@@ -37,7 +36,7 @@ namespace CalsaVel.Domain
 		}
 
 		// tbSupportTeam : tbSupportLevel is One-To-Many relation
-		[PersistentProperty("tbSupportLevel_ID", Type= PersistentPropertyType.AssociationOneToMany)]
+		[PersistentProperty("tbSupportLevel_ID", Type= PersistentProperty.FK)]
 		public virtual SupportLevel supportLevel
 		{
 			get { return _supportLevel; }

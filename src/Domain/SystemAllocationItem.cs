@@ -40,7 +40,7 @@ namespace CalsaVel.Domain
 			get {return _visibility; }
 			set {_visibility = value; }
 		}
-		[PersistentProperty("tbConfigurationItem_ID", Type=typeof(ConfigurationItem))]
+		[PersistentProperty("tbConfigurationItem_ID", Type=PersistentProperty.FK)]
 		public virtual ConfigurationItem configurationItem
 		{
 			get {return _configurationItem; }

@@ -7,11 +7,20 @@ namespace CalsaVel.Domain
     /// Domain class Task
     /// </summary>
     [Serializable()]
-    [PersistentClass("tbTask", "tbTask_ID", false)]
+    [PersistentClass("tbTask", "tbTask_ID")]
     public class Task : Persistent
     {
         public Task()
         {
+        }
+
+        /// <summary>
+        /// States written into the status of appointments whose planning was disturbed; the
+        /// values are TaskStatus codes.
+        /// </summary>
+        public enum AppointmentCreatingState
+        {
+            ACSNoCalculationPossible = TaskStatus.cancelled
         }
 
         /// <summary>
@@ -210,7 +219,7 @@ namespace CalsaVel.Domain
         /// The user and the creator are two separate many-to-one links, so a task can be created by
         /// one user and assigned to another.
         /// </summary>
-        [PersistentProperty("tbUser_ID", RelationshipType.ManyToOne)]
+        [PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
         public virtual User user
         {
             get { return _user; }
@@ -218,7 +227,7 @@ namespace CalsaVel.Domain
         }
 
         private User _createdByUser;
-        [PersistentProperty("tbCreatedByUser_ID", RelationshipType.ManyToOne)]
+        [PersistentProperty("tbCreatedByUser_ID", Type = PersistentProperty.FK)]
         public virtual User CreatedByUser
         {
             get { return _createdByUser; }
@@ -226,7 +235,7 @@ namespace CalsaVel.Domain
         }
 
         private ConfigurationItem _configurationItem;
-        [PersistentProperty("tbConfigurationItem_ID", RelationshipType.ManyToOne)]
+        [PersistentProperty("tbConfigurationItem_ID", Type = PersistentProperty.FK)]
         public virtual ConfigurationItem configurationItem
         {
             get { return _configurationItem; }
@@ -234,7 +243,7 @@ namespace CalsaVel.Domain
         }
 
         private TaskHeader _taskHeader;
-        [PersistentProperty("tbTaskHeader_ID", RelationshipType.ManyToOne)]
+        [PersistentProperty("tbTaskHeader_ID", Type = PersistentProperty.FK)]
         public virtual TaskHeader TaskHeader
         {
             get { return _taskHeader; }
@@ -242,7 +251,7 @@ namespace CalsaVel.Domain
         }
 
         private Mandator _mandator;
-        [PersistentProperty("tbMandator_ID", RelationshipType.ManyToOne)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         public virtual Mandator Mandator
         {
             get

@@ -15,6 +15,7 @@ namespace CalsaVel.Domain
         public const int cancelled = 2;
         public const int cisynchronized = 3;
         public const int final = 4;
+        public const int inProgress = 5;
         public const int proposed = 6;
         public const int deleted = 7;
         public const int readyForBilling = 8;

@@ -7,7 +7,7 @@ namespace CalsaVel.Domain
 	/// Domain class TechnicianAppointment
 	/// </summary>
 	[Serializable()]
-	[PersistentClass("tbTask", "tbTask_ID", false)]
+	[PersistentClass("tbTask", "tbTask_ID")]
 	public class TechnicianAppointment : Task
 	{
 		#region constructor

@@ -7,7 +7,7 @@ namespace CalsaVel.Domain
 	/// Domain class TechnicianQualification
 	/// </summary>
 	[Serializable()]
-	[PersistentClass("tbTechnicianQualification", "tbTechnicianQualification_ID", false)]
+	[PersistentClass("tbTechnicianQualification", "tbTechnicianQualification_ID")]
 	public class TechnicianQualification : Persistent
 	{
 		#region constructor

@@ -75,7 +75,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// This is null until a relation is assigned. A queue row may exist without one.
 		/// </summary>
-		[PersistentProperty("tbRemoteIncidentRelation_ID", Type=typeof(RemoteIncidentRelation))]
+		[PersistentProperty("tbRemoteIncidentRelation_ID", Type=PersistentProperty.FK)]
 		public virtual RemoteIncidentRelation RemoteIncidentRelation
 		{
 			get { return this.remoteIncidentRelation; }
@@ -87,7 +87,7 @@ namespace CalsaVel.Domain
 			get { return this.numberOfTries; }
 			set { this.numberOfTries = value; }
 		}
-		[PersistentProperty("tbCreatedByUser_ID", Type=typeof(User))]
+		[PersistentProperty("tbCreatedByUser_ID", Type=PersistentProperty.FK)]
 		public virtual User CreatedByUser
 		{
 			get { return this.createdByUser; }

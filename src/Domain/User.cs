@@ -505,7 +505,7 @@ namespace CalsaVel.Domain
         /// The MANY_TO_ONE references are stored as foreign key columns, here tbLocale_ID. A null
         /// reference means no linked row. The properties are virtual so they can be overridden.
         /// </summary>
-        [PersistentProperty("tbLocale_ID", Type = PropTypes.MANY_TO_ONE)]
+        [PersistentProperty("tbLocale_ID", Type = PersistentProperty.FK)]
         public virtual Locale locale
         {
             get { return _locale; }
@@ -516,35 +516,35 @@ namespace CalsaVel.Domain
         /// Only the current role is saved, through tbRole_ID. The full roles list is not mapped to
         /// a column.
         /// </summary>
-        [PersistentProperty("tbRole_ID", Type = PropTypes.MANY_TO_ONE)]
+        [PersistentProperty("tbRole_ID", Type = PersistentProperty.FK)]
         public virtual Role currentRole
         {
             get { return _currentRole; }
             set { _currentRole = value; }
         }
 
-        [PersistentProperty("tbCustomAttributeHeader_ID", Type = PropTypes.MANY_TO_ONE)]
+        [PersistentProperty("tbCustomAttributeHeader_ID", Type = PersistentProperty.FK)]
         public virtual CustomAttributeHeader customAttributeHeader
         {
             get { return _customAttributeHeader; }
             set { _customAttributeHeader = value; }
         }
 
-        [PersistentProperty("tbCountry_ID", Type = PropTypes.MANY_TO_ONE)]
+        [PersistentProperty("tbCountry_ID", Type = PersistentProperty.FK)]
         public virtual Country country
         {
             get { return _country; }
             set { _country = value; }
         }
 
-        [PersistentProperty("tbCompany_ID", Type = PropTypes.MANY_TO_ONE)]
+        [PersistentProperty("tbCompany_ID", Type = PersistentProperty.FK)]
         public virtual Company company
         {
             get { return _company; }
             set { _company = value; }
         }
 
-        [PersistentProperty("tbTechnicianQualification_ID", Type = PropTypes.MANY_TO_ONE)]
+        [PersistentProperty("tbTechnicianQualification_ID", Type = PersistentProperty.FK)]
         public virtual TechnicianQualification qualification
         {
             get { return _qualification; }

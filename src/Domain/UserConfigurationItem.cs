@@ -38,25 +38,25 @@ namespace CalsaVel.Domain
 			get { return this.relationType; }
 			set { this.relationType = value; }
 		}
-		[PersistentProperty("tbUser_ID", Type=typeof(User))]
+		[PersistentProperty("tbUser_ID", Type=PersistentProperty.FK)]
 		public virtual User User 
 		{
 			get { return this.user; }
 			set { this.user = value; }
 		}
-		[PersistentProperty("tbCompany_ID", Type=typeof(Company))]
+		[PersistentProperty("tbCompany_ID", Type=PersistentProperty.FK)]
 		public virtual Company Company 
 		{
 			get { return this.company; }
 			set { this.company = value; }
 		}
-		[PersistentProperty("tbConfigurationItem_ID", Type=typeof(ConfigurationItem))]
+		[PersistentProperty("tbConfigurationItem_ID", Type=PersistentProperty.FK)]
 		public virtual ConfigurationItem ConfigurationItem 
 		{
 			get { return this.configurationItem; }
 			set { this.configurationItem = value; }
 		}
-        [PersistentProperty("tbCustomAttributeHeader_ID", Type = typeof(CustomAttributeHeader))]
+        [PersistentProperty("tbCustomAttributeHeader_ID", Type = PersistentProperty.FK)]
         public virtual CustomAttributeHeader CustomAttributeHeader
         {
             get { return this.customAttributeHeader; }

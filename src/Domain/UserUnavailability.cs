@@ -7,7 +7,7 @@ namespace CalsaVel.Domain
 	/// Domain class UserUnavailability
 	/// </summary>
 	[Serializable()]
-	[PersistentClass("tbUserUnavailability", "tbUserUnavailability_ID", false)]
+	[PersistentClass("tbUserUnavailability", "tbUserUnavailability_ID")]
 	public class UserUnavailability : CalsaVel.Domain.PersistenceSupport.Persistent
 	{
 		#region attributes
@@ -44,7 +44,7 @@ namespace CalsaVel.Domain
 
 		private User _user;
 
-		[PersistentProperty("tbUser_ID", RelationshipType.ManyToOne)]
+		[PersistentProperty("tbUser_ID", Type = PersistentProperty.FK)]
 		public virtual User User
 		{
 			get

@@ -8,7 +8,7 @@ namespace CalsaVel.Domain
 	/// it here.
 	/// </summary>
 	[Serializable()]
-	[PersistentClass("tbWordDocumentCache", "tbWordDocumentCache_ID", false)]
+	[PersistentClass("tbWordDocumentCache", "tbWordDocumentCache_ID")]
 	public class WordDocumentCache : Persistent
 	{
 		#region constructor

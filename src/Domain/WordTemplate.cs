@@ -7,7 +7,7 @@ namespace CalsaVel.Domain
     /// A template file stored by file name, optionally tied to one mandator.
     /// </summary>
     [Serializable()]
-    [PersistentClass("tbWordTemplate", "tbWordTemplate_ID", false)]
+    [PersistentClass("tbWordTemplate", "tbWordTemplate_ID")]
     public class WordTemplate : Persistent
     {
         #region attributes
@@ -67,7 +67,7 @@ namespace CalsaVel.Domain
         /// <summary>
         /// Virtual so that the persistence layer can load the mandator lazily through a proxy.
         /// </summary>
-        [PersistentProperty("tbMandator_ID", RelationshipType.ManyToOne)]
+        [PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
         public virtual Mandator Mandator
         {
             get

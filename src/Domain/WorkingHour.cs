@@ -49,7 +49,7 @@ namespace CalsaVel.Domain
 		}
 	
 	
-		[PersistentProperty("tbWorkingHourGroup_ID", Type=PersistentPropertyType.AssociationOneToMany)]
+		[PersistentProperty("tbWorkingHourGroup_ID", Type=PersistentProperty.FK)]
 		public virtual WorkingHourGroup workingHourGroup
 		{
 			get { return _workingHourGroup; }

@@ -24,7 +24,7 @@ namespace CalsaVel.Domain
 			set { _boWorkingHourGroupId = value; }
 		}
 
-		[PersistentProperty("tbMandator_ID", Type=PersistentPropertyType.AssociationOneToMany)]
+		[PersistentProperty("tbMandator_ID", Type=PersistentProperty.FK)]
 		public virtual Mandator mandator
 		{
 			get { return _mandator; }

@@ -7,7 +7,7 @@ namespace CalsaVel.Domain
 	/// Domain class XmlConfiguration
 	/// </summary>
 	[Serializable()]
-	[PersistentClass("tbXmlConfiguration", "tbXmlConfiguration_ID", false)]
+	[PersistentClass("tbXmlConfiguration", "tbXmlConfiguration_ID")]
 	public class XmlConfiguration : Persistent
 	{
 		#region constructor
@@ -23,7 +23,7 @@ namespace CalsaVel.Domain
 		/// <summary>
 		/// Each configuration row belongs to one type, and may also be tied to a mandator.
 		/// </summary>
-		[PersistentProperty("tbXMLConfigurationType_ID", RelationshipType.ManyToOne)]
+		[PersistentProperty("tbXMLConfigurationType_ID", Type = PersistentProperty.FK)]
 		public virtual XmlConfigurationType XmlConfigurationType { get; set; }
 
 		[PersistentProperty("xmlConfiguration")]
@@ -39,7 +39,7 @@ namespace CalsaVel.Domain
 		/// Can stay unset; whether a mandator is allowed depends on the type's
 		/// AllowsMandatorDependency flag.
 		/// </summary>
-		[PersistentProperty("tbMandator_ID", RelationshipType.ManyToOne)]
+		[PersistentProperty("tbMandator_ID", Type = PersistentProperty.FK)]
 		public virtual Mandator Mandator { get; set; }
 
 		#endregion

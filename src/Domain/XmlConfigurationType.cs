@@ -7,7 +7,7 @@ namespace CalsaVel.Domain
 	/// Domain class XmlConfigurationType
 	/// </summary>
 	[Serializable()]
-	[PersistentClass("tbXMLConfigurationType", "tbXMLConfigurationType_ID", false)]
+	[PersistentClass("tbXMLConfigurationType", "tbXMLConfigurationType_ID")]
 	public class XmlConfigurationType : Persistent
 	{
 		#region constructor

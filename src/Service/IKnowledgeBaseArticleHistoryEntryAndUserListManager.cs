@@ -1,7 +1,6 @@
 using System.Data;
 using CalsaVel.Domain;
 using CalsaVel.Support;
-using CalsaVel.Support.Search;
 
 namespace CalsaVel.Service
 {

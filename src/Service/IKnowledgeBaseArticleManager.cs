@@ -2,7 +2,6 @@ using System.Collections;
 using System.Data;
 using CalsaVel.Domain;
 using CalsaVel.Support;
-using CalsaVel.Support.Search;
 
 
 namespace CalsaVel.Service

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using CalsaVel.Domain;
 using CalsaVel.Support;
-using CalsaVel.Support.Search;
 
 namespace CalsaVel.Service
 {

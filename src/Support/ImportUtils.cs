@@ -326,7 +326,7 @@ namespace CalsaVel.Support {
         // Interface users are created active and without any mail notifications.
         u.emailNotification = false;
         u.escalationEmails = false;
-        u.status = (int)UserStatus.Active;
+        u.status = (int)Status.Active;
         u.locale = GlobalSettings.defaultLocale;
         u.loginName = _loginName;
         u.lastName = "1stAnswer Interface User";

@@ -23,7 +23,7 @@ namespace CalsaVel.Support
     /// Joins stripped numbers with ";". An empty stripped value is dropped while the result is
     /// still empty but kept as an empty slot afterwards.
     /// </summary>
-    public static string CreateSearchPhoneString(string[] _phoneNumbers)
+    public static string CreateSearchPhoneString(params string[] _phoneNumbers)
     {
       string result = string.Empty;
       string strippedPhone;

@@ -154,7 +154,8 @@ namespace Spring.Context.Support
     /// &lt;property name="" value=""|ref=""&gt; (or a nested list, dictionary or object); with
     /// default-autowire="byName" every writable property whose name matches an object id (first
     /// letter in any case) is given that object. Each object is cached before it is wired, so
-    /// objects may refer to each other.
+    /// objects may refer to each other. An object with factory-object="" and factory-method="" is
+    /// what that parameterless method of that object returns, unwired.
     /// </summary>
     public class XmlApplicationContext : IApplicationContext
     {
@@ -197,6 +198,13 @@ namespace Spring.Context.Support
 
         private object Create(XmlElement _definition)
         {
+            if (_definition.HasAttribute("factory-method"))
+            {
+                object factory = GetObject(_definition.GetAttribute("factory-object"));
+                object product = factory.GetType().GetMethod(_definition.GetAttribute("factory-method")).Invoke(factory, null);
+                singletons[_definition.GetAttribute("id")] = product;
+                return product;
+            }
             string typeName = _definition.GetAttribute("type");
             Type type = Type.GetType(typeName, true);
             object instance = Activator.CreateInstance(type, true);

@@ -279,17 +279,17 @@ return false;
 			}
 			else
 			{
-				if (user.status == UserState.LOCKED)
+				if (user.status == Status.Locked)
 				{
 					user.authenticationState = AuthenticationState.UserIsLocked;
 				}
-				else if (user.status == UserState.DISABLED)
+				else if (user.status == Status.Deleted)
 				{
 					// Disabled users get the same state as unknown names, so callers cannot tell
 					// the two apart.
 					user.authenticationState = AuthenticationState.LoginNameDoesNotExist;
 				} //If user is enabled (not in the else branch) our regular login mechanism applies
-				else if (user.status == UserState.ENABLED)
+				else if (user.status == Status.Active)
 				{
 					//check password
 					//if password didn't match set state PasswordDoesNoMatch.
@@ -395,15 +395,15 @@ return false;
 			}
 			else
 			{
-				if (user.status == UserState.LOCKED)
+				if (user.status == Status.Locked)
 				{
 					user.authenticationState = AuthenticationState.UserIsLocked;
 				}
-				else if (user.status == UserState.DISABLED)
+				else if (user.status == Status.Deleted)
 				{ 
                     user.authenticationState = AuthenticationState.LoginNameDoesNotExist;
 				} //If user is enabled (not in the else branch) our regular login mechanism applies
-				else if (user.status == UserState.ENABLED)
+				else if (user.status == Status.Active)
 				{
 					//check password
 					//if password didn't match set state PasswordDoesNoMatch.
@@ -635,7 +635,7 @@ return false;
 				// goes back to 0 when locking.
 				if (_user.failedLogins >= logginsToClose) //to many wrong password entries => lock user
 				{
-					_user.status = UserState.LOCKED; //user is locked
+					_user.status = Status.Locked; //user is locked
 					_user.failedLogins = 0;
 					_user.authenticationState = AuthenticationState.UserIsLocked;
                     // A locked user also loses all remote system activations; this property must

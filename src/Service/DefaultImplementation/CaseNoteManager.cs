@@ -133,9 +133,9 @@ namespace CalsaVel.Service.DefaultImplementation
                 }
             }
 
-            // Runs for new and existing notes, so editing a note on an escalated case can also
+            // Runs for new and existing notes, so editing a note on a messaged case can also
             // reopen it.
-            if(_caseNote.supportCase.caseStatus == (int) CaseStatus.Escaped)
+            if(_caseNote.supportCase.caseStatus == (int) CaseStatus.Messaged)
 
             {
 

@@ -118,7 +118,7 @@ namespace CalsaVel.Service.DefaultImplementation
 			}
 			else
 			{
-				change.status = Change.STATUS_NEW;
+				change.status = ChangeStatus.PROPOSED;
 			}
 
 			changeManager.SaveChange(change);
@@ -162,7 +162,7 @@ namespace CalsaVel.Service.DefaultImplementation
 		{
 			// Requests may only join a change that is still new; any other status throws and
 			// leaves the request unchanged.
-			if (_change.status != Change.STATUS_NEW)
+			if (_change.status != ChangeStatus.PROPOSED)
 			{
 				throw new Exception("It is not allowed to add request for change to an change in other status than proposed! Aborting.");
 			}
@@ -208,10 +208,10 @@ namespace CalsaVel.Service.DefaultImplementation
 				bool changeManager = principal.IsInRole("Change.Manage");
 				switch (_change.status)
 				{
-					case Change.STATUS_NON_VALID:
+					case ChangeStatus.UNKNOWN:
 						rtnList.Add("SaveAction");
 						break;
-					case Change.STATUS_NEW:
+					case ChangeStatus.PROPOSED:
 						rtnList.Add("BackToPoolAndSaveAction");
 						if (_change.isPersistent())
 						{
@@ -245,7 +245,7 @@ namespace CalsaVel.Service.DefaultImplementation
 					case 7:
 						rtnList.Add("BackToPoolAction");
 						break;
-					case Change.STATUS_APPROVED:
+					case ChangeStatus.APPROVED:
 						rtnList.Add("BackToPoolAction");
 						break;
 					case 8:
@@ -266,8 +266,8 @@ namespace CalsaVel.Service.DefaultImplementation
 		public bool isChangeReadOnly(String _currentAction, Change _currentChange)
 		{
 			bool rtnIsChangeReadOnly = false;
-			if (_currentAction.Equals("ReadOnlyAction") || (_currentChange.status != Change.STATUS_NON_VALID &&
-															_currentChange.status != Change.STATUS_NEW))
+			if (_currentAction.Equals("ReadOnlyAction") || (_currentChange.status != ChangeStatus.UNKNOWN &&
+															_currentChange.status != ChangeStatus.PROPOSED))
 			{
 				rtnIsChangeReadOnly = true;
 			}

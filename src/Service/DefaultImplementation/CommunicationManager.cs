@@ -8,7 +8,6 @@ using CalsaVel.Data;
 using CalsaVel.Service;
 using CalsaVel.Support;
 
-using Enum = CalsaVel.Domain.Enum;
 
 namespace CalsaVel.Service.DefaultImplementation
 {
@@ -170,7 +169,7 @@ namespace CalsaVel.Service.DefaultImplementation
                 // communication mode; problems notify the creator and their substitutes.
                 if (_case.discriminator.Equals(Case.DISCRIMINATOR_INCIDENT))
                 {
-                    if(_case.communicationMode == (short) CommunicationMode.Email || _case.communicationMode == (short) CommunicationMode.Both) { 
+                    if(_case.communicationMode == (short)CaseCommunicationMode.OnlyCustomer || _case.communicationMode == (short)CaseCommunicationMode.CustomerAndAssociate) { 
                         // No closure mail goes to the customer when they were the last user of the
                         // case, as they closed it themselves.
                         if(!_case.isPrivate && _case.customer.emailNotification == true && !_case.customer.email.Equals(String.Empty) && !(_case.customer.Equals(_case.lastUser)))
@@ -179,7 +178,7 @@ namespace CalsaVel.Service.DefaultImplementation
                         }
                     }
 
-                    if(_case.customerAssociate != null && (_case.communicationMode == (short) CommunicationMode.GuiShownEmail || _case.communicationMode == (short) CommunicationMode.Both)) { 
+                    if(_case.customerAssociate != null && (_case.communicationMode == (short)CaseCommunicationMode.OnlyAssociate || _case.communicationMode == (short)CaseCommunicationMode.CustomerAndAssociate)) { 
                         if (!_case.isPrivate && _case.customerAssociate != null && _case.customerAssociate.emailNotification == true && !_case.customerAssociate.email.Equals(String.Empty) && !(_case.customerAssociate.Equals(_case.lastUser)))
                         {
                             // With mode Both and both recipients qualifying, only the associate's
@@ -188,7 +187,7 @@ namespace CalsaVel.Service.DefaultImplementation
                         }
                     }
                 }
-                else if (_case.discriminator.Equals(Case.DISCRIMINATOR_PROBLEM) && !_case.createdByUser.Equals(_case.lastUser) && _case.createdByUser.emailNotification == true)
+                else if (_case.discriminator.Equals(Problem.DISCRIMINATOR_PROBLEM) && !_case.createdByUser.Equals(_case.lastUser) && _case.createdByUser.emailNotification == true)
                 {
                     IList substitutes = mailAddressDAO.LoadMailAddressesOfUserSubstitutesToNotify(_case.createdByUser);
 
@@ -214,7 +213,7 @@ namespace CalsaVel.Service.DefaultImplementation
                 if (_case.supportCategory != null
                     && _case.supportCategory.sendCustomerEmailNotifications)
                 {
-                    if (_case.communicationMode == (short)CommunicationMode.Email || _case.communicationMode == (short)CommunicationMode.Both)
+                    if (_case.communicationMode == (short)CaseCommunicationMode.OnlyCustomer || _case.communicationMode == (short)CaseCommunicationMode.CustomerAndAssociate)
                     {
                         if (!_case.isPrivate && _case.customer.emailNotification == true && !_case.customer.email.Equals(String.Empty))
                         {
@@ -222,7 +221,7 @@ namespace CalsaVel.Service.DefaultImplementation
                         }
                     }
 
-                    if (_case.communicationMode == (short)CommunicationMode.GuiShownEmail || _case.communicationMode == (short)CommunicationMode.Both)
+                    if (_case.communicationMode == (short)CaseCommunicationMode.OnlyAssociate || _case.communicationMode == (short)CaseCommunicationMode.CustomerAndAssociate)
                     {
                         if (!_case.isPrivate && _case.customerAssociate != null && _case.customerAssociate.emailNotification == true && !_case.customerAssociate.email.Equals(String.Empty))
                         {
@@ -242,7 +241,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
             if (_caseNote.supportCase != null)
             {
-                if (_caseNote.supportCase.communicationMode == (short)CommunicationMode.Email || _caseNote.supportCase.communicationMode == (short)CommunicationMode.Both)
+                if (_caseNote.supportCase.communicationMode == (short)CaseCommunicationMode.OnlyCustomer || _caseNote.supportCase.communicationMode == (short)CaseCommunicationMode.CustomerAndAssociate)
                 {
                     // Unlike closure mails, this method does not check emailNotification or
                     // isPrivate; the caller decides whether the customer is told.
@@ -252,7 +251,7 @@ namespace CalsaVel.Service.DefaultImplementation
                     }
                 }
 
-                if (_caseNote.supportCase.communicationMode == (short)CommunicationMode.GuiShownEmail || _caseNote.supportCase.communicationMode == (short)CommunicationMode.Both)
+                if (_caseNote.supportCase.communicationMode == (short)CaseCommunicationMode.OnlyAssociate || _caseNote.supportCase.communicationMode == (short)CaseCommunicationMode.CustomerAndAssociate)
                 {
                     if (_caseNote.supportCase.customerAssociate != null && !_caseNote.supportCase.customerAssociate.email.Equals(String.Empty))
                     {
@@ -273,7 +272,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
                 // Checks the email with IsNullOrEmpty, so a customer with a null address is
                 // skipped here rather than causing an error.
-                if (((short)CommunicationMode.Email).Equals(_caseSolution.supportCase.communicationMode) || ((short)CommunicationMode.Both).Equals(_caseSolution.supportCase.communicationMode))
+                if (((short)CaseCommunicationMode.OnlyCustomer).Equals(_caseSolution.supportCase.communicationMode) || ((short)CaseCommunicationMode.CustomerAndAssociate).Equals(_caseSolution.supportCase.communicationMode))
                 {                
                     if (!String.IsNullOrEmpty(_caseSolution.supportCase.customer.email))
                     {
@@ -281,7 +280,7 @@ namespace CalsaVel.Service.DefaultImplementation
                     }
                 }
 
-                if (((short)CommunicationMode.GuiShownEmail).Equals(_caseSolution.supportCase.communicationMode) || ((short)CommunicationMode.Both).Equals(_caseSolution.supportCase.communicationMode))
+                if (((short)CaseCommunicationMode.OnlyAssociate).Equals(_caseSolution.supportCase.communicationMode) || ((short)CaseCommunicationMode.CustomerAndAssociate).Equals(_caseSolution.supportCase.communicationMode))
                 {
                     if (_caseSolution.supportCase.customerAssociate != null && !String.IsNullOrEmpty(_caseSolution.supportCase.customerAssociate.email))
                     {
@@ -313,7 +312,7 @@ namespace CalsaVel.Service.DefaultImplementation
                     {
                         if (!_case.customer.email.Equals(String.Empty))
                         {
-                            if ((_case.communicationMode == (short) CommunicationMode.Email) || (_case.communicationMode == (short) CommunicationMode.Both))
+                            if ((_case.communicationMode == (short)CaseCommunicationMode.OnlyCustomer) || (_case.communicationMode == (short)CaseCommunicationMode.CustomerAndAssociate))
                             {
                                 message = communicationManagerMailSupport.SendNotificationToCustomerAboutSurvey(_case, _case.customer);
                             }
@@ -324,7 +323,7 @@ namespace CalsaVel.Service.DefaultImplementation
                     {
                         // The associate only gets a survey in mode GuiShownEmail; mode Both does
                         // not include them here, unlike the other customer notifications.
-                        if (!_case.customerAssociate.email.Equals(String.Empty) && (_case.communicationMode == (short) CommunicationMode.GuiShownEmail))
+                        if (!_case.customerAssociate.email.Equals(String.Empty) && (_case.communicationMode == (short)CaseCommunicationMode.OnlyAssociate))
                         {
                             message = communicationManagerMailSupport.SendNotificationToCustomerAboutSurvey(_case, _case.customerAssociate);
                         }

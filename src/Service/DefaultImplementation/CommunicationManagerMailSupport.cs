@@ -582,10 +582,10 @@ namespace CalsaVel.Service.DefaultImplementation
             // the template lookup then fails.
             switch (_task.status)
             {
-                case Task.TaskStatusFsc.Done:
+                case TaskStatus.complete:
                     _className = "forwardscheduleofchanges.task.completed";
                     break;
-                case Task.TaskStatusFsc.Aborted:
+                case TaskStatus.cancelled:
                     _className = "forwardscheduleofchanges.task.failed";
                     break;
             }
@@ -683,7 +683,7 @@ namespace CalsaVel.Service.DefaultImplementation
 			AlternateView view = AlternateView.CreateAlternateViewFromString(messageContainer.body, null, "text/html");
             for (int i = 0; i < _attachmentList.Count; i++)
             {
-                AttachmentBase attachment = _attachmentList[i] as AttachmentBase;
+                Domain.AttachmentBase attachment = _attachmentList[i] as Domain.AttachmentBase;
                 if (attachment != null)
                 {
                     MemoryStream stream = new MemoryStream(attachment.content);

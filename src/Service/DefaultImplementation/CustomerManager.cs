@@ -100,7 +100,7 @@ namespace CalsaVel.Service.DefaultImplementation
             if (!_customer.isPersistent())
             {
                 _customer.dateCreated = DateTime.UtcNow;
-                _customer.status = (int)UserStatus.Activated;
+                _customer.status = (int)Status.Active;
             }
             _customer.dateLastChanged = DateTime.UtcNow;
 
@@ -173,7 +173,7 @@ namespace CalsaVel.Service.DefaultImplementation
             // Set after the role loop. SaveCustomer does not change the status of a non-persistent
             // customer apart from the Activated default, and this value marks the customer as
             // awaiting activation.
-            _customer.status = (int) UserStatus.New;
+            _customer.status = (int) Status.Locked;
 
             //insert the user triggering the registration
             this.UserContextManager.CurrentUser = _customer;
@@ -200,7 +200,7 @@ namespace CalsaVel.Service.DefaultImplementation
             if (!string.IsNullOrEmpty(_parameter))
             {
                 User user = userDAO.LoadByRegistrationIdentificationParameter(_parameter);
-                user.status = (int)UserStatus.Activated;
+                user.status = (int)Status.Active;
 
                 user.registrationIdentificationParameter = string.Empty;
 

@@ -168,7 +168,7 @@ namespace CalsaVel.Service.DefaultImplementation
 							User _changeReleaser, User _fscResponsible)
 		{
 			#region Set Change to Approved, create FSC, move tasks into FSC
-			_change.status = Change.STATUS_APPROVED;
+			_change.status = ChangeStatus.APPROVED;
 			// Saved before the schedule is built, because the new schedule takes createdByUser
 			// from the change's supervisor.
 			_change.supervisorUser = _changeReleaser;

@@ -81,7 +81,7 @@ namespace CalsaVel.Service.DefaultImplementation
                         }
                     }
 
-                    if (_kba.status != (int) KBAStatus.PUBLISHED)
+                    if (_kba.status != (int) KnowledgeBaseArticleStatus.Published)
                     {
                         if (tmp_user.IsInRole("KBA.Publish"))
                         {
@@ -89,7 +89,7 @@ namespace CalsaVel.Service.DefaultImplementation
                         }
                     }
 
-					if (_kba.status != (int)KBAStatus.REJECTED)
+					if (_kba.status != (int)KnowledgeBaseArticleStatus.Rejected)
 					{
 						if (tmp_user.IsInRole("KBA.Reject"))
 						{
@@ -97,13 +97,13 @@ namespace CalsaVel.Service.DefaultImplementation
 						}
 					}
 
-                    if (_kba.status != (int) KBAStatus.DELETED)
+                    if (_kba.status != (int) KnowledgeBaseArticleStatus.Deleted)
                     {
                         if (tmp_user.IsInRole("KBA.Delete"))
                         {
                             // Together with the outer check, delete is offered only for articles
                             // that are neither published nor deleted.
-                            if (_kba.status != (int) KBAStatus.PUBLISHED && _kba.status != (int) KBAStatus.DELETED)
+                            if (_kba.status != (int) KnowledgeBaseArticleStatus.Published && _kba.status != (int) KnowledgeBaseArticleStatus.Deleted)
                             {
                                 tmp_list.Add("DeleteAction");
                             }
@@ -112,9 +112,9 @@ namespace CalsaVel.Service.DefaultImplementation
 
                     // A deleted article cannot be closed, and a closed one is not offered Close
                     // again.
-                    if (_kba.status != (int) KBAStatus.DELETED)
+                    if (_kba.status != (int) KnowledgeBaseArticleStatus.Deleted)
                     {
-                        if (_kba.status != (int) KBAStatus.CLOSED)
+                        if (_kba.status != (int) KnowledgeBaseArticleStatus.Closed)
                         {
                             if (tmp_user.IsInRole("KBA.Close"))
                             {
@@ -156,7 +156,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
             // Unpublished articles are hidden from everyone without KBA.Search.Pending, whatever
             // their category rights.
-            if (_kba.status != (int) KBAStatus.PUBLISHED && !tmp_principal.IsInRole("KBA.Search.Pending"))
+            if (_kba.status != (int) KnowledgeBaseArticleStatus.Published && !tmp_principal.IsInRole("KBA.Search.Pending"))
             {
                 return tmp_result;
             }

@@ -111,7 +111,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
 		    // Deletion is logical: the row stays and only its status changes, which is why
 		    // GetAllReleases() includes deleted releases by default.
-		    _release.status = (int) ReleaseStatus.DELETED;
+		    _release.status = (int) ChangeStatus.DELETED;
 			this.SaveRelease(_release);
 		}
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using CalsaVel.Domain;
-using CalsaVel.Support.Exception;
 using CalsaVel.Service;
 using CalsaVel.Support.Xml;
 using CalsaVel.Support.Xml.Support;

@@ -195,10 +195,10 @@ namespace CalsaVel.Service.DefaultImplementation
         {
             switch (_serviceCall.Task.status)
             {
-                case TaskStatus.Cancelled:
-                case TaskStatus.Closed:
+                case TaskStatus.cancelled:
+                case TaskStatus.final:
                 case 7:
-                case TaskStatus.ReadyForBilling:
+                case TaskStatus.readyForBilling:
                     return true;
                 default:
                     return false;
@@ -213,7 +213,7 @@ namespace CalsaVel.Service.DefaultImplementation
         {
             int status = _serviceCall.Task.status;
 
-            if (status == TaskStatus.Completed)
+            if (status == TaskStatus.complete)
             {
                 return false;
             }
@@ -348,7 +348,7 @@ namespace CalsaVel.Service.DefaultImplementation
         {
             // Acts only on Closed, and only when the setting to close cases with service calls is
             // on.
-            if ((TaskStatus.Closed.Equals(_serviceCall.Task.status)) && globalSettings.CloseCaseWithServiceCalls)
+            if ((TaskStatus.final.Equals(_serviceCall.Task.status)) && globalSettings.CloseCaseWithServiceCalls)
             {
                 Case caze = null;
 
@@ -390,24 +390,24 @@ namespace CalsaVel.Service.DefaultImplementation
         {
             // If the status already matches, ChangeStatus returns early, but the attributes and
             // call are still saved here.
-            ChangeStatus(_serviceCall, CalsaVel.Domain.TaskStatus.Completed, string.Empty);
+            ChangeStatus(_serviceCall, CalsaVel.Domain.TaskStatus.complete, string.Empty);
             SaveServiceCallAndCustomAttributes(_serviceCall, _customAttributes);
         }
 
         public void RejectServiceCall(ServiceCall _serviceCall, IList _customAttributes)
         {
-            ChangeStatus(_serviceCall, CalsaVel.Domain.TaskStatus.Cancelled, string.Empty);
+            ChangeStatus(_serviceCall, CalsaVel.Domain.TaskStatus.cancelled, string.Empty);
             SaveServiceCallAndCustomAttributes(_serviceCall, _customAttributes);
         }
 
         public void CloseServiceCall(ServiceCall _serviceCall)
         {
-            ChangeStatus(_serviceCall, CalsaVel.Domain.TaskStatus.Closed, string.Empty);
+            ChangeStatus(_serviceCall, CalsaVel.Domain.TaskStatus.final, string.Empty);
         }
 
         public void SetReadyForBillingServiceCall(ServiceCall _serviceCall)
         {
-            ChangeStatus(_serviceCall, CalsaVel.Domain.TaskStatus.ReadyForBilling, string.Empty);
+            ChangeStatus(_serviceCall, CalsaVel.Domain.TaskStatus.readyForBilling, string.Empty);
         }
 
         [Transaction]

@@ -160,7 +160,7 @@ namespace CalsaVel.Service.DefaultImplementation {
             {
                 ServiceLevelAgreementHistoryEntryManager.CreateHistoryEntryOnSlaCreated(_sla);
 
-                if (_sla.SlaStatus != ServiceLevelAgreementStatus.INITIAL)
+                if (_sla.SlaStatus != ServiceLevelAgreement.SYSTEMSTANDARD)
                 {
                     ServiceLevelAgreementHistoryEntryManager.CreateHistoryEntryOnStatusChanged(_sla);
                 }

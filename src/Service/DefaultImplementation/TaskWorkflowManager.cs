@@ -1,5 +1,6 @@
 using System;
 using CalsaVel.Domain;
+using PersistenceSupport = CalsaVel.Domain.PersistenceSupport;
 using CalsaVel.Service;
 using CalsaVel.Support;
 using Spring.Transaction.Interceptor;
@@ -73,11 +74,11 @@ namespace CalsaVel.Service.DefaultImplementation
       }
 
       // A status of -1 marks a task with no status yet, and it starts as InQueue.
-      if (_task.status == -1) _task.status = (int)TaskConstants.Enums.Statuses.InQueue;
+      if (_task.status == -1) _task.status = (int)TaskStatus.scheduled;
 
       if (_businessObject is Problem)
       {
-        _task.discriminator = TaskConstants.Discriminator.ProblemTask;
+        _task.discriminator = TaskType.UserDefined;
         taskManager.SaveTask(_task);
         if (isNewTask)
           caseAndTaskRelationManager.AddCaseAndTaskRelation(_businessObject as Case, _task);
@@ -117,48 +118,48 @@ namespace CalsaVel.Service.DefaultImplementation
         taskManager.SaveTask(_task);
         // Only new corrective tasks create a service call, and this happens after the task has
         // been saved.
-        if (isNewTask && _task.discriminator == TaskConstants.Discriminator.CorrectiveTask)
+        if (isNewTask && _task.discriminator == TaskType.Malfunction)
         {
           serviceCallWorkflowManager.CreateServiceCall(_task, theCase);
         }
       }
       else if (_businessObject is ChangeTemplate)
       {
-        _task.discriminator = TaskConstants.Discriminator.ChangeTask;
+        _task.discriminator = TaskType.ChangeManagement;
         taskManager.SaveTask(_task);
         if (isNewTask)
           changeTemplateAndTaskRelationManager.AddChangeTemplateAndTaskRelation(_businessObject as ChangeTemplate, _task);
       }
       else if (_businessObject is RequestForChange)
       {
-        _task.discriminator = TaskConstants.Discriminator.ChangeTask;
+        _task.discriminator = TaskType.ChangeManagement;
         taskManager.SaveTask(_task);
         if (isNewTask)
           requestForChangeAndTaskRelationManager.AddRequestForChangeAndTaskRelation(_businessObject as RequestForChange, _task);
       }
       else if (_businessObject is Change)
       {
-        _task.discriminator = TaskConstants.Discriminator.ChangeTask;
+        _task.discriminator = TaskType.ChangeManagement;
         taskManager.SaveTask(_task);
         if (isNewTask)
           changeAndTaskRelationManager.AddChangeAndTaskRelation(_businessObject as Change, _task);
       }
       else if (_businessObject is ForwardScheduleOfChanges)
       {
-        _task.discriminator = TaskConstants.Discriminator.ChangeTask;
+        _task.discriminator = TaskType.ChangeManagement;
         taskManager.SaveTask(_task);
 
         // Only status changes are processed for change schedule tasks. Completed closes the
         // configuration item and increments its change count. Deleted only increments the count.
         if (prevTask.status != _task.status)
         {
-          if (_task.status == (int)TaskConstants.Enums.Statuses.Completed || _task.status == (int)TaskConstants.Enums.Statuses.NotSuccessful)
+          if (_task.status == (int)TaskStatus.complete || _task.status == (int)TaskStatus.cancelled)
           {
             forwardScheduleOfChangesHistoryEntryManager.CreateForwardScheduleOfChangesHistoryEntryOnTaskStatusChange(_businessObject as ForwardScheduleOfChanges, _task);
 
-            if (_task.status == (int)TaskConstants.Enums.Statuses.Completed)
+            if (_task.status == (int)TaskStatus.complete)
             {
-              _task.configurationItem.status = (int)ConfigurationItemConstants.Enums.Statuses.Closed;
+              _task.configurationItem.status = (int)ConfigurationItemStatus.CHANGED;
               _task.configurationItem.numberChanges = _task.configurationItem.numberChanges + 1;
               configurationItemManager.SaveConfigurationItem(_task.configurationItem);
               configurationItemHistoryManager.CreateHistoryEntryOnTaskCompletion(_task);
@@ -184,7 +185,7 @@ namespace CalsaVel.Service.DefaultImplementation
             }
             catch (SendNotificationException ex) { log.Error("SendNotification failed during SaveTask", ex); }
           }
-          else if (_task.status == (int)TaskConstants.Enums.Statuses.Deleted)
+          else if (_task.status == (int)TaskStatus.deleted)
           {
             _task.configurationItem.numberChanges = _task.configurationItem.numberChanges + 1;
             configurationItemManager.SaveConfigurationItem(_task.configurationItem);
@@ -253,7 +254,7 @@ namespace CalsaVel.Service.DefaultImplementation
         // date. Any other status changes only externalLastStatus.
         if (extStatus.Equals("Assigned") || extStatus.Equals("Pending") || extStatus.Equals("Work In Progress"))
         {
-          foundTask.status = (int)TaskConstants.Enums.Statuses.InProgress;
+          foundTask.status = (int)TaskStatus.inProgress;
           if (extStatus.Equals("Work In Progress"))
           {
             if (foundTask.dateStart2.Equals(DateTime.MinValue))
@@ -264,7 +265,7 @@ namespace CalsaVel.Service.DefaultImplementation
         }
         else if (extStatus.Equals("Resolved"))
         {
-          foundTask.status = (int)TaskConstants.Enums.Statuses.Completed;
+          foundTask.status = (int)TaskStatus.complete;
           foundTask.dateEnd2 = lastModified;
         }
 
@@ -317,13 +318,13 @@ namespace CalsaVel.Service.DefaultImplementation
     {
       // Schedule tasks are removed together with their relations. All others are marked Deleted
       // and kept, and a configuration item history entry is written for them.
-      if (task.discriminator == TaskConstants.Discriminator.ScheduleTask)
+      if (task.discriminator == TaskType.StandBy)
       {
         this.DeleteTaskAndRelations(task);
       }
       else
       {
-        task.status = (int)TaskConstants.Enums.Statuses.Deleted;
+        task.status = (int)TaskStatus.deleted;
         taskManager.SaveTask(task);
 
         configurationItemHistoryManager.CreateConfigurationItemHistoryEntryOnTaskDeleted(task.configurationItem);

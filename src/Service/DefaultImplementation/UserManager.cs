@@ -125,7 +125,7 @@ namespace CalsaVel.Service.DefaultImplementation {
 				user = null;
 			}
 			
-			if (user != null && user.status != User.DELETED_STATUS) {
+			if (user != null && user.status != Status.Deleted) {
 				// send e-mail
 				try {
 					communicationManager.SendRequestedPassword(user, _salutation);
@@ -190,7 +190,7 @@ namespace CalsaVel.Service.DefaultImplementation {
 			if (_assignedSubstituteIds != null) {
 				UpdateAssignedSubstituteUsers(_user, _assignedSubstituteIds);
 			}
-			if (_user.discriminator == User.TECHNICIAN_TYPE && _qualifications != null) {
+			if (_user.discriminator == Technician.DISCRIMINATOR_TECHNICIAN && _qualifications != null) {
 				technicianQualificationManager.UpdateAssignedUserQualifications(_user, _qualifications);
 			}
 			if (_zipCodes != null && _zipCodes.Count > 0) {
@@ -204,7 +204,7 @@ namespace CalsaVel.Service.DefaultImplementation {
 		/// excludes it from searches.
 		/// </summary>
 		public void DeleteUser(User _user) {
-			_user.status = User.DELETED_STATUS;
+			_user.status = Status.Deleted;
 			userDAO.Save(_user);
 		}
 
@@ -235,7 +235,7 @@ namespace CalsaVel.Service.DefaultImplementation {
 
 		public DataTable SearchUsersBySupportTeams(string _right, Mandator _mandator, List<SupportCategory> _supportCategories) {
 			UserSearchParams searchFilters = new UserSearchParams();
-			searchFilters.Status = User.ACTIVE_STATUS;
+			searchFilters.Status = Status.Active;
 			DataTable users = userDAO.SearchUsersOfSupportTeams(searchFilters, _right, _mandator, _supportCategories);
 			return users;
 		}
@@ -358,7 +358,7 @@ namespace CalsaVel.Service.DefaultImplementation {
 			IList alreadyAssigned = new ArrayList(_assignedSubstituteUsers);
 			alreadyAssigned.Add(_userToSubstitute);
 
-			bool withoutCustomers = !_userToSubstitute.discriminator.Equals(User.CUSTOMER_TYPE);
+			bool withoutCustomers = !_userToSubstitute.discriminator.Equals(Customer.DISCRIMINATOR_CUSTOMER);
 			IList users = userDAO.LoadAvailableSubstitutesForUser(alreadyAssigned, withoutCustomers);
 			return users;
 		}
@@ -426,7 +426,7 @@ namespace CalsaVel.Service.DefaultImplementation {
 						// identification parameter expired
 						user = null;
 					}
-					if (user != null && user.status == User.DELETED_STATUS) {
+					if (user != null && user.status == Status.Deleted) {
 						// deleted user
 						user = null;
 					}
@@ -815,7 +815,7 @@ namespace CalsaVel.Service.DefaultImplementation {
 		private void AddUserDefaultFilters(ISearch _search) {
 			IMetaFilter metaFilter = customerMetaSearch.MetaFilters["Discriminator"];
 			FilterParameterCollection parameters = metaFilter.CreateBlankParameters();
-			parameters["Discriminator"].Value = User.USER_TYPE;
+			parameters["Discriminator"].Value = User.DISCRIMINATOR_USER;
 			_search.AddFilter(metaFilter.Name, parameters);
 
 			AddDefaultFilters(_search);
@@ -824,7 +824,7 @@ namespace CalsaVel.Service.DefaultImplementation {
 		protected virtual void AddDefaultFilters(ISearch _search) {
 			IMetaFilter metaFilter = customerMetaSearch.MetaFilters["StatusNot"];
 			FilterParameterCollection parameters = metaFilter.CreateBlankParameters();
-			parameters["StatusID"].Value = User.DELETED_STATUS;
+			parameters["StatusID"].Value = Status.Deleted;
 			_search.AddFilter(metaFilter.Name, parameters);
 		}
 
