@@ -1,12 +1,6 @@
 // Namespaces that files of this library import but that hold no other types. Each NamespaceDoc
 // class only makes its namespace exist.
 
-namespace CalsaVel.Dal.Impl
-{
-    /// <summary>Implementations of the data access layer.</summary>
-    internal static class NamespaceDoc { }
-}
-
 namespace CalsaVel.Dao
 {
     /// <summary>Data access objects.</summary>

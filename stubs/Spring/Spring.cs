@@ -155,7 +155,8 @@ namespace Spring.Context.Support
     /// default-autowire="byName" every writable property whose name matches an object id (first
     /// letter in any case) is given that object. Each object is cached before it is wired, so
     /// objects may refer to each other. An object with factory-object="" and factory-method="" is
-    /// what that parameterless method of that object returns, unwired.
+    /// what that parameterless method of that object returns, unwired. &lt;constructor-arg value=""|ref=""/&gt;
+    /// elements, in order, choose the public constructor with that many parameters.
     /// </summary>
     public class XmlApplicationContext : IApplicationContext
     {
@@ -207,7 +208,21 @@ namespace Spring.Context.Support
             }
             string typeName = _definition.GetAttribute("type");
             Type type = Type.GetType(typeName, true);
-            object instance = Activator.CreateInstance(type, true);
+            List<XmlElement> arguments = new List<XmlElement>();
+            foreach (XmlNode node in _definition.ChildNodes)
+            {
+                if (node is XmlElement && node.LocalName == "constructor-arg") arguments.Add((XmlElement)node);
+            }
+            object instance;
+            if (arguments.Count == 0) instance = Activator.CreateInstance(type, true);
+            else
+            {
+                ConstructorInfo constructor = Array.Find(type.GetConstructors(), _constructor => _constructor.GetParameters().Length == arguments.Count);
+                ParameterInfo[] parameters = constructor.GetParameters();
+                object[] values = new object[parameters.Length];
+                for (int i = 0; i < values.Length; i++) values[i] = ValueOf(arguments[i], parameters[i].ParameterType);
+                instance = constructor.Invoke(values);
+            }
             string id = _definition.GetAttribute("id");
             if (id.Length > 0) singletons[id] = instance;
 

@@ -83,7 +83,10 @@ namespace CalsaVel.Dal.Impl
         /// </summary>
         public static string OrderBy(string _sortColumn, string _sortOrder, string _defaultColumn)
         {
-            string column = !string.IsNullOrEmpty(_sortColumn) && identifier.IsMatch(_sortColumn) ? _sortColumn : _defaultColumn;
+            // A sort column may carry its direction, as in "dateCreated DESC".
+            string[] parts = (_sortColumn ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 2) _sortOrder = parts[1];
+            string column = parts.Length > 0 && parts.Length <= 2 && identifier.IsMatch(parts[0]) ? parts[0] : _defaultColumn;
             return " ORDER BY " + column + ("desc".Equals(_sortOrder, StringComparison.OrdinalIgnoreCase) ? " DESC" : " ASC");
         }
     }

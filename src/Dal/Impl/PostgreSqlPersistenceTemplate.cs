@@ -16,8 +16,9 @@ namespace CalsaVel.Dal.Impl
     /// IPersistenceTemplate on PostgreSQL through Npgsql. Objects are mapped from [PersistentClass]
     /// (table, primary key, fetch depth) and [PersistentProperty]: a FIELD is a column, an FK column
     /// holds the id of the referenced object and COLLECTION properties are no columns. Identifiers
-    /// are written unquoted, so PostgreSQL folds them to lower case, and result columns are matched
-    /// without regard to case. Each call opens its own connection.
+    /// are written unquoted, so PostgreSQL folds them to lower case (the columns of INSERT and
+    /// UPDATE in that folded form, quoted), and result columns are matched without regard to case.
+    /// Each call opens its own connection.
     /// A load reads the references of an object to the fetch depth of the type asked for; deeper
     /// ones are read on their first use (Persistent.LoadLazy) through the subclass that
     /// LazyProxyFactory builds, or at once where the type or property can't be overridden. Within
@@ -142,8 +143,8 @@ namespace CalsaVel.Dal.Impl
         }
 
         /// <summary>
-        /// Inserts a transient object (its Id is then the new key), else updates its row. A null or
-        /// transient reference is stored as NULL.
+        /// Inserts a transient object (its Id is then the new key), else updates its row (a class
+        /// without columns has nothing to update). A null or transient reference is stored as NULL.
         /// </summary>
         public void SaveObject(Persistent _persistent)
         {
@@ -152,12 +153,12 @@ namespace CalsaVel.Dal.Impl
             List<string> columns = new List<string>();
             foreach (Column field in mapping.Fields)
             {
-                columns.Add(field.Name);
+                columns.Add(Quoted(field.Name));
                 parameters.AddWithValue("p" + parameters.Count, field.Property.GetValue(_persistent, null));
             }
             foreach (Column reference in mapping.References)
             {
-                columns.Add(reference.Name);
+                columns.Add(Quoted(reference.Name));
                 long id = ReferenceId(_persistent, reference);
                 parameters.AddWithValue("p" + parameters.Count, id == Persistent.TRANSIENT_ID ? (object)DBNull.Value : id);
             }
@@ -167,11 +168,12 @@ namespace CalsaVel.Dal.Impl
             {
                 List<string> values = new List<string>();
                 for (int i = 0; i < columns.Count; i++) values.Add("@p" + i);
-                string sql = "INSERT INTO " + persistentClass.TableName + " (" + string.Join(", ", columns) + ") VALUES ("
-                             + string.Join(", ", values) + ") RETURNING " + persistentClass.PkName;
+                string sql = "INSERT INTO " + persistentClass.TableName
+                             + (columns.Count == 0 ? " DEFAULT VALUES" : " (" + string.Join(", ", columns) + ") VALUES (" + string.Join(", ", values) + ")")
+                             + " RETURNING " + persistentClass.PkName;
                 _persistent.Id = Convert.ToInt64(ExecuteScalar(CommandType.Text, sql, parameters));
             }
-            else
+            else if (columns.Count > 0)
             {
                 List<string> assignments = new List<string>();
                 for (int i = 0; i < columns.Count; i++) assignments.Add(columns[i] + " = @p" + i);
@@ -327,6 +329,15 @@ namespace CalsaVel.Dal.Impl
                 }
             }
             return persistent;
+        }
+
+        /// <summary>
+        /// The column name as PostgreSQL folds it when unquoted, quoted, so that a column named
+        /// like a keyword (tbMessage: from, to) can be written.
+        /// </summary>
+        private static string Quoted(string _column)
+        {
+            return "\"" + _column.ToLowerInvariant() + "\"";
         }
 
         private static object ToPropertyType(object _value, Type _propertyType)

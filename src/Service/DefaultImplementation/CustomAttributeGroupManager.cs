@@ -65,11 +65,11 @@ namespace CalsaVel.Service.DefaultImplementation
             
 	        try {
 	            return CustomAttributeGroupDAO.LoadDefaultCustomAttributeGroupByOwnerClass(_ownerClass, mandator);
-	        } catch (Exception e) {
+	        } catch (Spring.Dao.IncorrectResultSizeDataAccessException) {
 	            string mandatorId = mandator != null ? mandator.Id.ToString() : "NULL";
 	            string msg = string.Format(
 	                "No Default CustomAttributeGroup fond for ownerClass '{0}' and mandator (ID) '{1}'", _ownerClass, mandatorId);
-	            throw new Exception(msg, e);
+	            throw new Spring.Dao.EmptyResultDataAccessException(msg);
 	        }
 		}
 
