@@ -1186,7 +1186,8 @@ CREATE TABLE tbTimeTracking (
     tbTimeTracking_ID bigserial PRIMARY KEY,
     tbSupportCase_ID bigint,
     dateCreated timestamp,
-    tbCreatedByUser_ID bigint
+    tbCreatedByUser_ID bigint,
+    duration integer
 );
 
 CREATE TABLE tbTransactionQueue (
@@ -1331,9 +1332,9 @@ CREATE TABLE tbXMLConfigurationType (
 -- The global settings that the object context loads (boGlobalSettingsId 'default'); the columns
 -- left out keep the defaults of the GlobalSettings class.
 INSERT INTO tbGlobalSettings (boGlobalSettingsId, applicationName, applicationURL, smtpServer, defaultEmail, errorEmail,
-                              selectTopNumber, rowsPerDataGridPage, failedLoginsToDisableUser, passwordChangeInterval)
+                              selectTopNumber, rowsPerDataGridPage, failedLoginsToDisableUser, passwordChangeInterval, smsURL)
 VALUES ('default', 'CalsaVel', 'http://127.0.0.1/', '127.0.0.1', 'calsavel@localhost', 'calsavel@localhost',
-        500, 20, 3, 0);
+        500, 20, 3, 0, 'http://127.0.0.1:8793/sms');
 
 -- Relation tables of problems, knowledge base, changes and forward schedules of changes (no domain
 -- class): a row links the two ids it names.
@@ -1405,3 +1406,120 @@ INSERT INTO tbDynamicGUIType (name, schemaType) VALUES
     ('ServiceCall.ASP', 'Display'), ('ServiceCall.Company', 'Display'),
     ('CustomerCockpit.ASP', 'Display'), ('CustomerCockpit.Company', 'Display'),
     ('Case.ProblemDescription.Edit', 'Edit'), ('Company.Edit', 'Edit'), ('Customer.Edit', 'Edit'), ('User.Edit', 'Edit');
+
+-- Relation tables of users, roles and teams (no domain class): the roles of a user, the rights of
+-- a role, the descriptions of a role, the teams of a user, and the substitutes of a user
+-- (tbSubstituteUser_ID may log in as tbUser_ID).
+CREATE TABLE tbUser_tbRole (
+    tbUser_ID bigint,
+    tbRole_ID bigint,
+    PRIMARY KEY (tbUser_ID, tbRole_ID)
+);
+
+CREATE TABLE tbRole_tbRight (
+    tbRole_ID bigint,
+    tbRight_ID bigint,
+    PRIMARY KEY (tbRole_ID, tbRight_ID)
+);
+
+CREATE TABLE tbRole_tbDescription (
+    tbRole_ID bigint,
+    tbDescription_ID bigint,
+    PRIMARY KEY (tbRole_ID, tbDescription_ID)
+);
+
+CREATE TABLE tbUser_tbSupportTeam (
+    tbUser_ID bigint,
+    tbSupportTeam_ID bigint,
+    PRIMARY KEY (tbUser_ID, tbSupportTeam_ID)
+);
+
+CREATE TABLE tbUser_tbSubstitute (
+    tbUser_ID bigint,
+    tbSubstituteUser_ID bigint,
+    PRIMARY KEY (tbUser_ID, tbSubstituteUser_ID)
+);
+
+-- Relation tables of cases (no domain class). tbSupportCaseRelation: one row per link of two cases
+-- (or a problem and an incident), caseRelation (CaseRelation) as seen from tbSupportCase_ID.
+CREATE TABLE tbSupportCaseRelation (
+    tbSupportCase_ID bigint,
+    tbRelatedSupportCase_ID bigint,
+    caseRelation integer
+);
+
+CREATE TABLE tbSupportCaseAndCaseType (
+    tbSupportCase_ID bigint,
+    tbCaseType_ID bigint
+);
+
+CREATE TABLE tbCaseAttachmentAndMessage (
+    tbCaseAttachment_ID bigint,
+    tbMessage_ID bigint
+);
+
+-- Relation tables of tasks, technicians and 8D reports (no domain class): a row links the two ids
+-- it names; tbTaskAction holds the action names of a task, tbTechnicianZipCode the zip codes a
+-- technician serves.
+CREATE TABLE tbCaseAndTaskRelation (
+    tbSupportCase_ID bigint,
+    tbTask_ID bigint
+);
+
+CREATE TABLE tbTaskAction (
+    tbTask_ID bigint,
+    actionName text
+);
+
+CREATE TABLE tbTechnicianZipCode (
+    tbUser_ID bigint,
+    zipCode text
+);
+
+CREATE TABLE tbUser_tbTechnicianQualification (
+    tbUser_ID bigint,
+    tbTechnicianQualification_ID bigint
+);
+
+CREATE TABLE tbTechnicianQualification_tbDescription (
+    tbTechnicianQualification_ID bigint,
+    tbDescription_ID bigint
+);
+
+CREATE TABLE tb8DReportTeamMember (
+    tb8DReport_ID bigint,
+    tbUser_ID bigint
+);
+
+CREATE TABLE tb8DReportAndConfigurationItemRelation (
+    tb8DReport_ID bigint,
+    tbConfigurationItem_ID bigint
+);
+
+-- Relation tables of priorities, support categories and support levels (no domain class): the
+-- descriptions of a priority, a category and a level, the teams of a category and the custom
+-- attribute groups of a category.
+CREATE TABLE tbPriority_tbDescription (
+    tbPriority_ID bigint,
+    tbDescription_ID bigint
+);
+
+CREATE TABLE tbSupportCategory_tbDescription (
+    tbSupportCategory_ID bigint,
+    tbDescription_ID bigint
+);
+
+CREATE TABLE tbSupportLevel_tbDescription (
+    tbSupportLevel_ID bigint,
+    tbDescription_ID bigint
+);
+
+CREATE TABLE tbSupportCategory_tbSupportTeam (
+    tbSupportCategory_ID bigint,
+    tbSupportTeam_ID bigint
+);
+
+CREATE TABLE tbSupportCategory_tbCustomAttributeGroup (
+    tbSupportCategory_ID bigint,
+    tbCustomAttributeGroup_ID bigint
+);

@@ -20,6 +20,12 @@ namespace CalsaVel.Domain
 
 		[PersistentProperty("tbCreatedByUser_ID", Type = PersistentProperty.FK)]
 		public virtual User CreatedByUser { get; set; }
+
+		/// <summary>
+		/// The time booked, in minutes; the case's timeTrackingTotal is the sum of its entries.
+		/// </summary>
+		[PersistentProperty("duration")]
+		public int Duration { get; set; }
 		#endregion
 	}
 }

@@ -6,12 +6,12 @@ namespace CalsaVel.Service
     public static class TaskStatusManager
     {
         /// <summary>
-        /// Abgelehnt (rejected) is set on an ongoing appointment whose assignee became unavailable;
-        /// 0 stays for the ongoing state.
+        /// Abgelehnt (rejected) is written into the task status of an appointment whose assignee
+        /// became unavailable, like Task.AppointmentCreatingState.
         /// </summary>
         public enum AppointmentPlannedStatus
         {
-            Abgelehnt = 1
+            Abgelehnt = Domain.TaskStatus.cancelled
         }
     }
 }

@@ -150,7 +150,7 @@ namespace Spring.Context.Support
     }
 
     /// <summary>
-    /// Creates singletons from &lt;object id="" type=""&gt; elements. Properties are set from
+    /// Creates singletons from &lt;object id="" type=""&gt; elements. Properties, non-public ones too, are set from
     /// &lt;property name="" value=""|ref=""&gt; (or a nested list, dictionary or object); with
     /// default-autowire="byName" every writable property whose name matches an object id (first
     /// letter in any case) is given that object. Each object is cached before it is wired, so
@@ -231,7 +231,7 @@ namespace Spring.Context.Support
             {
                 XmlElement property = node as XmlElement;
                 if (property == null || property.LocalName != "property") continue;
-                PropertyInfo info = type.GetProperty(property.GetAttribute("name"));
+                PropertyInfo info = type.GetProperty(property.GetAttribute("name"), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                 if (info == null) throw new ArgumentException(typeName + " has no property " + property.GetAttribute("name"));
                 info.SetValue(instance, ValueOf(property, info.PropertyType), null);
                 given.Add(info.Name);

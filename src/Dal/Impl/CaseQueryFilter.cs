@@ -77,6 +77,11 @@ namespace CalsaVel.Dal.Impl
             return ids;
         }
 
+        public static bool IsColumn(string _name)
+        {
+            return _name != null && identifier.IsMatch(_name);
+        }
+
         /// <summary>
         /// An ORDER BY clause over the columns of a query wrapped as "SELECT * FROM (...) q"; a sort
         /// column that is not a plain column name gives the default column.
@@ -86,7 +91,7 @@ namespace CalsaVel.Dal.Impl
             // A sort column may carry its direction, as in "dateCreated DESC".
             string[] parts = (_sortColumn ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 2) _sortOrder = parts[1];
-            string column = parts.Length > 0 && parts.Length <= 2 && identifier.IsMatch(parts[0]) ? parts[0] : _defaultColumn;
+            string column = parts.Length > 0 && parts.Length <= 2 && IsColumn(parts[0]) ? parts[0] : _defaultColumn;
             return " ORDER BY " + column + ("desc".Equals(_sortOrder, StringComparison.OrdinalIgnoreCase) ? " DESC" : " ASC");
         }
     }

@@ -28,11 +28,11 @@ namespace CalsaVel.Dal.Impl
 
         /// <summary>
         /// The group of the owner class and mandator that is assigned to the category
-        /// (tbSupportCategoryAndCustomAttributeGroup); throws when there is none or more than one.
+        /// (tbSupportCategory_tbCustomAttributeGroup); throws when there is none or more than one.
         /// </summary>
         public CustomAttributeGroup LoadDefaultCustomAttributeGroupByOwnerClassOrCategory(string _ownerClass, SupportCategory _category, Mandator _mandator)
         {
-            return LoadSingle<CustomAttributeGroup>("SELECT g.* FROM tbCustomAttributeGroup g JOIN tbSupportCategoryAndCustomAttributeGroup r ON r.tbCustomAttributeGroup_ID = g.tbCustomAttributeGroup_ID"
+            return LoadSingle<CustomAttributeGroup>("SELECT g.* FROM tbCustomAttributeGroup g JOIN tbSupportCategory_tbCustomAttributeGroup r ON r.tbCustomAttributeGroup_ID = g.tbCustomAttributeGroup_ID"
                                                     + " WHERE r.tbSupportCategory_ID = @p0 AND g.ownerClass = @p1 AND g.tbMandator_ID IS NOT DISTINCT FROM @p2", _category, _ownerClass, _mandator);
         }
 

@@ -27,6 +27,11 @@ namespace CalsaVel.Service.DefaultImplementation
 			set { technicianQualificationDAO = value; }
 		}
 
+		public IUserDAO UserDAO
+		{
+			set { userDAO = value; }
+		}
+
 		#region ITechnicianQualificationManager Members
 		#region IDescriptionManager Members
 

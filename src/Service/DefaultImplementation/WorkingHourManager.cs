@@ -190,7 +190,8 @@ namespace CalsaVel.Service.DefaultImplementation
 
                             // Example: currentRun 09:00, block 08:00–12:00, end date 10:30: the
                             // run jumps to 09:00, endRun is 10:30, and 90 minutes are added.
-                            TimeSpan span = new TimeSpan(endRun.Ticks - currentRun.Ticks);
+                            // An end date in the break before this block counts nothing (not a negative span).
+                            TimeSpan span = new TimeSpan(Math.Max(0, endRun.Ticks - currentRun.Ticks));
                             currentRun = endRun;
 
                             timeConsumed += (int)span.TotalMinutes;
