@@ -198,7 +198,8 @@ namespace CalsaVel.Tests
 
             mailSettings.DeleteEmailConfigurationEntries(names, area.Agent, area.Category.Id);
             Assert.False(mailSettings.IsEmailConfigurationEnabled("incident.Owner.Changed", area.Agent, area.Category));
-            Assert.Equal(2, mailSettings.GetEmailConfigurationEntryList(null, 0, names).Count);
+            row = mailSettings.GetAllConfigurations(area.Agent, area.Category.Id, names).Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { DBNull.Value, false, true }, new[] { row["userCategoryMailConfiguration"], row["userDefaultMailConfiguration"], row["mandatorMailConfiguration"] });
         }
 
         /// <summary>

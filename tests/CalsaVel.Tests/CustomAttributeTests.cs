@@ -150,6 +150,23 @@ namespace CalsaVel.Tests
         }
 
         [Fact]
+        public void TheGroupOfACaseCategoryComesBeforeTheDefaultGroupOfTheTenant()
+        {
+            CiTenant tenant = new CiTenant(fixture);
+            ISupportCategoryManager categories = fixture.Get<ISupportCategoryManager>("supportCategoryManager");
+            CustomAttributeGroup tenantDefault = NewGroup(OwnerClass.SupportCase);
+            CustomAttributeGroup ofCategory = new CustomAttributeGroup { boCustomAttributeGroupId = CiTenant.Unique("group"), ownerClass = OwnerClass.SupportCase };
+            groups.SaveCustomAttributeGroup(ofCategory);
+            SupportCategory hardware = new SupportCategory { boSupportCategoryId = CiTenant.Unique("Hardware "), mandator = tenant.Mandator };
+            SupportCategory software = new SupportCategory { boSupportCategoryId = CiTenant.Unique("Software "), mandator = tenant.Mandator };
+            categories.SaveCategory(hardware, null, new ArrayList { ofCategory });
+            categories.SaveCategory(software, null, null);
+
+            Assert.Equal(ofCategory.Id, attributes.LoadAndAdaptCustomAttributes(null, hardware, OwnerClass.SupportCase).Key.CustomAttributeGroup.Id);
+            Assert.Equal(tenantDefault.Id, attributes.LoadAndAdaptCustomAttributes(null, software, OwnerClass.SupportCase).Key.CustomAttributeGroup.Id);
+        }
+
+        [Fact]
         public void ATemplatesBusinessIdIsUniquePerOwnerClassAndTenant()
         {
             CiTenant tenant = new CiTenant(fixture);

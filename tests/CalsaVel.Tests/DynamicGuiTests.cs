@@ -107,7 +107,7 @@ namespace CalsaVel.Tests
             Assert.Equal("Display", guiConfigurations.CheckXmlConfiguration(Stream(DISPLAY), new XmlDocument()));
             guiConfigurations.SaveDynamicGuiConfiguration(Document(DISPLAY), DynamicGUITypes.CASE_ASP, name, "shown in the case", true);
             Assert.Equal("http://CalsaVel/SapValueListConfigurationSchema.xsd", xmlConfigurations.ValidateConfiguration(Stream(VALUE_LIST), new XmlDocument()));
-            XmlConfiguration valueList = StoreXml(CiTenant.Unique("VALUELIST"), VALUE_LIST);
+            XmlConfiguration valueList = StoreXml("SAP_VALUELIST_CONFIGURATION", VALUE_LIST);
 
             DynamicDisplayConfiguration parsed = guiConfigurations.GetParsedConfigurationByGuiType<DynamicDisplayConfiguration>(DynamicGUITypes.CASE_ASP);
             Assert.Contains("Open customer", parsed.Display.Content);
@@ -115,7 +115,9 @@ namespace CalsaVel.Tests
             Assert.Single(guiConfigurations.GetAllDynamicGuiConfigurations(null, SortDirection.Ascending), _configuration => _configuration.Name == name);
             XmlConfiguration loaded = xmlConfigurations.GetCorrectXmlConfigurationByType(valueList.XmlConfigurationType.Name);
             Assert.Equal(VALUE_LIST, loaded.Configuration);
-            Assert.Equal("1000", Document(loaded.Configuration).GetElementsByTagName("SalesOrganisationId")[0].InnerText);
+            Support.Xml.TypeCode typeCode = fixture.Get<ISapValueListManager>("sapValueListManager").GetParsedValueListBySalesOrganisation("1000").TypeCodes.Single();
+            Assert.Equal("Repair", typeCode.TypeCodeName);
+            Assert.Equal(new[] { "P100", "P200" }, typeCode.ServicePlants);
         }
 
         [Fact]

@@ -46,14 +46,19 @@ namespace CalsaVel.Tests
             template.SaveObject(Locale);
             Mandator = new Mandator { boMandatorId = UserArea.Unique("M"), description = "Incidents", IncidentPrefix = "IN", defaultLocale = Locale };
             Get<IMandatorManager>("mandatorManager").SaveMandator(Mandator);
+            First = Level(1);
+            Second = Level(2);
             AgentRole = Users.NewRole(Mandator, false);
-            Team = Users.NewTeam(Mandator);
-            Agent = Users.NewUser(new[] { AgentRole }, new[] { Team });
+            Team = new SupportTeam { name = UserArea.Unique("Team "), mandator = Mandator, supportLevel = First };
+            SupportTeam secondTeam = new SupportTeam { name = UserArea.Unique("Team "), mandator = Mandator, supportLevel = Second };
+            Get<ISupportTeamManager>("supportTeamManager").SaveSupportTeam(Team);
+            Get<ISupportTeamManager>("supportTeamManager").SaveSupportTeam(secondTeam);
+            Agent = Users.NewUser(new[] { AgentRole }, new[] { Team, secondTeam });
             Users.ActAs(Agent, AgentRights);
 
             IMessageTemplateManager templates = Get<IMessageTemplateManager>("messageTemplateManager");
             foreach (string name in new[] { "incident.create.external", "incident.create.internal", "incident.close", "incident.comment.external", "incident.comment.internal",
-                                            "incident.attachment", "incident.solution.external", "incident.solution.internal" })
+                                            "incident.attachment", "incident.solution.external", "incident.solution.internal", "incident.escalate.tolevel.1" })
             {
                 templates.SaveMessageTemplate(new MessageTemplate { boMessageTemplateId = name }, new Description { locale = Locale, description = name + " " + Token },
                                               new Description { locale = Locale, description = "Body of " + name }, name);
@@ -66,13 +71,11 @@ namespace CalsaVel.Tests
             Category = new SupportCategory
             {
                 boSupportCategoryId = UserArea.Unique("C"), mandator = Mandator, priorityGroup = group, createCases = true, enableEscalation = true,
-                sendCustomerEmailNotifications = true, emailSenderAddress = "support@example.org", escalationLevel1RecipientList = "escalation@example.org"
+                sendCustomerEmailNotifications = true, sendEmailNotification = true, emailSenderAddress = "support@example.org", escalationLevel1RecipientList = "escalation@example.org"
             };
-            Get<ISupportCategoryManager>("supportCategoryManager").SaveCategoryAndUpateHierarchyLevel(Category);
+            Get<ISupportCategoryManager>("supportCategoryManager").SaveCategory(Category, new ArrayList { Team.Id, secondTeam.Id }, null);
             Customer = new Customer { loginName = UserArea.Unique("cust"), firstName = "Cora", lastName = UserArea.Unique("Kunde"), email = UserArea.Unique("c") + "@example.org", emailNotification = true, locale = Locale };
             Get<ICustomerManager>("customerManager").SaveCustomer(Customer, null);
-            First = Level(1);
-            Second = Level(2);
         }
 
         public T Get<T>(string _name)
@@ -106,6 +109,14 @@ namespace CalsaVel.Tests
             };
             Get<ICaseWorkflowManager>("caseWorkflowManager").SaveCase(incident);
             return incident;
+        }
+
+        /// <summary>
+        /// The subject header of the tenant's mails from the template (sent encoded).
+        /// </summary>
+        public string Subject(string _template)
+        {
+            return "=?utf-8?B?" + Convert.ToBase64String(Encoding.UTF8.GetBytes(_template + " " + Token)) + "?=";
         }
 
         public Case Reload(Case _case)
@@ -236,6 +247,238 @@ namespace CalsaVel.Tests
             Assert.Equal("Hardware", described["description"]);
             relations.DeleteAllCaseTypeRelationsByCase(incident);
             Assert.Equal(0, types.FindCaseTypeTemplateBoIdsByCaseId(incident.Id).Rows.Count);
+        }
+    }
+
+    /// <summary>
+    /// J2: work an incident.
+    /// </summary>
+    [Collection("context")]
+    public class IncidentWorkflowTests
+    {
+        private readonly IncidentArea area;
+        private readonly ICaseManager cases;
+        private readonly ICaseWorkflowManager workflow;
+
+        public IncidentWorkflowTests(ContextFixture _fixture)
+        {
+            area = new IncidentArea(_fixture);
+            cases = area.Get<ICaseManager>("caseManager");
+            workflow = area.Get<ICaseWorkflowManager>("caseWorkflowManager");
+        }
+
+        [Fact]
+        public void CaseIsAssignedMovedEscalatedClosedAndReopened()
+        {
+            MailServer.Start();
+            Case incident = area.NewCase("Network");
+            MailServer.Received(area.Subject("incident.create.external"));
+            Assert.Contains("CaseHistory.AutomaticMailToCustomer", area.History(incident));
+
+            incident.user = area.Agent;
+            workflow.SaveCase(incident);
+            Assert.Equal(area.Agent.Id, area.Reload(incident).user.Id);
+            Assert.Contains("CaseHistory.Assigned", area.History(incident));
+
+            Assert.True(area.Get<ICaseSupportTeamManager>("caseSupportTeamManager").CheckAndAssignSupportTeam(LevelChangeMode.Next, new List<SupportTeam> { area.Team }, incident));
+            incident.supportLevel = area.Second;
+            workflow.SaveCase(incident);
+            Assert.Equal(area.Second.Id, area.Reload(incident).supportLevel.Id);
+            Assert.Contains("CaseHistory.Level", area.History(incident));
+
+            // Ninety minutes after the start the level 1 deadline (60) has passed, the level 2 one (120) not.
+            incident.dateEscalationStart = DateTime.UtcNow.AddMinutes(-90);
+            workflow.SaveCase(incident);
+            Assert.Contains(cases.GetCasesMeetingRequirementsForLevel1Escalation(false, false).Cast<Case>(), _case => _case.Id == incident.Id);
+            Assert.DoesNotContain(cases.GetCasesMeetingRequirementsForLevel2Escalation(false, false).Cast<Case>(), _case => _case.Id == incident.Id);
+            cases.UpdateCasesMeetingRequirementsForLevel1Escalation(false, false);
+            incident = area.Reload(incident);
+            Assert.Equal(1, incident.escalationLevel);
+            area.Get<ICaseHistoryEntryManager>("caseHistoryEntryManager").CreateCaseHistoryEntryOnCaseEscalated(incident, 1);
+            Assert.True(area.Get<ICommunicationManager>("communicationManager").SendNotificationToEscalationLevel1RecipientsAboutCaseEscalation(incident).messageSent);
+            MailServer.Received(area.Subject("incident.escalate.tolevel.1"));
+
+            workflow.CloseCaseOrSendToLowerLevel(incident);
+            Assert.Equal(area.First.level, area.Reload(incident).supportLevel.level);
+            Assert.Null(area.Reload(incident).user);
+            workflow.CloseCaseOrSendToLowerLevel(incident);
+            Case closed = area.Reload(incident);
+            Assert.Equal(CaseStatus.Closed, closed.caseStatus);
+            Assert.NotEqual(DateTime.MinValue, closed.dateClosed);
+            Assert.Equal("3", LastStatusEntry(incident).changeText);
+
+            workflow.ReopenCase(closed, area.Agent);
+            Case reopened = area.Reload(incident);
+            Assert.Equal(CaseStatus.Open, reopened.caseStatus);
+            Assert.Equal(DateTime.MinValue, reopened.dateClosed);
+            Assert.Equal(0, reopened.escalationLevel);
+            Assert.Equal("0", LastStatusEntry(incident).changeText);
+        }
+
+        private CaseHistoryEntry LastStatusEntry(Case _case)
+        {
+            return area.Get<ICaseHistoryEntryManager>("caseHistoryEntryManager").GetCaseHistoryEntriesOfTypeCaseStatusChangedByCase(_case).Cast<CaseHistoryEntry>().Last();
+        }
+
+        [Fact]
+        public void ResponseTimeKeepsAnsweredCasesFromEscalating()
+        {
+            Case incident = area.NewCase("Answered");
+            incident.dateEscalationStart = DateTime.UtcNow.AddMinutes(-300);
+            cases.SetFirstResponse(incident);
+            workflow.SaveCase(incident);
+            Assert.Contains(cases.GetCasesMeetingRequirementsForOverdueEscalation(false, false).Cast<Case>(), _case => _case.Id == incident.Id);
+            Assert.DoesNotContain(cases.GetCasesMeetingRequirementsForOverdueEscalation(true, false).Cast<Case>(), _case => _case.Id == incident.Id);
+            Assert.Contains("CaseHistory.ResponseToCustomer", area.History(incident));
+        }
+
+        [Fact]
+        public void ResumingFromOnHoldMovesTheEscalationStartByThePause()
+        {
+            Case incident = area.NewCase("Paused");
+            incident.caseStatus = CaseStatus.OnHold;
+            workflow.SaveCase(incident);
+            DateTime start = area.Reload(incident).dateEscalationStart;
+            workflow.ResumeEscalationForIncident(incident, area.Agent);
+            Case resumed = area.Reload(incident);
+            Assert.Equal(CaseStatus.Open, resumed.caseStatus);
+            Assert.True(resumed.dateEscalationStart > start);
+            Assert.Equal(area.Agent.Id, resumed.user.Id);
+        }
+
+        [Fact]
+        public void PushingToThePoolUnassignsOnlyOpenCases()
+        {
+            Case open = area.NewCase("Open");
+            open.user = area.Agent;
+            workflow.SaveCase(open);
+            Case done = area.NewCase("Done");
+            done.user = area.Agent;
+            done.caseStatus = CaseStatus.Closed;
+            workflow.SaveCase(done);
+            Assert.Equal(1, cases.GetNumberOfAssignedCases(area.Agent, false));
+
+            workflow.PushCasesBackToPoolForUser(area.Agent);
+            Assert.Null(area.Reload(open).user);
+            Assert.Equal(area.Agent.Id, area.Reload(done).user.Id);
+            Assert.Equal(2, area.History(open).Count(_field => _field == "CaseHistory.UnAssigned"));
+        }
+    }
+
+    /// <summary>
+    /// J3: the records of a case and their user lists.
+    /// </summary>
+    [Collection("context")]
+    public class IncidentRecordsTests
+    {
+        private readonly IncidentArea area;
+
+        public IncidentRecordsTests(ContextFixture _fixture)
+        {
+            area = new IncidentArea(_fixture);
+        }
+
+        private CaseAttachment Attachment(Case _case, string _extension, bool _isPrivate)
+        {
+            IAttachmentFilterManager filters = area.Get<IAttachmentFilterManager>("attachmentFilterManager");
+            filters.SaveAttachmentFilter(new AttachmentFilter { extension = _extension, isAllowed = true });
+            byte[] content = Encoding.UTF8.GetBytes("log line");
+            return new CaseAttachment { supportCase = _case, filename = "trace" + _extension, title = "Trace", content = content, size = content.Length, contentType = "text/plain", user = area.Agent, isPrivate = _isPrivate };
+        }
+
+        [Fact]
+        public void NoteAttachmentSolutionInvoiceAndQuotationAreAddedAndListed()
+        {
+            MailServer.Start();
+            Case incident = area.NewCase("Records");
+
+            CaseNote note = new CaseNote { supportCase = incident, noteText = "Called the customer", sendToCustomer = true };
+            area.Get<ICaseNoteManager>("caseNoteManager").SaveCaseNote(note, true);
+            MailServer.Received(area.Subject("incident.comment.external"));
+            DataTable notes = area.Get<ICaseNoteAndUserListManager>("caseNoteAndUserListManager").GetCaseNoteAndUserListAndOrderByDateCreated(incident);
+            Assert.Equal(new object[] { "Called the customer" }, IncidentArea.Column(notes, "noteText").ToArray());
+            Assert.Equal(area.Agent.lastName, notes.Rows[0]["lastName"]);
+
+            string extension = "." + UserArea.Unique("x").ToLowerInvariant();
+            CaseAttachment attachment = Attachment(incident, extension, false);
+            area.Get<ICaseAttachmentManager>("caseAttachmentManager").SaveCaseAttachment(attachment);
+            DataTable attachments = area.Get<ICaseAttachmentAndUserListManager>("caseAttachmentAndUserListManager").GetCaseAttachmentAndUserList(incident, "filename", "asc");
+            Assert.Equal(new object[] { "trace" + extension }, IncidentArea.Column(attachments, "filename").ToArray());
+            Assert.Equal("log line", Encoding.UTF8.GetString(area.Get<ICaseAttachmentManager>("caseAttachmentManager").GetCaseAttachmentByCaseAndBoId(incident, attachment.boAttachmentId).content));
+
+            CaseSolution solution = new CaseSolution { supportCase = incident, solutionText = "Replaced the cable", user = area.Agent, sendToCustomer = true };
+            area.Get<ICaseAndCaseSolutionManager>("caseAndCaseSolutionManager").SolveCase(solution, null, CaseStatus.Messaged);
+            Assert.Equal(CaseStatus.Messaged, area.Reload(incident).caseStatus);
+            MailServer.Received(area.Subject("incident.solution.external"));
+            DataTable solutions = area.Get<ICaseSolutionAndUserListManager>("caseSolutionAndUserListManager").GetCaseSolutionAndUserListByCase(incident);
+            Assert.Equal(new object[] { "Replaced the cable" }, IncidentArea.Column(solutions, "solutionText").ToArray());
+
+            CaseInvoice invoice = new CaseInvoice { supportCase = incident, user = area.Agent, amount = 49.5m, quantity = 1, serviceType = "Onsite" };
+            area.Get<ICaseAndCaseInvoiceManager>("caseAndCaseInvoiceManager").SaveCaseAndCaseInvoice(incident, invoice);
+            DataTable invoices = area.Get<ICaseInvoiceAndUserListManager>("caseInvoiceAndUserListManager").GetCaseInvoiceAndUserList(incident);
+            Assert.Equal(49.5m, Convert.ToDecimal(invoices.Rows.Cast<DataRow>().Single()["amount"]));
+
+            ICaseQuotationManager quotations = area.Get<ICaseQuotationManager>("caseQuotationManager");
+            CaseQuotation quotation = quotations.GetCaseQuotationForCaseOrCreateIt(incident);
+            Assert.False(quotation.isPersistent());
+            quotation.customerName = area.Customer.lastName;
+            quotations.SaveCaseQuotation(quotation);
+            quotations.SaveCaseQuotationItem(new CaseQuotationItem { caseQuotation = quotation, partNumber = "CAB-1", quantity = 2, price = 5m, extendedPrice = 10m });
+            CaseQuotation again = quotations.GetCaseQuotationForCaseOrCreateIt(incident);
+            Assert.Equal(quotation.Id, again.Id);
+            Assert.Equal("CAB-1", ((CaseQuotationItem)quotations.GetCaseQuotationItems(again)[0]).partNumber);
+
+            DataTable course = area.Get<ICourseOfSolutionManager>("courseOfSolutionManager").LoadCaseCourseOfSolution(incident, "dateCreated", CourseOfSolutionIncludePrivate.None);
+            Assert.Equal(new object[] { "ProblemDescription", "Comment", "Attachment", "Solution" }, IncidentArea.Column(course, "type").ToArray());
+            Assert.Equal(new[] { "CaseHistory.AddedNote", "CaseHistory.AddedAttachment", "CaseHistory.AddedQuotation" },
+                         area.History(incident).Where(_field => _field.StartsWith("CaseHistory.Added")));
+        }
+
+        [Fact]
+        public void PrivateRecordsAreListedOnlyWithTheirRight()
+        {
+            Case incident = area.NewCase("Private");
+            area.Get<ICaseNoteManager>("caseNoteManager").SaveCaseNote(new CaseNote { supportCase = incident, noteText = "internal", isPrivate = true });
+            area.Get<ICaseAttachmentManager>("caseAttachmentManager").SaveCaseAttachment(Attachment(incident, "." + UserArea.Unique("p").ToLowerInvariant(), true));
+            ICourseOfSolutionManager course = area.Get<ICourseOfSolutionManager>("courseOfSolutionManager");
+
+            Assert.Equal(1, area.Get<ICaseNoteAndUserListManager>("caseNoteAndUserListManager").GetCaseNoteAndUserListAndOrderByDateCreated(incident).Rows.Count);
+            Assert.Equal(1, area.Get<ICaseAttachmentAndUserListManager>("caseAttachmentAndUserListManager").GetCaseAttachmentAndUserList(incident, null, null).Rows.Count);
+            Assert.Equal(new object[] { "Comment" }, IncidentArea.Column(course.LoadCaseCourseOfSolutionWithoutProblemDescription(incident, 5, CourseOfSolutionIncludePrivate.Comment), "type").ToArray());
+
+            area.Users.ActAs(area.Agent);
+            Assert.Equal(0, area.Get<ICaseNoteAndUserListManager>("caseNoteAndUserListManager").GetCaseNoteAndUserListAndOrderByDateCreated(incident).Rows.Count);
+            Assert.Equal(0, area.Get<ICaseAttachmentAndUserListManager>("caseAttachmentAndUserListManager").GetCaseAttachmentAndUserList(incident, null, null).Rows.Count);
+            Assert.Equal(0, course.LoadCaseCourseOfSolutionWithoutProblemDescription(incident, 0, CourseOfSolutionIncludePrivate.None).Rows.Count);
+        }
+
+        [Fact]
+        public void DeletedRecordsLeaveAHistoryEntry()
+        {
+            Case incident = area.NewCase("Deleted");
+            ICaseNoteManager notes = area.Get<ICaseNoteManager>("caseNoteManager");
+            CaseNote note = new CaseNote { supportCase = incident, noteText = "typo" };
+            notes.SaveCaseNote(note);
+            notes.DeleteCaseNote(note);
+            ICaseAttachmentManager attachments = area.Get<ICaseAttachmentManager>("caseAttachmentManager");
+            CaseAttachment attachment = Attachment(incident, "." + UserArea.Unique("d").ToLowerInvariant(), false);
+            attachments.SaveCaseAttachment(attachment);
+            attachments.DeleteCaseAttachment(attachment);
+
+            Assert.Empty(notes.GetCaseNotesByCase(incident));
+            Assert.Empty(attachments.GetCaseAttachmentsByCase(incident));
+            Assert.Contains("CaseHistory.RemovedNote", area.History(incident));
+            Assert.Contains("CaseHistory.RemovedAttachment", area.History(incident));
+        }
+
+        [Fact]
+        public void CaseIsSolvedOnlyToSolvedOrMessaged()
+        {
+            Case incident = area.NewCase("Solve");
+            CaseSolution solution = new CaseSolution { supportCase = incident, solutionText = "x", user = area.Agent };
+            Assert.Throws<ArgumentException>(() => area.Get<ICaseAndCaseSolutionManager>("caseAndCaseSolutionManager").SolveCase(solution, null, CaseStatus.Closed));
+            Assert.Empty(area.Get<ICaseSolutionManager>("caseSolutionManager").GetCaseSolutionsByCase(incident));
+            Assert.Equal(CaseStatus.Open, area.Reload(incident).caseStatus);
         }
     }
 }

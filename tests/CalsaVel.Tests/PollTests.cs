@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using CalsaVel.Domain;
 using CalsaVel.Service;
+using CalsaVel.Service.DefaultImplementation;
 using Spring.Dao;
 using Xunit;
 

@@ -87,6 +87,8 @@ namespace CalsaVel.Tests
             TaskHeader header = area.Get<ITaskHeaderManager>("taskHeaderManager").Load(incident.TaskHeader.Id);
             Assert.Equal(new[] { task.Id }, tasks.GetTasksByTaskHeaderId(header.Id).Select(_task => _task.Id));
             Assert.Equal(header.Id, area.Get<ICaseManager>("caseManager").GetCaseById(incident.Id).TaskHeader.Id);
+            DataTable listed = tasks.FindTasksOfCase40(incident, new Support.TaskSearchParam { MandatorId = area.Mandator.Id, AssignedUserId = area.Agent.Id }, null);
+            Assert.Equal(new[] { task.Id }, listed.Rows.Cast<DataRow>().Select(_row => Convert.ToInt64(_row["tbTask_ID"])));
 
             task.status = TaskStatus.inProgress;
             workflow.SaveTask(task);
@@ -109,6 +111,86 @@ namespace CalsaVel.Tests
             Assert.Equal(45, area.Get<ICaseManager>("caseManager").GetCaseById(incident.Id).timeTrackingTotal);
             timeTracking.DeleteTimeTracking(first);
             Assert.Equal(15, area.Get<ICaseManager>("caseManager").GetCaseById(incident.Id).timeTrackingTotal);
+        }
+
+        [Fact]
+        public void AnAppointmentSavedUnchangedGetsNoHistory_AChangedOneOnlyForWhatChanged_AndOtherKindsNone()
+        {
+            Case incident = area.NewCase("Scanner ");
+            Task appointment = area.NewTask(TaskType.TechnicianAppointment, null, 1);
+            workflow.SaveTask(appointment, incident);
+            int written = history.GetHistoryEntriesByTaskId(appointment.Id).Rows.Count;
+            workflow.SaveTask(appointment);
+            Assert.Equal(written, history.GetHistoryEntriesByTaskId(appointment.Id).Rows.Count);
+            appointment.dateEnd = appointment.dateEnd.AddHours(1);
+            appointment.user = area.Agent;
+            workflow.SaveTask(appointment);
+            Assert.Equal(new[] { "Task.EstimatedEndChanged", "Task.UserChanged" }, area.Fields(history.GetHistoryEntriesByTaskId(appointment.Id), "field").Skip(written));
+            Assert.Null(history.GetUserFromLastStatusChangedHistoryEntry(appointment, TaskStatus.complete, false));
+            Assert.Null(history.GetUserFromLastStatusChangedHistoryEntry(appointment, TaskStatus.scheduled, true));
+
+            Task userDefined = area.NewTask(TaskType.UserDefined, area.Agent, 1);
+            workflow.SaveTask(userDefined, incident);
+            Assert.Equal(0, history.GetHistoryEntriesByTaskId(userDefined.Id).Rows.Count);
+            Assert.Equal(new[] { appointment.Id, userDefined.Id }, tasks.GetTasksByTaskHeaderId(incident.TaskHeader.Id).Select(_task => _task.Id).OrderBy(_id => _id));
+        }
+
+        [Fact]
+        public void TasksNotYetStoredOrOfAnUnknownObjectAreRefused()
+        {
+            Assert.Throws<Exception>(() => workflow.SaveTask(area.NewTask(TaskType.UserDefined, null, 1)));
+            Task stored = area.NewTask(TaskType.UserDefined, null, 1);
+            workflow.SaveTask(stored, null);
+            Assert.Throws<Exception>(() => workflow.SaveTask(stored));
+            Assert.Throws<Exception>(() => workflow.SaveTask(area.NewTask(TaskType.UserDefined, null, 1), area.Agent));
+        }
+
+        [Fact]
+        public void AProblemTaskIsUserDefinedAndRelated_AStandByTaskIsDeletedWithItsRelations_OthersAreOnlyMarkedDeleted()
+        {
+            IPersistenceTemplate template = area.Get<IPersistenceTemplate>("persistenceTemplate");
+            Problem problem = new Problem { problemTitle = UserArea.Unique("Problem ") };
+            template.SaveObject(problem);
+            Task standBy = area.NewTask(TaskType.StandBy, null, 1);
+            workflow.SaveTask(standBy, problem);
+            Assert.Equal(TaskType.UserDefined, standBy.discriminator);
+            Spring.Data.Common.IDbParameters task = template.CreateDbParameters();
+            task.AddWithValue("p0", standBy.Id);
+            Func<long> relations = () => Convert.ToInt64(template.ExecuteScalar(CommandType.Text, "SELECT COUNT(*) FROM tbCaseAndTaskRelation WHERE tbTask_ID = @p0", task));
+            Assert.Equal(1, relations());
+
+            standBy.discriminator = TaskType.StandBy;
+            workflow.DeleteTask(standBy);
+            Assert.Equal(0, relations());
+            Assert.Throws<EmptyResultDataAccessException>(() => tasks.GetTaskById(standBy.Id));
+
+            Task other = area.NewTask(TaskType.Maintenance, null, 1);
+            workflow.SaveTask(other, null);
+            workflow.DeleteTask(other);
+            Assert.Equal(TaskStatus.deleted, tasks.GetTaskById(other.Id).status);
+        }
+
+        [Fact]
+        public void ChangedTimeKeepsItsCreatorAndDate_AndEachStepIsInTheCaseHistory()
+        {
+            Case incident = area.NewCase("Router ");
+            ITimeTrackingWorkflowManager timeTracking = area.Get<ITimeTrackingWorkflowManager>("timeTrackingWorkflowManager");
+            ITimeTrackingManager entries = area.Get<ITimeTrackingManager>("timeTrackingManager");
+            TimeTracking entry = new TimeTracking { SupportCase = incident, Duration = 20 };
+            timeTracking.SaveTimeTracking(entry);
+            DateTime created = entries.GetTimeTracking(entry.Id).DateCreated;
+            area.Mail.Users.ActAs(area.Mail.Users.NewUser(new[] { area.Mail.Role }, new SupportTeam[0]));
+            entry.Duration = 50;
+            timeTracking.SaveTimeTracking(entry);
+            Assert.Equal(50, area.Get<ICaseManager>("caseManager").GetCaseById(incident.Id).timeTrackingTotal);
+            Assert.Equal(area.Agent.Id, entries.GetTimeTracking(entry.Id).CreatedByUser.Id);
+            Assert.Equal(created, entries.GetTimeTracking(entry.Id).DateCreated);
+            Assert.Equal(new[] { 50 }, entries.GetTimeTrackingForCase(incident).Rows.Cast<DataRow>().Select(_row => Convert.ToInt32(_row["duration"])));
+            timeTracking.DeleteTimeTracking(entry);
+            Assert.Equal(0, area.Get<ICaseManager>("caseManager").GetCaseById(incident.Id).timeTrackingTotal);
+            Assert.Equal(new[] { "CaseHistory.Case.TimeTracking.Added", "CaseHistory.Case.TimeTracking.Modified", "CaseHistory.Case.TimeTracking.Deleted" },
+                area.Fields(area.Get<ICaseHistoryEntryAndUserListManager>("caseHistoryEntryAndUserListManager").GetCaseHistoryEntryAndUserListAndOrderByDateCreated(incident), "field")
+                    .Where(_field => _field.Contains("TimeTracking")));
         }
     }
 }

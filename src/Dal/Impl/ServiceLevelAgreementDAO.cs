@@ -68,8 +68,8 @@ namespace CalsaVel.Dal.Impl
         public IList LoadUsersOfExpiringServiceLevelAgreements(bool _useDefaultReminderDays, int _defaultReminderDays)
         {
             return LoadCollection<ServiceLevelAgreementUser>("SELECT u.* FROM tbServiceLevelAgreementUser u JOIN tbServiceLevelAgreement s ON s.tbServiceLevelAgreement_ID = u.tbServiceLevelAgreement_ID"
-                + " WHERE s.endDate >= CURRENT_DATE AND ((s.reminderStatus = @p0 AND s.endDate::date - CURRENT_DATE <= s.reminderNumberOfDays)"
-                + " OR (@p1 AND s.reminderStatus = @p2 AND s.endDate::date - CURRENT_DATE <= @p3)) ORDER BY s.endDate, u.tbServiceLevelAgreementUser_ID",
+                + " WHERE s.endDate >= CURRENT_DATE AND ((s.reminderStatus = @p0 AND s.endDate < CURRENT_DATE + s.reminderNumberOfDays + 1)"
+                + " OR (@p1 AND s.reminderStatus = @p2 AND s.endDate < CURRENT_DATE + @p3 + 1)) ORDER BY s.endDate, u.tbServiceLevelAgreementUser_ID",
                 ServiceLevelAgreement.MANUAL, _useDefaultReminderDays, ServiceLevelAgreement.SYSTEMSTANDARD, _defaultReminderDays);
         }
 

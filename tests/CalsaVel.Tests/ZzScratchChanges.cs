@@ -6,15 +6,15 @@ using Xunit;
 namespace CalsaVel.Tests
 {
     [Collection("context")]
-    public class ZzScratchTasks
+    public class ZzScratchChanges
     {
         private readonly ContextFixture fixture;
-        public ZzScratchTasks(ContextFixture _fixture) { fixture = _fixture; }
+        public ZzScratchChanges(ContextFixture _fixture) { fixture = _fixture; }
 
         [Fact]
-        public void AllObjectsOfTasksXmlAreMade()
+        public void AllObjectsOfChangesXmlAreMade()
         {
-            string xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tasks.xml"));
+            string xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "changes.xml"));
             string errors = "";
             foreach (Match m in Regex.Matches(xml, "<object id=\"([^\"]+)\""))
             {
