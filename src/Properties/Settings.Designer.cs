@@ -17,6 +17,7 @@ namespace CalsaVel.Properties
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8791/sap/ServiceRequestERPCreateRequestConfirmation_Out_V1")]
         public string ServiceRequestERPCreateRequestConfirmation_Out_V1 {
             get {
                 return ((string)(this["ServiceRequestERPCreateRequestConfirmation_Out_V1"]));

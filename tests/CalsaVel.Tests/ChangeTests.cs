@@ -11,11 +11,16 @@ using Xunit;
 namespace CalsaVel.Tests
 {
     /// <summary>
-    /// A mandator of its own with a change manager (the current user) and a processor, and change
-    /// categories of the mandator, made through the context.
+    /// The mail area's mandator (with its locale) with a change manager (the current user) and a
+    /// processor who hold the right RFC.Manage and get mail, the mandator's mail templates of
+    /// requests for change, changes and schedules (subjects carrying the area's token), and
+    /// change categories, made through the context.
     /// </summary>
     internal class ChangeArea
     {
+        public const int TicketPort = 8792;
+        public readonly string Token = UserArea.Unique("T");
+        public readonly MailArea Mail;
         public readonly UserArea Users;
         public readonly Mandator Mandator;
         public readonly Role Role;
@@ -24,17 +29,59 @@ namespace CalsaVel.Tests
 
         public ChangeArea(ContextFixture _fixture, params string[] _rights)
         {
-            Users = new UserArea(_fixture);
-            Mandator = Users.NewMandator();
-            Role = Users.NewRole(Mandator, false);
-            Manager = Users.NewUser(new[] { Role }, new SupportTeam[0]);
-            Processor = Users.NewUser(new[] { Role }, new SupportTeam[0]);
+            Mail = new MailArea(_fixture);
+            Users = Mail.Users;
+            Mandator = Mail.Mandator;
+            IPersistenceTemplate template = Get<IPersistenceTemplate>("persistenceTemplate");
+            IConditionBuilder condition = template.CreateConditionBuilder();
+            condition.AddANDStatement("boRightId", "RFC.Manage", "=");
+            Right right = (Right)template.LoadObjectByConditional(typeof(Right), condition);
+            if (right == null)
+            {
+                right = new Right { boRightId = "RFC.Manage" };
+                template.SaveObject(right);
+            }
+            Role = Users.NewRole(Mandator, false, right);
+            Manager = NewUser();
+            Processor = NewUser();
             Users.ActAs(Manager, _rights);
+            foreach (string name in new[] { "requestforchange.created", "RequestForChange.ProcessorUser.changed", "RequestForChange.accepted", "Change.ProcessorUser.changed",
+                                            "Change.accepted", "forwardscheduleofchanges.alltasksprocessed" })
+            {
+                Mail.NewTemplate(name, Subject(name), "[DATA:title]", true, Mail.Locale);
+            }
         }
 
         public T Get<T>(string _name)
         {
             return Users.Get<T>(_name);
+        }
+
+        public string Subject(string _template)
+        {
+            return _template + " " + Token;
+        }
+
+        /// <summary>
+        /// A user of the role with mail in the mandator's locale.
+        /// </summary>
+        public User NewUser()
+        {
+            User user = new User
+            {
+                loginName = UserArea.Unique("login"), firstName = "Chris", lastName = UserArea.Unique("Change"), email = UserArea.Unique("u") + "@example.org",
+                emailNotification = true, escalationEmails = true, locale = Mail.Locale, currentRole = Role
+            };
+            Get<IUserManager>("userManager").SaveUser(user, new ArrayList { Role.Id }, new ArrayList(), null, null);
+            return user;
+        }
+
+        /// <summary>
+        /// The subjects of the mails received by the user.
+        /// </summary>
+        public string[] Mails(User _user)
+        {
+            return MailServer.Received(_user.email).Select(MailArea.Subject).ToArray();
         }
 
         /// <summary>
@@ -45,6 +92,36 @@ namespace CalsaVel.Tests
             ChangeCategory category = new ChangeCategory { boChangeCategoryId = UserArea.Unique("CC"), category = _category, releaseByOwner = _releaseByOwner, mandator = Mandator };
             Get<IPersistenceTemplate>("persistenceTemplate").SaveObject(category);
             return category;
+        }
+
+        public RequestForChange NewRequest(ChangeCategory _category)
+        {
+            RequestForChange request = new RequestForChange
+            {
+                title = UserArea.Unique("Upgrade "), description = "New firmware", mandator = Mandator, changeCategory = _category, createdByUser = Manager, processorUser = Processor,
+                datePlannedBegin = new DateTime(2031, 5, 1, 8, 0, 0), datePlannedEnd = new DateTime(2031, 5, 1, 18, 0, 0), priority = ChangePriority.High
+            };
+            Get<IRequestForChangeWorkflow>("requestForChangeWorkflow").SaveRequestForChange(request, 0, string.Empty);
+            return request;
+        }
+
+        public Change NewChange()
+        {
+            Change change = new Change { title = UserArea.Unique("Change "), description = "Swap the switch", mandator = Mandator, changeCategory = NewCategory(1, false), status = ChangeStatus.PROPOSED,
+                                         dateStart = new DateTime(2031, 6, 1), dateEnd = new DateTime(2031, 6, 2) };
+            Get<IChangeManager>("changeManager").SaveChange(change);
+            return change;
+        }
+
+        /// <summary>
+        /// A scheduled task of the mandator saved for the business object.
+        /// </summary>
+        public Task NewTask(Persistent _businessObject, ConfigurationItem _item)
+        {
+            Task task = new Task { Title = UserArea.Unique("Task "), status = TaskStatus.scheduled, Mandator = Mandator, user = Processor, configurationItem = _item,
+                                   dateStart = new DateTime(2031, 5, 1, 9, 0, 0), dateEnd = new DateTime(2031, 5, 1, 10, 0, 0) };
+            Get<ITaskWorkflowManager>("taskWorkflowManager").SaveTask(task, _businessObject);
+            return task;
         }
 
         public ForwardScheduleOfChanges NewSchedule(string _title)
@@ -62,10 +139,149 @@ namespace CalsaVel.Tests
     public class ChangeTests
     {
         private readonly ChangeArea area;
+        private readonly IRequestForChangeManager requests;
+        private readonly IRequestForChangeWorkflow requestWorkflow;
+        private readonly IChangeManager changes;
 
         public ChangeTests(ContextFixture _fixture)
         {
             area = new ChangeArea(_fixture, "RFC.Manage", "Change.Manage", "RFC.Display.Private", "Change.Display.Private");
+            requests = area.Get<IRequestForChangeManager>("requestForChangeManager");
+            requestWorkflow = area.Get<IRequestForChangeWorkflow>("requestForChangeWorkflow");
+            changes = area.Get<IChangeManager>("changeManager");
+        }
+
+        [Fact]
+        public void J7_ARequestIsAcceptedTurnedIntoAChangeWithItsTasksAndTheChangeApproved()
+        {
+            RequestForChange request = area.NewRequest(area.NewCategory(1, false));
+            Assert.Equal(ChangeStatus.PROPOSED, request.status);
+            Assert.Equal(request.Id.ToString(), request.boRequestForChangeId);
+            Assert.Contains(area.Subject("RequestForChange.ProcessorUser.changed"), area.Mails(area.Processor));
+            Assert.Contains(area.Subject("requestforchange.created"), area.Mails(area.Manager));
+            Task task = area.NewTask(request, null);
+            Assert.Equal(request.Id, requests.GetByTaskId(task.Id).Id);
+            Assert.Equal(new[] { "CancelAction", "RejectAction", "AcceptAction", "BackToPoolAndSaveAction", "SaveAction" }, requestWorkflow.getAvailableWorkflowActions("EditAction", request).Cast<string>());
+
+            request.status = ChangeStatus.APPROVED;
+            requests.SaveRequestForChange(request);
+            Assert.Contains(area.Subject("RequestForChange.accepted"), area.Mails(area.Processor));
+            Assert.Contains("CreateChangeAction", requestWorkflow.getAvailableWorkflowActions("EditAction", request).Cast<string>());
+            area.Get<IChangeWorkflow>("changeWorkflow").CreateChangeFromRequestForChangeAndUpdateRequestForChange(request, area.Processor);
+
+            Change change = requests.GetRequestForChangeById(request.Id).Change;
+            Assert.Equal(ChangeStatus.PROPOSED, change.status);
+            Assert.Equal(request.title, change.title);
+            Task moved = area.Get<ITaskManager>("taskManager").GetTasksOfChange(change).Cast<Task>().Single();
+            Assert.NotEqual(task.Id, moved.Id);
+            Assert.Equal(change.Id, changes.GetChangeByTaskId(moved.Id).Id);
+            Assert.Equal(new[] { request.Id }, requests.GetByChangeId(change.Id).Cast<RequestForChange>().Select(_request => _request.Id));
+            Assert.Equal(new[] { "CancelAction", "BackToPoolAndSaveAction", "RejectAction", "AcceptAction", "SaveAction" },
+                         area.Get<IChangeWorkflow>("changeWorkflow").getAvailableWorkflowActions("EditAction", change).Cast<string>());
+
+            using (new StandIn("external_ticket_service.py", ChangeArea.TicketPort))
+            {
+                area.Get<IForwardScheduleOfChangesWorkflow>("forwardScheduleOfChangesWorkflow").CreateForwardScheduleOfChangesFromChangeAndSetChangeToApproved(change, area.Manager, area.Processor);
+            }
+            Assert.Equal(ChangeStatus.APPROVED, changes.GetChangeById(change.Id).status);
+            Assert.Contains(area.Subject("Change.accepted"), area.Mails(area.Processor));
+            Assert.True(area.Get<IChangeWorkflow>("changeWorkflow").isChangeReadOnly("EditAction", changes.GetChangeById(change.Id)));
+        }
+
+        [Fact]
+        public void ARequestOfCategory0WithATemplateBecomesAChangeAndScheduleAtOnce()
+        {
+            ChangeCategory auto = area.NewCategory(ChangeCategory.CATEGORY_AUTO, true);
+            ChangeTemplate template = new ChangeTemplate { boChangeTemplateId = UserArea.Unique("CT"), title = "Patch day", changeCategory = auto, mandator = area.Mandator };
+            area.Get<IChangeTemplateManager>("changeTemplateManager").SaveChangeTemplate(template);
+            Task templateTask = area.NewTask(template, null);
+            RequestForChange request = new RequestForChange
+            {
+                title = UserArea.Unique("Patch "), mandator = area.Mandator, changeCategory = auto, createdByUser = area.Manager, processorUser = area.Processor, status = 7,
+                datePlannedBegin = new DateTime(2031, 7, 1), datePlannedEnd = new DateTime(2031, 7, 2)
+            };
+            using (new StandIn("external_ticket_service.py", ChangeArea.TicketPort))
+            {
+                requestWorkflow.SaveRequestForChange(request, template.Id, string.Empty);
+            }
+
+            Assert.DoesNotContain(area.Subject("requestforchange.created"), area.Mails(area.Manager));
+            RequestForChange stored = requests.GetRequestForChangeById(request.Id);
+            Assert.Equal(area.Manager.Id, stored.supervisorUser.Id);
+            Change change = stored.Change;
+            Assert.Equal(5, change.status);
+            Assert.Equal(area.Manager.Id, change.supervisorUser.Id);
+            ITaskManager tasks = area.Get<ITaskManager>("taskManager");
+            Task copy = tasks.GetTasksOfRequestForChange(stored).Cast<Task>().Single();
+            Assert.NotEqual(templateTask.Id, copy.Id);
+            Assert.Equal(templateTask.Title, tasks.GetTasksOfChange(change).Cast<Task>().Single().Title);
+            ForwardScheduleOfChanges fsc = area.Get<IForwardScheduleOfChangesManager>("forwardScheduleOfChangesManager").GetForwardScheduleOfChangesByChange(change);
+            Assert.Equal(5, fsc.status);
+            Assert.Equal(new object[] { "ForwardScheduleOfChangesHistory.Created", "ForwardScheduleOfChangesHistory.Status" },
+                         IncidentArea.Column(area.Get<IForwardScheduleOfChangesHistoryEntryManager>("forwardScheduleOfChangesHistoryEntryManager").GetForwardScheduleOfChangesHistoryEntriesForFSC(fsc.Id), "field").ToArray());
+        }
+
+        [Fact]
+        public void RequestsJoinOnlyAProposedChange_AndOnlyANewUnassignedRequestIsDeleted()
+        {
+            IChangeWorkflow changeWorkflow = area.Get<IChangeWorkflow>("changeWorkflow");
+            Change change = area.NewChange();
+            RequestForChange request = area.NewRequest(area.NewCategory(1, false));
+            area.NewTask(request, null);
+            changeWorkflow.AddRequestForChangeToExistingChange(request, change);
+            Assert.Equal(change.Id, requests.GetRequestForChangeById(request.Id).Change.Id);
+            Assert.Single(area.Get<ITaskManager>("taskManager").GetTasksOfChange(change).Cast<Task>());
+
+            change.status = ChangeStatus.APPROVED;
+            changes.SaveChange(change);
+            RequestForChange late = area.NewRequest(area.NewCategory(1, false));
+            Assert.Throws<Exception>(() => changeWorkflow.AddRequestForChangeToExistingChange(late, change));
+            Assert.Null(requests.GetRequestForChangeById(late.Id).Change);
+
+            late.user = area.Manager;
+            requests.SaveRequestForChange(late);
+            Assert.Throws<RequestForChangeUnableToDeleteException>(() => requests.SetSatusDeletedForRequestForChangeById(late.Id));
+            requestWorkflow.PushRfCBackToPool(late);
+            requests.SetSatusDeletedForRequestForChangeById(late.Id);
+            Assert.Equal(ChangeStatus.DELETED, requests.GetRequestForChangeById(late.Id).status);
+            requests.SetSatusDeletedForRequestForChangeById(-1);
+        }
+
+        [Fact]
+        public void TheOwnerReleasesARequestOfHisCategory_OtherwiseOnlyTheRightDoes()
+        {
+            RequestForChange request = area.NewRequest(area.NewCategory(2, true));
+            area.Users.ActAs(area.Manager);
+            Assert.Contains("AcceptAction", requestWorkflow.getAvailableWorkflowActions("EditAction", request).Cast<string>());
+            request.changeCategory = area.NewCategory(2, false);
+            Assert.Equal(new[] { "CancelAction", "BackToPoolAndSaveAction", "SaveAction" }, requestWorkflow.getAvailableWorkflowActions("EditAction", request).Cast<string>());
+            Assert.Equal(new[] { "CancelAction" }, requestWorkflow.getAvailableWorkflowActions("ReadOnlyAction", request).Cast<string>());
+            request.status = 42;
+            Assert.Throws<Exception>(() => requestWorkflow.getAvailableWorkflowActions("EditAction", request));
+        }
+
+        [Fact]
+        public void SearchesFindRequestsAndChangesByTitleStatusAndRelease_PrivateOnesOnlyWithTheRightOrWhenInvolved()
+        {
+            string word = UserArea.Unique("Firewall");
+            RequestForChange request = area.NewRequest(area.NewCategory(1, false));
+            request.title = word + " request";
+            request.isPrivate = true;
+            requests.SaveRequestForChange(request);
+            Change change = area.NewChange();
+            change.title = word + " change";
+            change.isPrivate = true;
+            changes.SaveChange(change);
+
+            RfCAndChangeSearchParams both = new RfCAndChangeSearchParams { Title = word, SortColumn = "type" };
+            Assert.Equal(new object[] { "Change", "RFC" }, IncidentArea.Column(area.Get<IRfCAndChangeManager>("rfCAndChangeManager").SearchRfCAndChange(both), "type").ToArray());
+            Assert.Equal(new object[] { request.Id }, IncidentArea.Column(requests.SearchRequestsForChange(new RequestForChangeSearchParams { Title = word }), "tbRequestForChange_ID").ToArray());
+            Assert.Equal(0, requests.SearchRequestsForChange(new RequestForChangeSearchParams { Title = word, Status = ChangeStatus.CLOSED }).Rows.Count);
+            Assert.Equal(new object[] { change.Id }, IncidentArea.Column(changes.SearchChanges(new ChangeSearchParams { Title = word, BoId = change.boChangeId }), "tbChange_ID").ToArray());
+
+            area.Users.ActAs(area.Processor);
+            Assert.Equal(1, requests.SearchRequestsForChange(new RequestForChangeSearchParams { Title = word }).Rows.Count);
+            Assert.Equal(0, changes.SearchChanges(new ChangeSearchParams { Title = word }).Rows.Count);
         }
 
         [Fact]
@@ -116,7 +332,7 @@ namespace CalsaVel.Tests
         }
 
         [Fact]
-        public void J8_AReleaseIsSavedWithItsChangesAndOnDeleteLetsThemGo()
+        public void AReleaseIsSavedWithItsChangesAndOnDeleteLetsThemGo()
         {
             Release release = new Release { title = UserArea.Unique("Release "), dateCreated = DateTime.UtcNow, status = ChangeStatus.PLANNED, createdByUser = area.Manager };
             releases.SaveRelease(release);

@@ -156,7 +156,7 @@ namespace CalsaVel.Tests
         public void APathThatCannotBeFollowedGivesThePlaceholderOrKeepsTheTag_ANullStepGivesNothing()
         {
             TemplateManager templates = new TemplateManager();
-            Assert.Equal("[?] and ", templates.ParseTemplate("[DATA:User.nothing] and [DATA:User.lastName]", new Note()));
+            Assert.Equal("[?] and ", templates.ParseTemplate("[DATA:nothing] and [DATA:User.lastName]", new Note()));
 
             templates.NothingFoundPlaceholder = "-";
             Assert.Equal("- Lind", templates.ParseTemplate("[DATA:User.nothing] [DATA:User.lastName]", note));

@@ -272,7 +272,7 @@ namespace CalsaVel.Tests
         {
             MailServer.Start();
             Case incident = area.NewCase("Network");
-            MailServer.Received(area.Subject("incident.create.external"));
+            Assert.Single(MailServer.Received(area.Subject("incident.create.external")));
             Assert.Contains("CaseHistory.AutomaticMailToCustomer", area.History(incident));
 
             incident.user = area.Agent;
@@ -296,7 +296,7 @@ namespace CalsaVel.Tests
             Assert.Equal(1, incident.escalationLevel);
             area.Get<ICaseHistoryEntryManager>("caseHistoryEntryManager").CreateCaseHistoryEntryOnCaseEscalated(incident, 1);
             Assert.True(area.Get<ICommunicationManager>("communicationManager").SendNotificationToEscalationLevel1RecipientsAboutCaseEscalation(incident).messageSent);
-            MailServer.Received(area.Subject("incident.escalate.tolevel.1"));
+            Assert.Single(MailServer.Received(area.Subject("incident.escalate.tolevel.1")));
 
             workflow.CloseCaseOrSendToLowerLevel(incident);
             Assert.Equal(area.First.level, area.Reload(incident).supportLevel.level);
@@ -394,7 +394,7 @@ namespace CalsaVel.Tests
 
             CaseNote note = new CaseNote { supportCase = incident, noteText = "Called the customer", sendToCustomer = true };
             area.Get<ICaseNoteManager>("caseNoteManager").SaveCaseNote(note, true);
-            MailServer.Received(area.Subject("incident.comment.external"));
+            Assert.Single(MailServer.Received(area.Subject("incident.comment.external")));
             DataTable notes = area.Get<ICaseNoteAndUserListManager>("caseNoteAndUserListManager").GetCaseNoteAndUserListAndOrderByDateCreated(incident);
             Assert.Equal(new object[] { "Called the customer" }, IncidentArea.Column(notes, "noteText").ToArray());
             Assert.Equal(area.Agent.lastName, notes.Rows[0]["lastName"]);
@@ -409,7 +409,7 @@ namespace CalsaVel.Tests
             CaseSolution solution = new CaseSolution { supportCase = incident, solutionText = "Replaced the cable", user = area.Agent, sendToCustomer = true };
             area.Get<ICaseAndCaseSolutionManager>("caseAndCaseSolutionManager").SolveCase(solution, null, CaseStatus.Messaged);
             Assert.Equal(CaseStatus.Messaged, area.Reload(incident).caseStatus);
-            MailServer.Received(area.Subject("incident.solution.external"));
+            Assert.Single(MailServer.Received(area.Subject("incident.solution.external")));
             DataTable solutions = area.Get<ICaseSolutionAndUserListManager>("caseSolutionAndUserListManager").GetCaseSolutionAndUserListByCase(incident);
             Assert.Equal(new object[] { "Replaced the cable" }, IncidentArea.Column(solutions, "solutionText").ToArray());
 
@@ -469,6 +469,19 @@ namespace CalsaVel.Tests
             Assert.Empty(attachments.GetCaseAttachmentsByCase(incident));
             Assert.Contains("CaseHistory.RemovedNote", area.History(incident));
             Assert.Contains("CaseHistory.RemovedAttachment", area.History(incident));
+        }
+
+        [Fact]
+        public void PublicNoteReopensAMessagedCase()
+        {
+            Case incident = area.NewCase("Messaged");
+            incident.caseStatus = CaseStatus.Messaged;
+            area.Get<ICaseWorkflowManager>("caseWorkflowManager").SaveCase(incident);
+            ICaseNoteManager notes = area.Get<ICaseNoteManager>("caseNoteManager");
+            notes.SaveCaseNote(new CaseNote { supportCase = incident, noteText = "internal", isPrivate = true });
+            Assert.Equal(CaseStatus.Messaged, area.Reload(incident).caseStatus);
+            notes.SaveCaseNote(new CaseNote { supportCase = incident, noteText = "Still broken" });
+            Assert.Equal(CaseStatus.Open, area.Reload(incident).caseStatus);
         }
 
         [Fact]

@@ -10,23 +10,26 @@ namespace CalsaVel.Tests
     /// <summary>
     /// The SMTP server on this machine that the smtpServer setting points at (127.0.0.1:25):
     /// Debian's aiosmtpd, started once for the test run, storing what it receives in a Maildir.
+    /// A server that a run before left listening writes to the same Maildir and is used as it is.
     /// </summary>
     public static class MailServer
     {
-        private static readonly string maildir = Path.Combine(Path.GetTempPath(), "calsavel-mail-" + Process.GetCurrentProcess().Id);
+        private static readonly string maildir = Path.Combine(Path.GetTempPath(), "calsavel-mail");
         private static Process server;
 
         public static void Start()
         {
-            if (server != null) return;
+            if (server != null || Answers()) return;
             server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:25 -c aiosmtpd.handlers.Mailbox " + maildir) { UseShellExecute = false });
             AppDomain.CurrentDomain.ProcessExit += (_sender, _args) => { try { server.Kill(); } catch (InvalidOperationException) { } };
-            for (int i = 0; i < 100; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", 25)) return; }
-                catch (SocketException) { Thread.Sleep(100); }
-            }
-            throw new InvalidOperationException("The SMTP server did not start");
+            for (int i = 0; i < 100 && !Answers(); i++) Thread.Sleep(100);
+            if (!Answers()) throw new InvalidOperationException("The SMTP server did not start");
+        }
+
+        private static bool Answers()
+        {
+            try { using (new TcpClient("127.0.0.1", 25)) return true; }
+            catch (SocketException) { return false; }
         }
 
         /// <summary>

@@ -167,6 +167,8 @@ namespace CalsaVel.Tests
             ServiceLevelAgreementPosition position = NewPosition(sla, group, urgent);
             ServiceLevelAgreementUser responsible = Assign(sla, NewResponsible());
             Assert.Equal(new[] { position.Id }, Ids(slas.GetPositionsForCompany(company)));
+            Assert.Equal(sla.Id, Convert.ToInt64(slas.GetServiceLevelAgreementsByCompany(null, company.Id).Rows.Cast<DataRow>().Single()["tbServiceLevelAgreement_ID"]));
+            Assert.Equal(position.Id, Convert.ToInt64(slas.GetPositions(sla, null).Rows.Cast<DataRow>().Single()["tbServiceLevelAgreementPosition_ID"]));
             Assert.Equal(new[] { "SLA.Created", "SLA.CompanyChanged", "SLA.StartDateChanged", "SLA.EndDateChanged", "SLA.ReminderStatusChanged", "SLA.ReminderDaysChanged",
                                  "SLAPOSITION.Created", "SLAPOSITION.PriorityChanged", "SLAPOSITION.PriorityGroupChanged", "SLA.ResponsibleAssigned" }, History(sla));
 
@@ -276,6 +278,10 @@ namespace CalsaVel.Tests
             Assert.Equal(ServiceLevelAgreementPositionStatus.DELETED, slas.GetPositionById(position.Id).Status);
             Assert.Equal("SLAPOSITION.Deleted", History(sla).Last());
             Assert.Empty(slas.GetPositionsForCompany(company));
+            Assert.Equal(0, slas.GetPositions(sla, null).Rows.Count);
+            Assert.True(slas.ValidateThatSlaPositionBoIdIsUnique(new ServiceLevelAgreementPosition { BoPositionId = position.BoPositionId }, sla));
+            Assert.False(slas.ValidateThatExternalSlaIdIsUnique(new ServiceLevelAgreement(), sla.ExternalSlaId));
+            Assert.True(slas.ValidateThatExternalSlaIdIsUnique(sla, sla.ExternalSlaId));
             Assert.Equal(position.Id, slas.GetPositionByBoId(position.BoPositionId, sla).Id);
             Assert.Null(slas.GetPositionByBoId(UserArea.Unique("none"), sla));
 

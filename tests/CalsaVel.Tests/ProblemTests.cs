@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using CalsaVel.Domain;
 using CalsaVel.Service;
+using CalsaVel.Support;
 using Xunit;
 
 namespace CalsaVel.Tests
@@ -74,6 +75,130 @@ namespace CalsaVel.Tests
             IProblemAndKnowledgeBaseArticleListManager lists = area.Get<IProblemAndKnowledgeBaseArticleListManager>("problemAndKnowledgeBaseArticleListManager");
             Assert.Equal(new object[] { "Problem", problem.Id }, lists.GetProblemAndKnowledgeBaseArticleListByCase(incident).Rows.Cast<DataRow>().SelectMany(_row => new[] { _row["type"], _row["id"] }));
             Assert.Equal(new object[] { "KBA", article.Id }, lists.GetProblemAndKnowledgeBaseArticleListByCase(problem).Rows.Cast<DataRow>().SelectMany(_row => new[] { _row["type"], _row["id"] }));
+        }
+
+        [Fact]
+        public void TheActionsFollowStatusRightsAndItems_AnOpenRequestForChangeWithholdsClosing()
+        {
+            Problem fresh = new Problem { caseStatus = ProblemStatus.Open, supportCategory = area.Category, user = area.Agent };
+            Assert.Equal(new[] { "CancelAction", "SaveAndAssignToMeAction" }, Actions(fresh, false));
+            Problem problem = NewProblem(null);
+            Assert.Equal(new[] { "CancelAction" }, Actions(problem, false));
+            Assert.Equal(new[] { "CancelAction", "PushToPoolAction", "SaveAndAssignToMeAction", "CreateProblemAction", "SolveProblemAction", "RejectProblemAction",
+                                 "SuspendEscalationAction", "CreateKBAFromProblemAction" }, Actions(problem, true));
+
+            problem.caseStatus = ProblemStatus.Solved;
+            problems.SaveProblem(problem);
+            Assert.Contains("CloseProblemAction", Actions(problem, true));
+            area.Get<IRequestForChangeManager>("requestForChangeManager").SaveRequestForChange(new RequestForChange
+            {
+                title = UserArea.Unique("RfC "), Case = problem, mandator = area.Mandator, createdByUser = area.Agent, processorUser = area.Agent
+            });
+            Assert.DoesNotContain("CloseProblemAction", Actions(problem, true));
+
+            problem.caseStatus = ProblemStatus.Deleted;
+            Assert.Equal(new[] { "CancelAction", "PushToPoolAction" }, Actions(problem, true));
+            problem.caseStatus = 42;
+            Assert.Throws<Exception>(() => Actions(problem, true));
+
+            problem.user = area.Users.NewUser(new[] { area.AgentRole }, new SupportTeam[0]);
+            Assert.Equal(new[] { "CancelAction" }, workflow.GetFollowUpActions(problem, true, true).Cast<string>());
+            area.Users.ActAs(area.Agent, "Problem.Assign.Takeover");
+            Assert.Equal(new[] { "CancelAction", "AssignToMeFromReadOnly" }, workflow.GetFollowUpActions(problem, true, true).Cast<string>());
+            problem.supportCategory = new SupportCategory { mandator = area.Users.NewMandator() };
+            Assert.Equal(new[] { "CancelAction" }, workflow.GetFollowUpActions(problem, true, true).Cast<string>());
+        }
+
+        [Fact]
+        public void RejectingReopensTheIncidentsAndUnassignsTheProblem_ReopeningAssignsItToTheCurrentUser()
+        {
+            Case incident = area.NewCase("Scanner");
+            Problem problem = NewProblem(incident);
+            NewProblem(incident);
+            incident = area.Reload(incident);
+            incident.caseStatus = CaseStatus.Solved;
+            area.Get<ICaseWorkflowManager>("caseWorkflowManager").SaveCase(incident);
+
+            workflow.RejectProblem(problem, "not a problem");
+
+            Problem rejected = problems.GetProblemById(problem.Id);
+            Assert.Equal(ProblemStatus.Rejected, rejected.caseStatus);
+            Assert.Null(rejected.user);
+            Assert.Equal(CaseStatus.Open, area.Reload(incident).caseStatus);
+            Assert.Contains("CaseHistory.Rejected", area.History(incident));
+            Assert.Equal(new[] { "CancelAction", "ReopenProblemAction", "CloseProblemAction" }, Actions(rejected, true));
+
+            workflow.ReopenProblem(rejected);
+            Problem reopened = problems.GetProblemById(problem.Id);
+            Assert.Equal(ProblemStatus.Open, reopened.caseStatus);
+            Assert.Equal(area.Agent.Id, reopened.user.Id);
+        }
+
+        [Fact]
+        public void AnIncidentIsLinkedOnlyOnce_DeletingKeepsTheRow_PushingBackUnassignsAllOfTheUser()
+        {
+            Case incident = area.NewCase("Mouse");
+            Problem problem = NewProblem(incident);
+            workflow.SaveProblemWorkflow(problem, new string[0], incident, string.Empty, null);
+            Assert.Single(area.Get<ICaseManager>("caseManager").GetAssociatedIncidentsByProblem(problem).Cast<Case>());
+
+            User worker = area.Users.NewUser(new[] { area.AgentRole }, new SupportTeam[0]);
+            worker.currentRole = area.AgentRole;
+            Problem second = NewProblem(null);
+            problem.user = worker;
+            second.user = worker;
+            problems.SaveProblem(problem);
+            problems.SaveProblem(second);
+            Assert.Equal(2, problems.GetNumberOfAssignedProblems(worker));
+
+            workflow.PushProblemsBackToPoolForUser(worker);
+            Assert.Equal(0, problems.GetNumberOfAssignedProblems(worker));
+            Assert.Null(problems.GetProblemById(second.Id).user);
+
+            workflow.DeleteProblem(second);
+            Assert.Equal(ProblemStatus.Deleted, problems.GetProblemById(second.Id).caseStatus);
+        }
+
+        [Fact]
+        public void TheSearchesFindThePoolTheUsersProblemsAndKeywords()
+        {
+            string word = UserArea.Unique("Toner");
+            Problem mine = NewProblem(null);
+            mine.problemDescription = "Empty " + word;
+            problems.SaveProblem(mine);
+            Problem pooled = NewProblem(null);
+            pooled.user = null;
+            pooled.problemTitle = word + " pooled";
+            problems.SaveProblem(pooled);
+
+            Func<SupportCaseSearchParams> filters = () => new SupportCaseSearchParams { KeyWord = word, User = area.Agent, SupportCategoryList = new ArrayList { area.Category } };
+            Assert.Equal(new object[] { pooled.Id }, IncidentArea.Column(problems.SearchProblemsForProblemPool(filters()), "tbSupportCase_ID").ToArray());
+            SupportCaseSearchParams both = filters();
+            both.IncludeAssignedProblems = true;
+            both.SortColumn = "tbSupportCase_ID";
+            Assert.Equal(new object[] { mine.Id, pooled.Id }, IncidentArea.Column(problems.SearchProblemsForProblemPool(both), "tbSupportCase_ID").ToArray());
+            Assert.Equal(new object[] { mine.Id }, IncidentArea.Column(problems.SearchProblemsAssignedToUser(filters()), "tbSupportCase_ID").ToArray());
+            SupportCaseSearchParams other = filters();
+            other.SupportCategoryList = new ArrayList { -1L };
+            Assert.Equal(0, problems.SearchProblemsAssignedToUser(other).Rows.Count);
+        }
+
+        [Fact]
+        public void AnExternalTicketUpdatesOnlyAnUnassignedProblem()
+        {
+            Problem problem = NewProblem(null);
+            log4net.ILog log = log4net.LogManager.GetLogger(typeof(ProblemTests));
+            string now = DateTime.UtcNow.ToString();
+            Assert.StartsWith("Problem is being edited", workflow.UpdateTicket(problem.Id.ToString(), "TK", "X2", "log", "Open", "N", "1", now, log));
+            Assert.StartsWith("Error loading Problem", workflow.UpdateTicket("none", "TK", "X2", "log", "Open", "N", "1", now, log));
+
+            problem.user = null;
+            problems.SaveProblem(problem);
+            Assert.Equal(string.Empty, workflow.UpdateTicket(problem.Id.ToString(), "TK", "X2", " log ", " Pending ", "N", "1", now, log));
+            Problem updated = problems.GetProblemById(problem.Id);
+            Assert.Equal("Pending", updated.ExternalLastStatus);
+            Assert.Equal("log", updated.ExternalActionLog);
+            Assert.Contains("CaseHistory.Webservice.Remedy.Problem", area.History(problem));
         }
     }
 }
