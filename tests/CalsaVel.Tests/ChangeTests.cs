@@ -108,7 +108,7 @@ namespace CalsaVel.Tests
         public Change NewChange()
         {
             Change change = new Change { title = UserArea.Unique("Change "), description = "Swap the switch", mandator = Mandator, changeCategory = NewCategory(1, false), status = ChangeStatus.PROPOSED,
-                                         dateStart = new DateTime(2031, 6, 1), dateEnd = new DateTime(2031, 6, 2) };
+                                         processorUser = Manager, dateStart = new DateTime(2031, 6, 1), dateEnd = new DateTime(2031, 6, 2) };
             Get<IChangeManager>("changeManager").SaveChange(change);
             return change;
         }
@@ -329,6 +329,85 @@ namespace CalsaVel.Tests
             area = new ChangeArea(_fixture, "Change.Manage");
             schedules = area.Get<IForwardScheduleOfChangesManager>("forwardScheduleOfChangesManager");
             releases = area.Get<IReleaseManager>("releaseManager");
+        }
+
+        [Fact]
+        public void J8_AScheduleIsMadeFromAChangeItsTasksWorkedAndOnCompletionTheChangeAndRequestsFollow()
+        {
+            RequestForChange request = area.NewRequest(area.NewCategory(1, false));
+            Change change = area.NewChange();
+            change.emailNotification = true;
+            area.Get<IChangeWorkflow>("changeWorkflow").AddRequestForChangeToExistingChange(request, change);
+            ConfigurationItem item = new ConfigurationItem { boConfigurationItemId = UserArea.Unique("CI-"), name = "Core switch", status = ConfigurationItemStatus.UNCHANGED };
+            area.Get<IConfigurationItemManager>("configurationItemManager").SaveConfigurationItem(item);
+            Task first = area.NewTask(change, item);
+            Task second = area.NewTask(change, item);
+            IForwardScheduleOfChangesWorkflow scheduleWorkflow = area.Get<IForwardScheduleOfChangesWorkflow>("forwardScheduleOfChangesWorkflow");
+            long id;
+            using (StandIn tickets = new StandIn("external_ticket_service.py", ChangeArea.TicketPort))
+            {
+                id = scheduleWorkflow.CreateForwardScheduleOfChangesFromChangeAndSetChangeToApproved(change, area.Manager, area.Processor);
+                Assert.Single(tickets.Requests("\"Source\": \"ForwardScheduleOfChanges\"", "\"Reference_Key\": \"" + id + "\""));
+            }
+
+            ForwardScheduleOfChanges fsc = schedules.GetForwardScheduleOfChangesById(id);
+            Assert.Equal(9, fsc.status);
+            Assert.Equal(id, schedules.GetForwardScheduleOfChangesByChange(change).Id);
+            Assert.Equal(area.Manager.Id, fsc.createdByUser.Id);
+            Assert.Equal(2, schedules.GetCountOfTasksForFSC(id));
+            Assert.Equal(id, area.Get<IForwardScheduleOfChangesAndTaskRelationManager>("forwardScheduleOfChangesAndTaskRelationManager").GetForwardScheduleOfChangesByTask(first).Id);
+            Assert.Equal("TK1", area.Get<ITaskManager>("taskManager").GetTaskById(first.Id).externalTicketId);
+
+            ITaskWorkflowManager taskWorkflow = area.Get<ITaskWorkflowManager>("taskWorkflowManager");
+            first.status = TaskStatus.complete;
+            taskWorkflow.SaveTask(first, fsc);
+            Assert.Equal(1, schedules.GetCountOfTasksCompletedForFSC(id));
+            Assert.DoesNotContain(area.Subject("forwardscheduleofchanges.alltasksprocessed"), area.Mails(area.Processor));
+            second.status = TaskStatus.complete;
+            taskWorkflow.SaveTask(second, fsc);
+            Assert.Equal(2, schedules.GetCountOfTasksCompletedOrSynchronizedForFSC(id));
+            Assert.Contains(area.Subject("forwardscheduleofchanges.alltasksprocessed"), area.Mails(area.Processor));
+
+            fsc.status = ChangeStatus.COMPLETED;
+            fsc.dateStart = new DateTime(2031, 6, 3);
+            scheduleWorkflow.SaveForwardScheduleOfChange(fsc);
+
+            Change completed = area.Get<IChangeManager>("changeManager").GetChangeById(change.Id);
+            Assert.Equal(ChangeStatus.COMPLETED, completed.status);
+            Assert.Equal(new DateTime(2031, 6, 3), completed.dateStart);
+            RequestForChange followed = area.Get<IRequestForChangeManager>("requestForChangeManager").GetRequestForChangeById(request.Id);
+            Assert.Equal(ChangeStatus.PIR, followed.status);
+            Assert.Equal(new DateTime(2031, 6, 3), followed.dateStart);
+            Assert.Equal(new object[] { "ForwardScheduleOfChangesHistory.Created", "ForwardScheduleOfChangesHistory.Task.Status.Changed", "ForwardScheduleOfChangesHistory.Task.Status.Changed",
+                                        "ForwardScheduleOfChangesHistory.Status", "ForwardScheduleOfChangesHistory.Saved" },
+                         IncidentArea.Column(area.Get<IForwardScheduleOfChangesHistoryEntryManager>("forwardScheduleOfChangesHistoryEntryManager").GetForwardScheduleOfChangesHistoryEntriesForFSC(id), "field").ToArray());
+        }
+
+        [Fact]
+        public void ASavedScheduleGetsAStatusEntryOnlyWhenTheStatusChanged_TheSearchFiltersAndHidesPrivateOnes()
+        {
+            string word = UserArea.Unique("Window");
+            IForwardScheduleOfChangesWorkflow scheduleWorkflow = area.Get<IForwardScheduleOfChangesWorkflow>("forwardScheduleOfChangesWorkflow");
+            ForwardScheduleOfChanges fsc = area.NewSchedule(word + " public");
+            fsc.dateStart = new DateTime(2032, 1, 10);
+            fsc.dateEnd = new DateTime(2032, 1, 12);
+            scheduleWorkflow.SaveForwardScheduleOfChange(fsc);
+            fsc.status = 9;
+            scheduleWorkflow.SaveForwardScheduleOfChange(fsc);
+            ForwardScheduleOfChanges hidden = area.NewSchedule(word + " private");
+            hidden.isPrivate = true;
+            hidden.processorUser = null;
+            schedules.SaveForwardScheduleOfChanges(hidden);
+            Assert.Equal(new object[] { "ForwardScheduleOfChangesHistory.Saved", "ForwardScheduleOfChangesHistory.Status", "ForwardScheduleOfChangesHistory.Saved" },
+                         IncidentArea.Column(area.Get<IForwardScheduleOfChangesHistoryEntryManager>("forwardScheduleOfChangesHistoryEntryManager").GetForwardScheduleOfChangesHistoryEntriesForFSC(fsc.Id), "field").ToArray());
+
+            Func<int, DateTime, DateTime, bool, DataTable> search = (_status, _start, _end, _private) =>
+                schedules.SearchForwardScheduleOfChanges(_status, _start, _end, word, string.Empty, false, 0, false, _private, area.Manager.Id, "tbForwardScheduleOfChanges_ID", "ASC");
+            Assert.Equal(new object[] { fsc.Id, hidden.Id }, IncidentArea.Column(search(ChangeStatus.ALL, DateTime.MinValue, DateTime.MinValue, true), "tbForwardScheduleOfChanges_ID").ToArray());
+            Assert.Equal(new object[] { fsc.Id }, IncidentArea.Column(search(ChangeStatus.ALL, DateTime.MinValue, DateTime.MinValue, false), "tbForwardScheduleOfChanges_ID").ToArray());
+            Assert.Equal(new object[] { fsc.Id }, IncidentArea.Column(search(9, new DateTime(2032, 1, 11), new DateTime(2032, 1, 20), true), "tbForwardScheduleOfChanges_ID").ToArray());
+            Assert.Equal(0, search(9, new DateTime(2032, 1, 13), DateTime.MinValue, true).Rows.Count);
+            Assert.Equal(0, schedules.SearchForwardScheduleOfChanges(ChangeStatus.ALL, DateTime.MinValue, DateTime.MinValue, word, string.Empty, false, 0, true, true, area.Manager.Id, "title", "ASC").Rows.Count);
         }
 
         [Fact]
