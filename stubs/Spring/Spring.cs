@@ -155,8 +155,9 @@ namespace Spring.Context.Support
     /// default-autowire="byName" every writable property whose name matches an object id (first
     /// letter in any case) is given that object. Each object is cached before it is wired, so
     /// objects may refer to each other. An object with factory-object="" and factory-method="" is
-    /// what that parameterless method of that object returns, unwired. &lt;constructor-arg value=""|ref=""/&gt;
-    /// elements, in order, choose the public constructor with that many parameters.
+    /// what that method of that object returns, unwired. &lt;constructor-arg value=""|ref=""/&gt;
+    /// elements, in order, are the arguments of that method or of the public constructor with that
+    /// many parameters.
     /// </summary>
     public class XmlApplicationContext : IApplicationContext
     {
@@ -199,29 +200,27 @@ namespace Spring.Context.Support
 
         private object Create(XmlElement _definition)
         {
-            if (_definition.HasAttribute("factory-method"))
-            {
-                object factory = GetObject(_definition.GetAttribute("factory-object"));
-                object product = factory.GetType().GetMethod(_definition.GetAttribute("factory-method")).Invoke(factory, null);
-                singletons[_definition.GetAttribute("id")] = product;
-                return product;
-            }
-            string typeName = _definition.GetAttribute("type");
-            Type type = Type.GetType(typeName, true);
             List<XmlElement> arguments = new List<XmlElement>();
             foreach (XmlNode node in _definition.ChildNodes)
             {
                 if (node is XmlElement && node.LocalName == "constructor-arg") arguments.Add((XmlElement)node);
             }
+            if (_definition.HasAttribute("factory-method"))
+            {
+                object factory = GetObject(_definition.GetAttribute("factory-object"));
+                MethodInfo method = Array.Find(factory.GetType().GetMethods(), _method => _method.Name == _definition.GetAttribute("factory-method") && _method.GetParameters().Length == arguments.Count);
+                object product = method.Invoke(factory, Values(arguments, method.GetParameters()));
+                singletons[_definition.GetAttribute("id")] = product;
+                return product;
+            }
+            string typeName = _definition.GetAttribute("type");
+            Type type = Type.GetType(typeName, true);
             object instance;
             if (arguments.Count == 0) instance = Activator.CreateInstance(type, true);
             else
             {
                 ConstructorInfo constructor = Array.Find(type.GetConstructors(), _constructor => _constructor.GetParameters().Length == arguments.Count);
-                ParameterInfo[] parameters = constructor.GetParameters();
-                object[] values = new object[parameters.Length];
-                for (int i = 0; i < values.Length; i++) values[i] = ValueOf(arguments[i], parameters[i].ParameterType);
-                instance = constructor.Invoke(values);
+                instance = constructor.Invoke(Values(arguments, constructor.GetParameters()));
             }
             string id = _definition.GetAttribute("id");
             if (id.Length > 0) singletons[id] = instance;
@@ -247,6 +246,13 @@ namespace Spring.Context.Support
                 }
             }
             return instance;
+        }
+
+        private object[] Values(List<XmlElement> _arguments, ParameterInfo[] _parameters)
+        {
+            object[] values = new object[_parameters.Length];
+            for (int i = 0; i < values.Length; i++) values[i] = ValueOf(_arguments[i], _parameters[i].ParameterType);
+            return values;
         }
 
         private object ValueOf(XmlElement _element, Type _type)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Linq;
+using System.Text;
 using CalsaVel.Domain;
 using CalsaVel.Service;
 using Spring.Dao;
@@ -38,6 +39,20 @@ namespace CalsaVel.Tests
             return article;
         }
 
+        private KnowledgeBaseAttachment NewAttachment(KnowledgeBaseArticle _article, bool _isAllowed, bool _isPrivate)
+        {
+            string extension = ".x" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            area.Get<IAttachmentFilterManager>("attachmentFilterManager").SaveAttachmentFilter(new AttachmentFilter { extension = extension, isAllowed = _isAllowed });
+            byte[] content = Encoding.UTF8.GetBytes("Open the tray first");
+            KnowledgeBaseAttachment attachment = new KnowledgeBaseAttachment
+            {
+                knowledgeBaseArticle = _article, filename = "howto" + extension, title = "How to", content = content, size = content.Length, contentType = "text/plain",
+                isPrivate = _isPrivate, user = area.Manager, dateCreated = DateTime.UtcNow
+            };
+            area.Get<IKnowledgeBaseAttachmentManager>("knowledgeBaseAttachmentManager").SaveKnowledgeBaseAttachment(attachment);
+            return attachment;
+        }
+
         private DataTable Search(string _expression, int _status, bool _showPrivate)
         {
             return articles.SearchKnowledgeBaseArticles(_expression, _status, string.Empty, null, null, null, _showPrivate, true, null, "title", "ASC", area.Mandator);
@@ -63,6 +78,42 @@ namespace CalsaVel.Tests
             Assert.Equal(area.Manager.loginName, history.Rows[1]["loginName"]);
             Assert.Equal(new[] { article.Id }, Search(title, KnowledgeBaseArticleStatus.Published, false).Rows.Cast<DataRow>()
                                                    .Select(_row => Convert.ToInt64(_row["tbKnowledgeBaseArticle_ID"])));
+
+            KnowledgeBaseAttachment attachment = NewAttachment(article, true, false);
+            Assert.NotEqual(string.Empty, attachment.boAttachmentId);
+            KnowledgeBaseAttachment stored = area.Get<IKnowledgeBaseAttachmentManager>("knowledgeBaseAttachmentManager").GetKnowledgeBaseAttachmentByKnowledgeBaseArticleAndBOId(article, attachment.boAttachmentId);
+            Assert.Equal("Open the tray first", Encoding.UTF8.GetString(stored.content));
+            Case supportCase = area.Mail.NewCase(UserArea.Unique("Printer "), area.Mail.NewCustomer(UserArea.Unique("Customer")));
+            ICaseAndKnowledgeBaseArticleRelationManager links = area.Get<ICaseAndKnowledgeBaseArticleRelationManager>("caseAndKnowledgeBaseArticleRelationManager");
+            links.AddCaseAndKnowledgeBaseArticleRelation(supportCase, article);
+            links.AddCaseAndKnowledgeBaseArticleRelation(supportCase, article);
+            DataTable found = area.Get<IProblemAndKnowledgeBaseArticleListManager>("problemAndKnowledgeBaseArticleListManager").GetProblemAndKnowledgeBaseArticleListByCase(supportCase);
+            Assert.Equal(new object[] { "KBA", article.Id }, found.Rows.Cast<DataRow>().SelectMany(_row => new[] { _row["type"], _row["id"] }));
+        }
+
+        [Fact]
+        public void AttachmentsPassTheFilterPrivateOnesAreListedOnlyWithTheRight_DeletingAnArticleTakesAllItsRecordsAlong()
+        {
+            KnowledgeBaseArticle article = NewArticle(UserArea.Unique("D "), KnowledgeBaseArticleType.KBA, false);
+            Assert.Throws<AttachmentInvalidException>(() => NewAttachment(article, false, false));
+            KnowledgeBaseAttachment open = NewAttachment(article, true, false);
+            KnowledgeBaseAttachment hidden = NewAttachment(article, true, true);
+            IKnowledgeBaseArticleAttachmentAndUserListManager list = area.Get<IKnowledgeBaseArticleAttachmentAndUserListManager>("knowledgeBaseArticleAttachmentAndUserListManager");
+            Assert.Equal(new object[] { open.Id, hidden.Id }, IncidentArea.Column(list.GetKnowledgeBaseArticleAttachmentAndUserList(article, "tbKnowledgeBaseAttachment_ID", "ASC"), "tbKnowledgeBaseAttachment_ID").ToArray());
+            area.Users.ActAs(area.Manager, "KBA.Edit");
+            Assert.Equal(new object[] { open.Id }, IncidentArea.Column(list.GetKnowledgeBaseArticleAttachmentAndUserList(article, "title", "ASC"), "tbKnowledgeBaseAttachment_ID").ToArray());
+            area.Get<IKnowledgeBaseAttachmentManager>("knowledgeBaseAttachmentManager").DeleteKnowledgeBaseAttachment(open);
+            Assert.Empty(IncidentArea.Column(list.GetKnowledgeBaseArticleAttachmentAndUserList(article, "title", "ASC"), "tbKnowledgeBaseAttachment_ID"));
+
+            Case supportCase = area.Mail.NewCase(UserArea.Unique("Fax "), area.Mail.NewCustomer(UserArea.Unique("Customer")));
+            area.Get<ICaseAndKnowledgeBaseArticleRelationManager>("caseAndKnowledgeBaseArticleRelationManager").AddCaseAndKnowledgeBaseArticleRelation(supportCase, article);
+            articles.DeleteKnowledgeBaseArticle(article);
+            Assert.Throws<EmptyResultDataAccessException>(() => articles.GetKnowledgeBaseArticleById(article.Id));
+            Assert.Throws<EmptyResultDataAccessException>(() => area.Get<IKnowledgeBaseAttachmentManager>("knowledgeBaseAttachmentManager")
+                                                                    .GetKnowledgeBaseAttachmentByKnowledgeBaseArticleAndBOId(article, hidden.boAttachmentId));
+            Assert.Equal(0, area.Get<IKnowledgeBaseArticleHistoryEntryAndUserListManager>("knowledgeBaseArticleHistoryEntryAndUserListManager")
+                                .GetKnowledgeBaseArticleHistoryEntryAndUserListAndOrderByDateCreated(article).Rows.Count);
+            Assert.Equal(0, area.Get<IProblemAndKnowledgeBaseArticleListManager>("problemAndKnowledgeBaseArticleListManager").GetProblemAndKnowledgeBaseArticleListByCase(supportCase).Rows.Count);
         }
 
         [Fact]
