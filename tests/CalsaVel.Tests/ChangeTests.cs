@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using CalsaVel.Domain;
@@ -108,7 +109,7 @@ namespace CalsaVel.Tests
         public Change NewChange()
         {
             Change change = new Change { title = UserArea.Unique("Change "), description = "Swap the switch", mandator = Mandator, changeCategory = NewCategory(1, false), status = ChangeStatus.PROPOSED,
-                                         processorUser = Manager, dateStart = new DateTime(2031, 6, 1), dateEnd = new DateTime(2031, 6, 2) };
+                                         processorUser = Manager, dateCreated = DateTime.UtcNow, dateStart = new DateTime(2031, 6, 1), dateEnd = new DateTime(2031, 6, 2) };
             Get<IChangeManager>("changeManager").SaveChange(change);
             return change;
         }
@@ -285,6 +286,44 @@ namespace CalsaVel.Tests
         }
 
         [Fact]
+        public void ReportsHoldTheMandatorsRequestsAndChanges_PoolsAndEscalationTakeTheAssignedAndTheOldProposedOnes()
+        {
+            RequestForChange request = area.NewRequest(area.NewCategory(1, false));
+            Change change = area.NewChange();
+            DateTime from = DateTime.UtcNow.AddHours(-1), to = DateTime.UtcNow.AddHours(1);
+            Assert.Equal(new object[] { request.Id }, IncidentArea.Column(requests.SearchRequestsForChange(from, to, false, "dateCreated", "ASC", false), "tbRequestForChange_ID").ToArray());
+            Assert.Equal(0, requests.SearchRequestsForChange(from, to, true, "dateCreated", "ASC", false).Rows.Count);
+            Assert.Equal(new object[] { change.Id }, IncidentArea.Column(changes.SearchChangesData(from, to, "dateCreated", "ASC", false), "tbChange_ID").ToArray());
+
+            request.user = area.Processor;
+            requests.SaveRequestForChange(request);
+            Assert.Contains(requests.GetAssignedRfCsOfLoggedOutUsers(new List<long> { area.Manager.Id }).Cast<RequestForChange>(), _request => _request.Id == request.Id);
+            Assert.DoesNotContain(requests.GetAssignedRfCsOfLoggedOutUsers(new List<long> { area.Processor.Id }).Cast<RequestForChange>(), _request => _request.Id == request.Id);
+            requests.PushRfCsBackToPoolForUser(area.Processor);
+            Assert.Null(requests.GetRequestForChangeById(request.Id).user);
+
+            Assert.Contains(requests.GetRequestsForChangeMeetingRequirementsForEscalation(-1).Cast<RequestForChange>(), _request => _request.Id == request.Id);
+            Assert.DoesNotContain(requests.GetRequestsForChangeMeetingRequirementsForEscalation(60).Cast<RequestForChange>(), _request => _request.Id == request.Id);
+            requests.UpdateRequestsForChangeMeetingRequirementsForEscalation(-1);
+            Assert.Equal(ChangePriority.Immediate, requests.GetRequestForChangeById(request.Id).urgency);
+            Assert.DoesNotContain(requests.GetRequestsForChangeMeetingRequirementsForEscalation(-1).Cast<RequestForChange>(), _request => _request.Id == request.Id);
+        }
+
+        [Fact]
+        public void ARequestIsFoundByItsCaseUntilItLetsGoOfIt()
+        {
+            Problem problem = new Problem { problemTitle = UserArea.Unique("Problem "), discriminator = "P" };
+            area.Get<IPersistenceTemplate>("persistenceTemplate").SaveObject(problem);
+            RequestForChange request = area.NewRequest(area.NewCategory(1, false));
+            request.Case = problem;
+            requests.SaveRequestForChange(request);
+
+            Assert.Equal(request.Id, requests.GetRequestForChangeByCaseId(problem.Id).Id);
+            requests.RemoveRequestForChangeAndCaseRelationByRequestForChangeIdList(new[] { request.Id });
+            Assert.Throws<EmptyResultDataAccessException>(() => requests.GetRequestForChangeByCaseId(problem.Id));
+        }
+
+        [Fact]
         public void CategoriesAreThoseOfTheMandator_TemplatesAreFoundByCategoryAndBusinessId()
         {
             ChangeCategory auto = area.NewCategory(ChangeCategory.CATEGORY_AUTO, false);
@@ -411,20 +450,29 @@ namespace CalsaVel.Tests
         }
 
         [Fact]
-        public void AReleaseIsSavedWithItsChangesAndOnDeleteLetsThemGo()
+        public void AReleaseListsItsRequestsAndChanges_OnDeleteItLetsThemGoAndIsOnlyMarkedDeleted()
         {
             Release release = new Release { title = UserArea.Unique("Release "), dateCreated = DateTime.UtcNow, status = ChangeStatus.PLANNED, createdByUser = area.Manager };
             releases.SaveRelease(release);
             Assert.Equal(release.Id.ToString(), releases.GetReleaseById(release.Id).boReleaseId);
-
+            IRequestForChangeManager requests = area.Get<IRequestForChangeManager>("requestForChangeManager");
+            RequestForChange request = area.NewRequest(area.NewCategory(1, false));
+            request.Release = release;
+            requests.SaveRequestForChange(request);
             IChangeManager changes = area.Get<IChangeManager>("changeManager");
-            Change change = new Change { title = UserArea.Unique("Change "), mandator = area.Mandator, status = ChangeStatus.PROPOSED, Release = release };
+            Change change = area.NewChange();
+            change.Release = release;
             changes.SaveChange(change);
+
             Assert.Contains(releases.GetReleasesByStatus(ChangeStatus.PLANNED).Rows.Cast<DataRow>(), _row => Convert.ToInt64(_row["tbRelease_ID"]) == release.Id);
+            Assert.Equal(new object[] { release.Id }, IncidentArea.Column(releases.Search(new ReleaseSearchParameters { Title = release.title }), "tbRelease_ID").ToArray());
+            Assert.Equal(new[] { request.Id }, requests.GetRfCByRelease(release.Id).Cast<RequestForChange>().Select(_request => _request.Id));
             Assert.Equal(new[] { change.Id }, changes.GetChangesByRelease(release.Id).Cast<Change>().Select(_change => _change.Id));
-            Assert.Equal(1, releases.Search(new ReleaseSearchParameters { Title = release.title }).Rows.Count);
+            DataTable related = area.Get<IRfCAndChangeManager>("rfCAndChangeManager").GetAllRelateToRelease();
+            Assert.Equal(new object[] { "Change", "RFC" }, related.Rows.Cast<DataRow>().Where(_row => Convert.ToInt64(_row["tbRelease_ID"]) == release.Id).Select(_row => _row["type"]).ToArray());
 
             releases.Delete(release);
+            Assert.Null(requests.GetRequestForChangeById(request.Id).Release);
             Assert.Null(changes.GetChangeById(change.Id).Release);
             Assert.Equal(ChangeStatus.DELETED, releases.GetReleaseById(release.Id).status);
             Assert.DoesNotContain(releases.GetAllReleases(false).Cast<Release>(), _release => _release.Id == release.Id);

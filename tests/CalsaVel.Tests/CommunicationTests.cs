@@ -205,7 +205,7 @@ namespace CalsaVel.Tests
         /// <summary>
         /// A team member gets the mail of a new case when he holds the right to receive internal
         /// mail and his own setting, or (without the right to configure mail) the mandator's
-        /// setting, is on.
+        /// setting, is on; the owner gets it and his substitute by his own setting.
         /// </summary>
         [Fact]
         public void TheSupportTeamIsMailedByRightsAndMailSettings()
@@ -220,20 +220,26 @@ namespace CalsaVel.Tests
             User settingOff = area.Users.NewUser(new[] { receiving }, new[] { team });
             User withoutRight = area.Users.NewUser(new[] { configuring }, new[] { team });
             User mandatorSetting = area.Users.NewUser(new[] { onlyReceiving }, new[] { team });
+            User substitute = area.Users.NewUser(new[] { configuring }, new SupportTeam[0]);
+            User owner = area.Users.NewUser(new[] { area.Role }, new SupportTeam[0]);
+            fixture.Get<IUserManager>("userManager").SaveUser(owner, new ArrayList { area.Role.Id }, new ArrayList(), new ArrayList { substitute.Id }, null);
             area.Users.ActAs(area.Agent);
             mailSettings.SaveOrCreate(0, null, template, 0, true);
             mailSettings.SaveOrCreate(0, settingOn, template, 0, true);
             mailSettings.SaveOrCreate(0, settingOff, template, 0, false);
             mailSettings.SaveOrCreate(0, withoutRight, template, 0, true);
             mailSettings.SaveOrCreate(0, mandatorSetting, template, 0, false);
+            mailSettings.SaveOrCreate(0, substitute, template, 0, true);
 
-            Case supportCase = new Case { problemTitle = "Team mail", customer = area.NewCustomer("Lind"), supportCategory = area.Category, supportLocale = area.Locale, supportTeam = team, user = area.Agent };
+            Case supportCase = new Case { problemTitle = "Team mail", customer = area.NewCustomer("Lind"), supportCategory = area.Category, supportLocale = area.Locale, supportTeam = team, ownerUser = owner, user = area.Agent };
             fixture.Get<ICaseWorkflowManager>("caseWorkflowManager").SaveCase(supportCase);
 
             Assert.Equal("New case " + supportCase.boSupportCaseId, MailArea.Subject(MailServer.Received(settingOn.email).Single()));
             Assert.Single(MailServer.Received(mandatorSetting.email));
             Assert.Empty(MailServer.Received(settingOff.email));
             Assert.Empty(MailServer.Received(withoutRight.email));
+            Assert.Single(MailServer.Received(owner.email));
+            Assert.Single(MailServer.Received(substitute.email));
         }
 
         private Right Right(string _name)

@@ -161,6 +161,34 @@ namespace CalsaVel.Tests
             area.Users.ActAs(area.Manager, "KBA.Edit.Private");
             Assert.Equal(new[] { "CancelAction", "EditAction" }, workflow.GetFollowUpActions(article, false).Cast<string>());
             Assert.Equal(new[] { "CancelAction" }, workflow.GetFollowUpActions(null, false).Cast<string>());
+
+            article.supportCategory = area.Mail.Category;
+            article.status = KnowledgeBaseArticleStatus.Proposed;
+            area.Users.ActAs(area.Manager, "KBA.Search.AllCategories");
+            Assert.False(workflow.checkIfAccessAllowed(article));
+            article.status = KnowledgeBaseArticleStatus.Published;
+            Assert.True(workflow.checkIfAccessAllowed(article));
+            area.Users.ActAs(area.Manager, "KBA.Search.Pending");
+            Assert.False(workflow.checkIfAccessAllowed(article));
+        }
+
+        [Fact]
+        public void ACategoryWithArticlesIsNotEmpty_MovingItsDataMovesTheArticlesAlong()
+        {
+            ISupportCategoryManager categories = area.Get<ISupportCategoryManager>("supportCategoryManager");
+            SupportCategory source = new SupportCategory { boSupportCategoryId = UserArea.Unique("Cat"), mandator = area.Mandator };
+            SupportCategory target = new SupportCategory { boSupportCategoryId = UserArea.Unique("Cat"), mandator = area.Mandator };
+            categories.SaveCategory(source, null, null);
+            categories.SaveCategory(target, null, null);
+            KnowledgeBaseArticle article = NewArticle(UserArea.Unique("Moved "), KnowledgeBaseArticleType.KBA, false);
+            article.supportCategory = source;
+            articles.SaveKnowledgeBaseArticle(article);
+            Assert.False(categories.IsCategoryEmpty(source));
+
+            categories.DeleteCategoryAndMoveData(source, target);
+
+            Assert.Equal(target.Id, articles.GetKnowledgeBaseArticleById(article.Id).supportCategory.Id);
+            Assert.False(categories.IsCategoryEmpty(target));
         }
     }
 }

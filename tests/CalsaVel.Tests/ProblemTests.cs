@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using CalsaVel.Domain;
+using CalsaVel.Domain.PersistenceSupport;
 using CalsaVel.Service;
 using CalsaVel.Support;
 using Xunit;
@@ -199,6 +201,29 @@ namespace CalsaVel.Tests
             Assert.Equal("Pending", updated.ExternalLastStatus);
             Assert.Equal("log", updated.ExternalActionLog);
             Assert.Contains("CaseHistory.Webservice.Remedy.Problem", area.History(problem));
+        }
+
+        [Fact]
+        public void TheExportAndTheListOfLoggedOutUsersHoldTheProblems_8DNeedsItemsAndAnEightDCaseType()
+        {
+            Problem problem = NewProblem(null);
+            DataTable export = problems.GetRawDataExportProblems(area.Category, new ArrayList { area.Category.Id }, false, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddHours(1),
+                                                                 "problemTitle", "ASC", false, area.Mandator);
+            Assert.Equal(new object[] { problem.Id }, IncidentArea.Column(export, "tbSupportCase_ID").ToArray());
+            Assert.Contains(problems.GetAssignedProblemsOfLoggedOutUsers(new List<long>()).Cast<Problem>(), _problem => _problem.Id == problem.Id);
+            Assert.DoesNotContain(problems.GetAssignedProblemsOfLoggedOutUsers(new List<long> { area.Agent.Id }).Cast<Problem>(), _problem => _problem.Id == problem.Id);
+
+            Assert.False(problems.DoesProblemContainEightDReportRelevantConfigurationItems(problem));
+            IPersistenceTemplate template = area.Get<IPersistenceTemplate>("persistenceTemplate");
+            string type = UserArea.Unique("Type");
+            template.SaveObject(new CaseType { boCaseTypeId = type });
+            template.SaveObject(new CaseTypeTemplate { boCaseTypeTemplateId = type, eightDReport = true });
+            workflow.SaveProblemWorkflow(problem, new[] { type }, null, string.Empty, null);
+            Assert.False(problems.DoesProblemContainEightDReportRelevantConfigurationItems(problem));
+            ConfigurationItem item = new ConfigurationItem { boConfigurationItemId = UserArea.Unique("CI-"), name = "Printer", status = ConfigurationItemStatus.UNCHANGED };
+            area.Get<IConfigurationItemManager>("configurationItemManager").SaveConfigurationItem(item);
+            area.Get<ISupportCaseConfigurationItemManager>("supportCaseConfigurationItemManager").Save(new SupportCaseConfigurationItem { ConfigurationItem = item, SupportCase = problem });
+            Assert.True(problems.DoesProblemContainEightDReportRelevantConfigurationItems(problem));
         }
     }
 }

@@ -33,6 +33,7 @@ namespace CalsaVel.Tests
         {
             MailArea area = new MailArea(fixture);
             Case supportCase = area.NewCase("Queued", area.NewCustomer("Lind"));
+            area.NewTemplate("incident.comment.internal", "Note on case [DATA:supportCase.boSupportCaseId]", "[DATA:noteText]", true, area.Locale);
             CaseNote note = new CaseNote { supportCase = supportCase, noteText = "Queued note", user = area.Agent };
             fixture.Get<ICaseNoteManager>("caseNoteManager").SaveCaseNote(note);
 

@@ -22,14 +22,32 @@ namespace CalsaVel.Tests
     /// Data of the user area made through the managers of the context: mandators, rights, roles,
     /// teams and users with unique names, and the current user of the thread.
     /// </summary>
-    internal class UserArea
+    internal class UserArea : IDisposable
     {
         public const string Password = "secret";
         private readonly ContextFixture fixture;
+        private readonly IPrincipal previousPrincipal = Thread.CurrentPrincipal;
+        private readonly User previousUser;
 
         public UserArea(ContextFixture _fixture)
         {
             fixture = _fixture;
+            try
+            {
+                previousUser = Get<IUserContextManager>("userContextManager").CurrentUser;
+            }
+            catch (UserNotFoundException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Gives the thread back the current user and principal it had before.
+        /// </summary>
+        public void Dispose()
+        {
+            Get<IUserContextManager>("userContextManager").CurrentUser = previousUser;
+            Thread.CurrentPrincipal = previousPrincipal;
         }
 
         public T Get<T>(string _name)
@@ -110,7 +128,7 @@ namespace CalsaVel.Tests
     /// J10: customers and companies, PSC cards, countries.
     /// </summary>
     [Collection("context")]
-    public class CompanyAndCustomerTests
+    public class CompanyAndCustomerTests : IDisposable
     {
         private readonly UserArea area;
         private readonly ICompanyManager companies;
@@ -122,6 +140,11 @@ namespace CalsaVel.Tests
             companies = area.Get<ICompanyManager>("companyManager");
             customers = area.Get<ICustomerManager>("customerManager");
             area.ActAs(area.NewRole(area.NewMandator(), false), "Customer.Display.All");
+        }
+
+        public void Dispose()
+        {
+            area.Dispose();
         }
 
         private Company NewCompany(string _name)
@@ -253,7 +276,7 @@ namespace CalsaVel.Tests
     /// J11: users, roles, rights, teams, unavailability, personalization, page state, saved searches.
     /// </summary>
     [Collection("context")]
-    public class UserAndRoleTests
+    public class UserAndRoleTests : IDisposable
     {
         private readonly UserArea area;
         private readonly IUserManager users;
@@ -271,6 +294,11 @@ namespace CalsaVel.Tests
             role = area.NewRole(mandator, false, right);
             team = area.NewTeam(mandator);
             area.ActAs(role);
+        }
+
+        public void Dispose()
+        {
+            area.Dispose();
         }
 
         [Fact]
@@ -404,6 +432,8 @@ namespace CalsaVel.Tests
             Assert.Equal(new[] { other.Id }, search(AssignmentFilterType.UNASSIGNED));
             Assert.Equal(new[] { member.Id, other.Id }.OrderBy(_id => _id), search(AssignmentFilterType.ALL));
 
+            Assert.Equal(new[] { member.Id }, users.PerformUserQuickSearch(users.CreateSearch(), member.lastName, "lastName", "ASC").Rows.Cast<DataRow>().Select(_row => Convert.ToInt64(_row["tbUser_ID"])));
+
             string shared = member.email;
             Assert.Equal(new List<string> { shared }, users.SearchUserEmailsByEmailList("nobody@example.org; " + shared, other.Id));
             Assert.Empty(users.SearchUserEmailsByEmailList(shared, member.Id));
@@ -534,7 +564,7 @@ namespace CalsaVel.Tests
     /// J12: logging in and out with password and WSSE, login history, who is logged in, user context.
     /// </summary>
     [Collection("context")]
-    public class LoginTests
+    public class LoginTests : IDisposable
     {
         private readonly UserArea area;
         private readonly IUserAuthenticationManager authentication;
@@ -548,6 +578,11 @@ namespace CalsaVel.Tests
             loggedIn = area.Get<IUserLoginList>("userLoginList");
             role = area.NewRole(area.NewMandator(), false);
             area.ActAs(role);
+        }
+
+        public void Dispose()
+        {
+            area.Dispose();
         }
 
         private DataTable History(string _loginName, DateTime _since)
@@ -699,7 +734,7 @@ namespace CalsaVel.Tests
     /// J24: mandators, locales, working hours and holidays, global and sync settings.
     /// </summary>
     [Collection("context")]
-    public class TenantAndCalendarTests
+    public class TenantAndCalendarTests : IDisposable
     {
         private readonly UserArea area;
         private readonly IWorkingHourManager workingHours;
@@ -708,8 +743,11 @@ namespace CalsaVel.Tests
         {
             area = new UserArea(_fixture);
             workingHours = area.Get<IWorkingHourManager>("workingHourManager");
-            IGlobalSettings settings = area.Get<IGlobalSettings>("globalSettings");
-            if (string.IsNullOrEmpty(settings.physicalApplicationPath)) settings.physicalApplicationPath = AppDomain.CurrentDomain.BaseDirectory;
+        }
+
+        public void Dispose()
+        {
+            area.Dispose();
         }
 
         /// <summary>

@@ -447,9 +447,9 @@ namespace CalsaVel.Service.DefaultImplementation
                 text.actionCode = GetAttributeValue(textNode, "actionCode");
                 text.ContentText = new SapRequestService.Text();
                 text.ContentText.Value = textNode.ChildNodes[0].InnerText;
-                // languageCode is read from the Text element itself, not from its ContentText
-                // child, unlike the layout that CreateTextCollectionNode writes.
-                text.ContentText.languageCode = GetAttributeValue(textNode, "languageCode");
+                // languageCode is read from the ContentText child, the layout that
+                // CreateTextCollectionNode writes.
+                text.ContentText.languageCode = GetAttributeValue(textNode.ChildNodes[0], "languageCode");
                 softwareTypeCollection.Text[i] = text;
             }
             return softwareTypeCollection;
