@@ -24,6 +24,8 @@ namespace CalsaVel.Tests
         {
             System.Web.Util.HttpEncoder.Current = System.Web.Util.HttpEncoder.Default;
             MailServer.Start();
+            // The caller names its application's folder, where TimeZoneSource.xml lies.
+            Get<IGlobalSettings>("globalSettings").physicalApplicationPath = AppDomain.CurrentDomain.BaseDirectory;
         }
 
         public IApplicationContext Context { get; } = new XmlApplicationContext(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "objects.xml"));
