@@ -1331,10 +1331,14 @@ CREATE TABLE tbXMLConfigurationType (
 
 -- The global settings that the object context loads (boGlobalSettingsId 'default'); the columns
 -- left out keep the defaults of the GlobalSettings class.
+-- The default locale is English in the United Kingdom.
+INSERT INTO tbLanguage (boLanguageId, isoCode) VALUES ('en', 'en');
+INSERT INTO tbCountry (boCountryId, description, isoCode) VALUES ('GB', 'United Kingdom', 'GB');
+INSERT INTO tbLocale (boLocaleId, tbLanguage_ID, tbCountry_ID) VALUES ('en-GB', 1, 1);
 INSERT INTO tbGlobalSettings (boGlobalSettingsId, applicationName, applicationURL, smtpServer, defaultEmail, errorEmail,
-                              selectTopNumber, rowsPerDataGridPage, failedLoginsToDisableUser, passwordChangeInterval, smsURL)
+                              selectTopNumber, rowsPerDataGridPage, failedLoginsToDisableUser, passwordChangeInterval, smsURL, tbLocale_ID)
 VALUES ('default', 'CalsaVel', 'http://127.0.0.1/', '127.0.0.1', 'calsavel@localhost', 'calsavel@localhost',
-        500, 20, 3, 0, 'http://127.0.0.1:8793/sms');
+        500, 20, 3, 0, 'http://127.0.0.1:8793/sms', 1);
 
 -- Relation tables of problems, knowledge base, changes and forward schedules of changes (no domain
 -- class): a row links the two ids it names.

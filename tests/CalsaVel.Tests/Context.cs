@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using CalsaVel.Support;
 using Spring.Context;
 using Spring.Context.Support;
@@ -16,13 +18,17 @@ namespace CalsaVel.Tests
     public class ContextFixture
     {
         /// <summary>
-        /// Under Mono, the first HttpUtility call outside ASP.NET reads System.Web's configuration,
-        /// which leaves ConfigurationManager.AppSettings empty from then on; choosing the default
-        /// encoder beforehand, as a caller does, keeps the application settings readable.
+        /// Under Mono, the first use of System.Web outside ASP.NET (HttpUtility, a SOAP proxy) puts
+        /// System.Web's configuration system in place of the application's, and
+        /// ConfigurationManager.AppSettings comes back empty from then on. So System.Web is started
+        /// here first and the application's configuration system put back, as a caller under Mono does.
         /// </summary>
         public ContextFixture()
         {
-            System.Web.Util.HttpEncoder.Current = System.Web.Util.HttpEncoder.Default;
+            FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object own = configSystem.GetValue(null);
+            _ = System.Web.HttpRuntime.AppDomainAppId;
+            configSystem.SetValue(null, own);
             MailServer.Start();
             // The caller names its application's folder, where TimeZoneSource.xml lies.
             Get<IGlobalSettings>("globalSettings").physicalApplicationPath = AppDomain.CurrentDomain.BaseDirectory;

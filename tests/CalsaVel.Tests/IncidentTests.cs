@@ -112,11 +112,11 @@ namespace CalsaVel.Tests
         }
 
         /// <summary>
-        /// The subject header of the tenant's mails from the template (sent encoded).
+        /// The mails received whose subject is the tenant's subject of the template.
         /// </summary>
-        public string Subject(string _template)
+        public string[] Mails(string _template)
         {
-            return "=?utf-8?B?" + Convert.ToBase64String(Encoding.UTF8.GetBytes(_template + " " + Token)) + "?=";
+            return MailServer.Received("").Where(_mail => MailArea.Subject(_mail) == _template + " " + Token).ToArray();
         }
 
         public Case Reload(Case _case)
@@ -272,7 +272,7 @@ namespace CalsaVel.Tests
         {
             MailServer.Start();
             Case incident = area.NewCase("Network");
-            Assert.Single(MailServer.Received(area.Subject("incident.create.external")));
+            Assert.Single(area.Mails("incident.create.external"));
             Assert.Contains("CaseHistory.AutomaticMailToCustomer", area.History(incident));
 
             incident.user = area.Agent;
@@ -296,7 +296,7 @@ namespace CalsaVel.Tests
             Assert.Equal(1, incident.escalationLevel);
             area.Get<ICaseHistoryEntryManager>("caseHistoryEntryManager").CreateCaseHistoryEntryOnCaseEscalated(incident, 1);
             Assert.True(area.Get<ICommunicationManager>("communicationManager").SendNotificationToEscalationLevel1RecipientsAboutCaseEscalation(incident).messageSent);
-            Assert.Single(MailServer.Received(area.Subject("incident.escalate.tolevel.1")));
+            Assert.Single(area.Mails("incident.escalate.tolevel.1"));
 
             workflow.CloseCaseOrSendToLowerLevel(incident);
             Assert.Equal(area.First.level, area.Reload(incident).supportLevel.level);
@@ -394,7 +394,7 @@ namespace CalsaVel.Tests
 
             CaseNote note = new CaseNote { supportCase = incident, noteText = "Called the customer", sendToCustomer = true };
             area.Get<ICaseNoteManager>("caseNoteManager").SaveCaseNote(note, true);
-            Assert.Single(MailServer.Received(area.Subject("incident.comment.external")));
+            Assert.Single(area.Mails("incident.comment.external"));
             DataTable notes = area.Get<ICaseNoteAndUserListManager>("caseNoteAndUserListManager").GetCaseNoteAndUserListAndOrderByDateCreated(incident);
             Assert.Equal(new object[] { "Called the customer" }, IncidentArea.Column(notes, "noteText").ToArray());
             Assert.Equal(area.Agent.lastName, notes.Rows[0]["lastName"]);
@@ -409,7 +409,7 @@ namespace CalsaVel.Tests
             CaseSolution solution = new CaseSolution { supportCase = incident, solutionText = "Replaced the cable", user = area.Agent, sendToCustomer = true };
             area.Get<ICaseAndCaseSolutionManager>("caseAndCaseSolutionManager").SolveCase(solution, null, CaseStatus.Messaged);
             Assert.Equal(CaseStatus.Messaged, area.Reload(incident).caseStatus);
-            Assert.Single(MailServer.Received(area.Subject("incident.solution.external")));
+            Assert.Single(area.Mails("incident.solution.external"));
             DataTable solutions = area.Get<ICaseSolutionAndUserListManager>("caseSolutionAndUserListManager").GetCaseSolutionAndUserListByCase(incident);
             Assert.Equal(new object[] { "Replaced the cable" }, IncidentArea.Column(solutions, "solutionText").ToArray());
 

@@ -70,28 +70,6 @@ namespace CalsaVel.Tests
     }
 
     /// <summary>
-    /// Under Mono the first SOAP proxy starts System.Web (HttpRuntime), which puts its own
-    /// configuration system in place of the application's: ConfigurationManager.AppSettings then
-    /// comes back empty for the rest of the process (on .NET Framework it does not). The tests that
-    /// reach the proxies start System.Web here first and put the test run's configuration system back.
-    /// </summary>
-    internal static class MonoWebConfiguration
-    {
-        private static bool kept;
-
-        public static void Keep()
-        {
-            if (kept) return;
-            kept = true;
-            FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
-            if (configSystem == null) return;
-            object own = configSystem.GetValue(null);
-            _ = System.Web.HttpRuntime.AppDomainAppId;
-            configSystem.SetValue(null, own);
-        }
-    }
-
-    /// <summary>
     /// J22: remote systems. Cases are sent to the remote case service of a connection (the
     /// stand-in stubs/WebServices/remote_case_service.py) and their relations kept here.
     /// </summary>
@@ -104,7 +82,6 @@ namespace CalsaVel.Tests
 
         public RemoteSystemTests(ContextFixture _fixture)
         {
-            MonoWebConfiguration.Keep();
             MailServer.Start();
             area = new IncidentArea(_fixture);
             webservice = area.Get<IRemoteCaseWebserviceManager>("remoteCaseWebserviceManager");

@@ -48,7 +48,6 @@ namespace CalsaVel.Tests
 
         public SapTests(ContextFixture _fixture)
         {
-            MonoWebConfiguration.Keep();
             MailServer.Start();
             area = new IncidentArea(_fixture);
             sap = area.Get<ISapRequestServiceManager>("sapRequestServiceManager");

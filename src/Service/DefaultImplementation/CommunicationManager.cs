@@ -272,7 +272,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
                 // Checks the email with IsNullOrEmpty, so a customer with a null address is
                 // skipped here rather than causing an error.
-                if (((short)CaseCommunicationMode.OnlyCustomer).Equals(_caseSolution.supportCase.communicationMode) || ((short)CaseCommunicationMode.CustomerAndAssociate).Equals(_caseSolution.supportCase.communicationMode))
+                if (CaseCommunicationMode.OnlyCustomer.Equals(_caseSolution.supportCase.communicationMode) || CaseCommunicationMode.CustomerAndAssociate.Equals(_caseSolution.supportCase.communicationMode))
                 {                
                     if (!String.IsNullOrEmpty(_caseSolution.supportCase.customer.email))
                     {
@@ -280,7 +280,7 @@ namespace CalsaVel.Service.DefaultImplementation
                     }
                 }
 
-                if (((short)CaseCommunicationMode.OnlyAssociate).Equals(_caseSolution.supportCase.communicationMode) || ((short)CaseCommunicationMode.CustomerAndAssociate).Equals(_caseSolution.supportCase.communicationMode))
+                if (CaseCommunicationMode.OnlyAssociate.Equals(_caseSolution.supportCase.communicationMode) || CaseCommunicationMode.CustomerAndAssociate.Equals(_caseSolution.supportCase.communicationMode))
                 {
                     if (_caseSolution.supportCase.customerAssociate != null && !String.IsNullOrEmpty(_caseSolution.supportCase.customerAssociate.email))
                     {
