@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Security.Principal;
-using System.Threading;
 using CalsaVel.Domain;
 using CalsaVel.Service;
 using CalsaVel.Support;
@@ -34,27 +32,21 @@ namespace CalsaVel.Tests
             Enter(User, _rights);
         }
 
-        public static string Unique(string _prefix)
-        {
-            return _prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
         public Customer NewCustomer()
         {
-            Customer customer = new Customer { loginName = Unique("ci"), firstName = "Ida", lastName = Unique("Lind") };
+            Customer customer = new Customer { loginName = UserArea.Unique("ci"), firstName = "Ida", lastName = UserArea.Unique("Lind") };
             Fixture.Get<ICustomerManager>("customerManager").SaveCustomer(customer, null);
             return customer;
         }
 
         public void Enter(User _user, params string[] _rights)
         {
-            Fixture.Get<IUserContextManager>("userContextManager").CurrentUser = _user;
-            Thread.CurrentPrincipal = new GenericPrincipal(new GenericIdentity(_user.loginName), _rights);
+            new UserArea(Fixture).ActAs(_user, _rights);
         }
 
         public ConfigurationItem NewItem(string _name)
         {
-            ConfigurationItem item = new ConfigurationItem { boConfigurationItemId = Unique("CI-"), name = _name, status = ConfigurationItemStatus.UNCHANGED };
+            ConfigurationItem item = new ConfigurationItem { boConfigurationItemId = UserArea.Unique("CI-"), name = _name, status = ConfigurationItemStatus.UNCHANGED };
             Fixture.Get<IConfigurationItemManager>("configurationItemManager").SaveConfigurationItem(item);
             return item;
         }
@@ -95,7 +87,7 @@ namespace CalsaVel.Tests
         public void ItemsAreCreatedRelatedFoundAndTheirHistoryWritten()
         {
             CiTenant tenant = new CiTenant(fixture, "CI.Display.All");
-            string name = CiTenant.Unique("Server ");
+            string name = UserArea.Unique("Server ");
             ConfigurationItem server = tenant.NewItem(name);
             ConfigurationItem disk = tenant.NewItem(name + " disk");
 
@@ -165,10 +157,10 @@ namespace CalsaVel.Tests
         public void WithoutTheRightToSeeAllItemsAUserFindsOnlyThoseLinkedToHimOrHisCompany()
         {
             CiTenant tenant = new CiTenant(fixture, "CI.Display.All");
-            string name = CiTenant.Unique("Laptop ");
+            string name = UserArea.Unique("Laptop ");
             ConfigurationItem own = tenant.NewItem(name + " own"), ofCompany = tenant.NewItem(name + " company");
             tenant.NewItem(name + " other");
-            Company company = new Company { CompanyName = CiTenant.Unique("Firm ") };
+            Company company = new Company { CompanyName = UserArea.Unique("Firm ") };
             fixture.Get<ICompanyManager>("companyManager").SaveCompany(company);
             tenant.Link(own, tenant.User, "");
             fixture.Get<IUserConfigurationItemManager>("userConfigurationItemManager").Save(new UserConfigurationItem { ConfigurationItem = ofCompany, Company = company, RelationType = "" });
@@ -188,7 +180,7 @@ namespace CalsaVel.Tests
             CiTenant stranger = new CiTenant(fixture, "CI.Display.All");
             ConfigurationItem foreign = stranger.NewItem("foreign");
             CiTenant tenant = new CiTenant(fixture, "CI.Display.All");
-            string name = CiTenant.Unique("Switch ");
+            string name = UserArea.Unique("Switch ");
             ConfigurationItem linked = tenant.NewItem(name + " a"), unlinked = tenant.NewItem(name + " b");
             tenant.Link(linked, tenant.User, "");
             manager.DeleteConfigurationItemWithoutDeletingRelationBetweenConfigurationItemAndSupportCategory(unlinked);
@@ -231,9 +223,9 @@ namespace CalsaVel.Tests
             ISupportCaseConfigurationItemManager caseItems = fixture.Get<ISupportCaseConfigurationItemManager>("supportCaseConfigurationItemManager");
             ICaseAndConfigurationItemRelationManager relations = fixture.Get<ICaseAndConfigurationItemRelationManager>("caseAndConfigurationItemRelationManager");
             ICustomAttributeManager attributes = fixture.Get<ICustomAttributeManager>("customAttributeManager");
-            CustomAttributeTemplate slot = new CustomAttributeTemplate { boCustomAttributeTemplateId = CiTenant.Unique("slot"), ownerClass = OwnerClass.SupportCaseConfigurationItem, uiElement = "TextBox" };
+            CustomAttributeTemplate slot = new CustomAttributeTemplate { boCustomAttributeTemplateId = UserArea.Unique("slot"), ownerClass = OwnerClass.SupportCaseConfigurationItem, uiElement = "TextBox" };
             fixture.Get<ICustomAttributeTemplateManager>("customAttributeTemplateManager").SaveCustomAttributeTemplate(slot);
-            Case incident = new Case { problemTitle = CiTenant.Unique("Printer jam ") };
+            Case incident = new Case { problemTitle = UserArea.Unique("Printer jam ") };
             fixture.Get<Domain.PersistenceSupport.IPersistenceTemplate>("persistenceTemplate").SaveObject(incident);
             ConfigurationItem printer = tenant.NewItem("printer"), tray = tenant.NewItem("tray");
             SupportCaseConfigurationItem link = new SupportCaseConfigurationItem { SupportCase = incident, ConfigurationItem = printer };
@@ -280,10 +272,10 @@ namespace CalsaVel.Tests
             CiTenant tenant = new CiTenant(fixture, "CI.Display.All");
             IClassificationManager classifications = fixture.Get<IClassificationManager>("classificationManager");
             IClassificationItemManager items = fixture.Get<IClassificationItemManager>("classificationItemManager");
-            Classification storage = new Classification { BoClassificationId = CiTenant.Unique("Store "), ClassificationType = ClassificationType.MaterialStorageLocation };
+            Classification storage = new Classification { BoClassificationId = UserArea.Unique("Store "), ClassificationType = ClassificationType.MaterialStorageLocation };
             Assert.True(classifications.AllowSaving(storage));
             classifications.SaveClassification(storage);
-            Locale locale = new Locale { boLocaleId = CiTenant.Unique("l") };
+            Locale locale = new Locale { boLocaleId = UserArea.Unique("l") };
             fixture.Get<Domain.PersistenceSupport.IPersistenceTemplate>("persistenceTemplate").SaveObject(locale);
             ClassificationItem shelf = new ClassificationItem { BoClassificationItemId = "shelf", Classification = storage };
             Description description = items.GetClassificationItemDescription(shelf, locale);
@@ -308,8 +300,8 @@ namespace CalsaVel.Tests
             CiTenant tenant = new CiTenant(fixture, "CI.Display.All");
             ICustomAttributeTemplateManager templates = fixture.Get<ICustomAttributeTemplateManager>("customAttributeTemplateManager");
             ICustomAttributeManager attributes = fixture.Get<ICustomAttributeManager>("customAttributeManager");
-            CustomAttributeTemplate serial = new CustomAttributeTemplate { boCustomAttributeTemplateId = CiTenant.Unique("serial"), ownerClass = OwnerClass.ConfigurationItem, uiElement = "TextBox" };
-            CustomAttributeTemplate seat = new CustomAttributeTemplate { boCustomAttributeTemplateId = CiTenant.Unique("seat"), ownerClass = OwnerClass.UserConfigurationItem, uiElement = "TextBox" };
+            CustomAttributeTemplate serial = new CustomAttributeTemplate { boCustomAttributeTemplateId = UserArea.Unique("serial"), ownerClass = OwnerClass.ConfigurationItem, uiElement = "TextBox" };
+            CustomAttributeTemplate seat = new CustomAttributeTemplate { boCustomAttributeTemplateId = UserArea.Unique("seat"), ownerClass = OwnerClass.UserConfigurationItem, uiElement = "TextBox" };
             templates.SaveCustomAttributeTemplate(serial);
             templates.SaveCustomAttributeTemplate(seat);
             ConfigurationItem phone = tenant.NewItem("phone");

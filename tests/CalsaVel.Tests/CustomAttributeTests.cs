@@ -32,14 +32,14 @@ namespace CalsaVel.Tests
 
         private CustomAttributeGroup NewGroup(string _ownerClass)
         {
-            CustomAttributeGroup group = new CustomAttributeGroup { boCustomAttributeGroupId = CiTenant.Unique("group"), ownerClass = _ownerClass, isDefault = true };
+            CustomAttributeGroup group = new CustomAttributeGroup { boCustomAttributeGroupId = UserArea.Unique("group"), ownerClass = _ownerClass, isDefault = true };
             groups.SaveCustomAttributeGroup(group);
             return group;
         }
 
         private CustomAttributeTemplate NewTemplate(string _ownerClass, string _uiElement, string _defaultValue, CustomAttributeGroup _group, int _displayOrder)
         {
-            CustomAttributeTemplate template = new CustomAttributeTemplate { boCustomAttributeTemplateId = CiTenant.Unique("t"), ownerClass = _ownerClass, uiElement = _uiElement, defaultValue = _defaultValue };
+            CustomAttributeTemplate template = new CustomAttributeTemplate { boCustomAttributeTemplateId = UserArea.Unique("t"), ownerClass = _ownerClass, uiElement = _uiElement, defaultValue = _defaultValue };
             templates.SaveCustomAttributeTemplate(template);
             if (_group != null) relations.AddCustomAttributeGroupAndCustomAttributeTemplateAssignment(_group, template, false, _displayOrder);
             return template;
@@ -55,7 +55,7 @@ namespace CalsaVel.Tests
 
         private long NewCaseId()
         {
-            Case incident = new Case { problemTitle = CiTenant.Unique("Case ") };
+            Case incident = new Case { problemTitle = UserArea.Unique("Case ") };
             fixture.Get<IPersistenceTemplate>("persistenceTemplate").SaveObject(incident);
             return incident.Id;
         }
@@ -70,9 +70,9 @@ namespace CalsaVel.Tests
         {
             new CiTenant(fixture);
             CustomAttributeGroup group = NewGroup(OwnerClass.SupportCase);
-            Locale locale = new Locale { boLocaleId = CiTenant.Unique("l") };
+            Locale locale = new Locale { boLocaleId = UserArea.Unique("l") };
             fixture.Get<IPersistenceTemplate>("persistenceTemplate").SaveObject(locale);
-            CustomAttributeTemplate urgency = new CustomAttributeTemplate { boCustomAttributeTemplateId = CiTenant.Unique("urgency"), ownerClass = OwnerClass.SupportCase, uiElement = "TextBox", defaultValue = "normal" };
+            CustomAttributeTemplate urgency = new CustomAttributeTemplate { boCustomAttributeTemplateId = UserArea.Unique("urgency"), ownerClass = OwnerClass.SupportCase, uiElement = "TextBox", defaultValue = "normal" };
             Description description = templates.GetCustomAttributeTemplateDescription(urgency, locale);
             description.description = "Urgency";
             templates.SaveCustomAttributeTemplate(urgency, description, new List<CustomAttributeTemplateRelationParameter>
@@ -155,10 +155,10 @@ namespace CalsaVel.Tests
             CiTenant tenant = new CiTenant(fixture);
             ISupportCategoryManager categories = fixture.Get<ISupportCategoryManager>("supportCategoryManager");
             CustomAttributeGroup tenantDefault = NewGroup(OwnerClass.SupportCase);
-            CustomAttributeGroup ofCategory = new CustomAttributeGroup { boCustomAttributeGroupId = CiTenant.Unique("group"), ownerClass = OwnerClass.SupportCase };
+            CustomAttributeGroup ofCategory = new CustomAttributeGroup { boCustomAttributeGroupId = UserArea.Unique("group"), ownerClass = OwnerClass.SupportCase };
             groups.SaveCustomAttributeGroup(ofCategory);
-            SupportCategory hardware = new SupportCategory { boSupportCategoryId = CiTenant.Unique("Hardware "), mandator = tenant.Mandator };
-            SupportCategory software = new SupportCategory { boSupportCategoryId = CiTenant.Unique("Software "), mandator = tenant.Mandator };
+            SupportCategory hardware = new SupportCategory { boSupportCategoryId = UserArea.Unique("Hardware "), mandator = tenant.Mandator };
+            SupportCategory software = new SupportCategory { boSupportCategoryId = UserArea.Unique("Software "), mandator = tenant.Mandator };
             categories.SaveCategory(hardware, null, new ArrayList { ofCategory });
             categories.SaveCategory(software, null, null);
 

@@ -91,7 +91,7 @@ namespace CalsaVel.Tests
             fixture.Get<IXmlConfigurationTypeManager>("xmlConfigurationTypeManager").SaveXmlConfiguration(type);
             XmlConfiguration configuration = new XmlConfiguration
             {
-                XmlConfigurationType = type, Name = CiTenant.Unique("conf "), Configuration = _xml,
+                XmlConfigurationType = type, Name = UserArea.Unique("conf "), Configuration = _xml,
                 Mandator = fixture.Get<IUserContextManager>("userContextManager").CurrentUser.currentRole.mandator
             };
             xmlConfigurations.SaveXmlConfiguration(configuration);
@@ -102,7 +102,7 @@ namespace CalsaVel.Tests
         public void AGuiConfigurationAndAnXmlConfigurationAreStoredParsedAndReadBack()
         {
             new CiTenant(fixture);
-            string name = CiTenant.Unique("Case customer ");
+            string name = UserArea.Unique("Case customer ");
 
             Assert.Equal("Display", guiConfigurations.CheckXmlConfiguration(Stream(DISPLAY), new XmlDocument()));
             guiConfigurations.SaveDynamicGuiConfiguration(Document(DISPLAY), DynamicGUITypes.CASE_ASP, name, "shown in the case", true);
@@ -125,7 +125,7 @@ namespace CalsaVel.Tests
         {
             new CiTenant(fixture);
             Assert.Equal("Edit", guiConfigurations.CheckXmlConfiguration(Stream(EDIT), new XmlDocument()));
-            guiConfigurations.SaveDynamicGuiConfiguration(Document(EDIT), DynamicGUITypes.CUSTOMER_EDIT, CiTenant.Unique("Customer form "), null, true);
+            guiConfigurations.SaveDynamicGuiConfiguration(Document(EDIT), DynamicGUITypes.CUSTOMER_EDIT, UserArea.Unique("Customer form "), null, true);
 
             DynamicEditConfiguration parsed = guiConfigurations.GetParsedConfigurationByGuiType<DynamicEditConfiguration>(DynamicGUITypes.CUSTOMER_EDIT);
 
@@ -199,7 +199,7 @@ namespace CalsaVel.Tests
         public void OneXmlConfigurationPerTypeAndTenantIsUpdatedInPlace()
         {
             CiTenant tenant = new CiTenant(fixture);
-            XmlConfiguration stored = StoreXml(CiTenant.Unique("REQUEST"), SERVICE_REQUEST);
+            XmlConfiguration stored = StoreXml(UserArea.Unique("REQUEST"), SERVICE_REQUEST);
             XmlConfiguration second = new XmlConfiguration { XmlConfigurationType = stored.XmlConfigurationType, Mandator = tenant.Mandator, Name = "second", Configuration = VALUE_LIST };
 
             Assert.True(xmlConfigurations.CheckIfConfigurationAlreadyExists(second));

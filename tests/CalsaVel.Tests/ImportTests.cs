@@ -38,9 +38,9 @@ namespace CalsaVel.Tests
         /// </summary>
         private CustomAttributeTemplate DefineUrgency()
         {
-            CustomAttributeGroup group = new CustomAttributeGroup { boCustomAttributeGroupId = CiTenant.Unique("group"), ownerClass = OwnerClass.SupportCase, isDefault = true };
+            CustomAttributeGroup group = new CustomAttributeGroup { boCustomAttributeGroupId = UserArea.Unique("group"), ownerClass = OwnerClass.SupportCase, isDefault = true };
             fixture.Get<ICustomAttributeGroupManager>("customAttributeGroupManager").SaveCustomAttributeGroup(group);
-            CustomAttributeTemplate urgency = new CustomAttributeTemplate { boCustomAttributeTemplateId = CiTenant.Unique("urgency"), ownerClass = OwnerClass.SupportCase, uiElement = "TextBox", defaultValue = "normal" };
+            CustomAttributeTemplate urgency = new CustomAttributeTemplate { boCustomAttributeTemplateId = UserArea.Unique("urgency"), ownerClass = OwnerClass.SupportCase, uiElement = "TextBox", defaultValue = "normal" };
             fixture.Get<ICustomAttributeTemplateManager>("customAttributeTemplateManager").SaveCustomAttributeTemplate(urgency);
             fixture.Get<ICustomAttributeGroupAndCustomAttributeTemplateRelationManager>("customAttributeGroupAndCustomAttributeTemplateRelationManager")
                    .AddCustomAttributeGroupAndCustomAttributeTemplateAssignment(group, urgency, false, 1);
@@ -61,7 +61,7 @@ namespace CalsaVel.Tests
             MailServer.Start();
             CiTenant tenant = new CiTenant(fixture);
             CustomAttributeTemplate urgency = DefineUrgency();
-            string name = CiTenant.Unique("import-") + ".xml";
+            string name = UserArea.Unique("import-") + ".xml";
             File.WriteAllText(Path.Combine(importDir, name), "<case><CustomAttributes><CustomAttribute name=\"urgency\">high</CustomAttribute></CustomAttributes></case>");
 
             FileInfo file = utils.GetCurrentImportFile();
@@ -76,7 +76,7 @@ namespace CalsaVel.Tests
             fixture.Get<ICustomAttributeHeaderDAO>("customAttributeHeaderDAO").SaveCustomAttributeHeader(values.Key);
             attributes.SetCustomAttributes(values.Key, values.Value, 0, OwnerClass.SupportCase);
             utils.ArchiveFile(file);
-            string token = CiTenant.Unique("imported ");
+            string token = UserArea.Unique("imported ");
             File.WriteAllText(ConfigurationManager.AppSettings["logFilePath"], token + " from " + name);
             utils.SendLogEmail();
 
@@ -94,13 +94,13 @@ namespace CalsaVel.Tests
         {
             IGlobalSettings settings = fixture.Get<IGlobalSettings>("globalSettings");
             Locale before = settings.defaultLocale;
-            Country country = new Country { boCountryId = CiTenant.Unique("c"), isoCode = "DE" };
+            Country country = new Country { boCountryId = UserArea.Unique("c"), isoCode = "DE" };
             fixture.Get<IPersistenceTemplate>("persistenceTemplate").SaveObject(country);
-            settings.defaultLocale = new Locale { boLocaleId = CiTenant.Unique("l"), country = country };
+            settings.defaultLocale = new Locale { boLocaleId = UserArea.Unique("l"), country = country };
             fixture.Get<IPersistenceTemplate>("persistenceTemplate").SaveObject(settings.defaultLocale);
             try
             {
-                string login = CiTenant.Unique("interface");
+                string login = UserArea.Unique("interface");
                 User created = utils.GetInterfaceUser(login);
 
                 Assert.Equal(created.Id, utils.GetInterfaceUser(login).Id);
@@ -116,8 +116,8 @@ namespace CalsaVel.Tests
         [Fact]
         public void OnlyANonEmptyFileOfTheMaskIsAnImportFile()
         {
-            File.WriteAllText(Path.Combine(importDir, CiTenant.Unique("empty-") + ".xml"), "");
-            File.WriteAllText(Path.Combine(importDir, CiTenant.Unique("other-") + ".txt"), "<case/>");
+            File.WriteAllText(Path.Combine(importDir, UserArea.Unique("empty-") + ".xml"), "");
+            File.WriteAllText(Path.Combine(importDir, UserArea.Unique("other-") + ".txt"), "<case/>");
 
             Assert.Null(utils.GetCurrentImportFile());
             utils.ArchiveAllFiles(importDir);
@@ -138,7 +138,7 @@ namespace CalsaVel.Tests
             utils.UpdateCustomAttributeValue(definitions, OwnerClass.SupportCase + "_urgency", "low", values);
             Assert.Equal("low", values.Cast<CustomAttribute>().Single(_value => _value.CustomAttributeTemplate.Id == urgency.Id).Value);
 
-            WriteDefinitions(CiTenant.Unique("missing"));
+            WriteDefinitions(UserArea.Unique("missing"));
             Exception unknown = Assert.Throws<Exception>(() => utils.InitializeCustomAttributeTemplatesFromXml(OwnerClass.SupportCase, tenant.Mandator, new Hashtable()));
             Assert.Contains("Could not find SupportCase custom attribute", unknown.Message);
         }

@@ -26,7 +26,7 @@ namespace CalsaVel.Dal.Impl
 
         public void DeleteCaseITILPrioritiesExceptProvidedITILPriorities(Case _case, IList _retainedITILPriorities)
         {
-            Execute("DELETE FROM tbCaseITILPriority WHERE tbSupportCase_ID = @p0 AND NOT (tbITILPriority_ID = ANY(@p1))", _case, UsersSortClause.Ids(_retainedITILPriorities));
+            Execute("DELETE FROM tbCaseITILPriority WHERE tbSupportCase_ID = @p0 AND NOT (tbITILPriority_ID = ANY(@p1))", _case, CaseQueryFilter.Ids(_retainedITILPriorities));
         }
 
         public IList LoadCaseITILPrioritiesByCase(Case _case)

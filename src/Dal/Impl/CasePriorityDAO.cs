@@ -64,7 +64,7 @@ namespace CalsaVel.Dal.Impl
 
         public void DeleteCasePriorityDescriptions(IList _descriptions)
         {
-            Execute("DELETE FROM tbDescription WHERE tbDescription_ID = ANY(@p0)", UsersSortClause.Ids(_descriptions));
+            Execute("DELETE FROM tbDescription WHERE tbDescription_ID = ANY(@p0)", CaseQueryFilter.Ids(_descriptions));
         }
 
         public CasePriority LoadById(long _id)

@@ -66,15 +66,22 @@ namespace CalsaVel.Dal.Impl
             return "SELECT * FROM (" + _sql + ") q" + OrderBy(_sortColumn, _sortOrder, _defaultColumn) + (_top > 0 ? " LIMIT " + P(_top) : string.Empty);
         }
 
-        public static long[] Ids(IList _list)
+        /// <summary>
+        /// The ids of a list of objects or ids, as a bigint[] value; a Persistent item gives its id,
+        /// anything else is converted to long, and null gives an empty array.
+        /// </summary>
+        public static long[] Ids(IEnumerable _items)
         {
-            long[] ids = new long[_list.Count];
-            for (int i = 0; i < ids.Length; i++)
+            ArrayList ids = new ArrayList();
+            if (_items != null)
             {
-                Persistent persistent = _list[i] as Persistent;
-                ids[i] = persistent != null ? persistent.Id : Convert.ToInt64(_list[i]);
+                foreach (object item in _items)
+                {
+                    Persistent persistent = item as Persistent;
+                    ids.Add(persistent != null ? persistent.Id : Convert.ToInt64(item));
+                }
             }
-            return ids;
+            return (long[])ids.ToArray(typeof(long));
         }
 
         public static bool IsColumn(string _name)

@@ -20,7 +20,7 @@ namespace CalsaVel.Dal.Impl
         /// </summary>
         public IList LoadRoleRights(IList _rightsToExclude)
         {
-            return LoadCollection<Right>("SELECT * FROM tbRight WHERE NOT (tbRight_ID = ANY(@p0)) ORDER BY boRightId", (object)UsersSortClause.Ids(_rightsToExclude));
+            return LoadCollection<Right>("SELECT * FROM tbRight WHERE NOT (tbRight_ID = ANY(@p0)) ORDER BY boRightId", (object)CaseQueryFilter.Ids(_rightsToExclude));
         }
 
         public void DeleteRightsOfRole(long _tbRoleID)
@@ -30,7 +30,7 @@ namespace CalsaVel.Dal.Impl
 
         public void SaveRightsOfRole(long _tbRoleID, IList _tbRightIDs)
         {
-            foreach (long rightId in UsersSortClause.Ids(_tbRightIDs))
+            foreach (long rightId in CaseQueryFilter.Ids(_tbRightIDs))
             {
                 Execute("INSERT INTO tbRole_tbRight (tbRole_ID, tbRight_ID) VALUES (@p0, @p1)", _tbRoleID, rightId);
             }

@@ -22,7 +22,7 @@ namespace CalsaVel.Dal.Impl
         public void SaveOrUpdateRelatedCustomAttributeGroups(SupportCategory _supportCategory, IList _customAttributeGroups)
         {
             Execute("DELETE FROM tbSupportCategory_tbCustomAttributeGroup WHERE tbSupportCategory_ID = @p0", _supportCategory);
-            Execute("INSERT INTO tbSupportCategory_tbCustomAttributeGroup (tbSupportCategory_ID, tbCustomAttributeGroup_ID) SELECT DISTINCT @p0, unnest(@p1)", _supportCategory, UsersSortClause.Ids(_customAttributeGroups));
+            Execute("INSERT INTO tbSupportCategory_tbCustomAttributeGroup (tbSupportCategory_ID, tbCustomAttributeGroup_ID) SELECT DISTINCT @p0, unnest(@p1)", _supportCategory, CaseQueryFilter.Ids(_customAttributeGroups));
         }
     }
 }

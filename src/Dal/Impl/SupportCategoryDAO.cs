@@ -77,7 +77,7 @@ namespace CalsaVel.Dal.Impl
             return Query("SELECT " + columns + ", (SELECT string_agg(t.name, ', ' ORDER BY t.name) FROM tbSupportCategory_tbSupportTeam ct JOIN tbSupportTeam t ON t.tbSupportTeam_ID = ct.tbSupportTeam_ID"
                 + " WHERE ct.tbSupportCategory_ID = sc.tbSupportCategory_ID) AS supportTeams FROM tbSupportCategory sc LEFT JOIN tbSupportCategory parent ON parent.tbSupportCategory_ID = sc.tbParentCategory_ID"
                 + " LEFT JOIN tbPriorityGroup pg ON pg.tbPriorityGroup_ID = sc.tbPriorityGroup_ID WHERE sc.tbSupportCategory_ID = ANY(@p0) AND sc.tbMandator_ID = @p1"
-                + UsersSortClause.OrderBy(_sortColumn, _sortOrder, "supportCategory"), UsersSortClause.Ids(ids), _mandator);
+                + UsersSortClause.OrderBy(_sortColumn, _sortOrder, "supportCategory"), CaseQueryFilter.Ids(ids), _mandator);
         }
 
         public IList LoadSupportCategoryIDsByUser(User _user)
@@ -138,7 +138,7 @@ namespace CalsaVel.Dal.Impl
 
         public void DeleteCategoryDescriptions(IList _descriptions)
         {
-            Execute("DELETE FROM tbDescription WHERE tbDescription_ID = ANY(@p0)", UsersSortClause.Ids(_descriptions));
+            Execute("DELETE FROM tbDescription WHERE tbDescription_ID = ANY(@p0)", CaseQueryFilter.Ids(_descriptions));
         }
 
         public void DeleteCategory(SupportCategory _sourceCategory)

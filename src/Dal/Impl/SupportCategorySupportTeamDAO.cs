@@ -24,7 +24,7 @@ namespace CalsaVel.Dal.Impl
         /// </summary>
         public IList LoadAvailableSupportTeams(IList _assignedSupportTeams, Mandator _mandator)
         {
-            return LoadCollection<SupportTeam>("SELECT * FROM tbSupportTeam WHERE tbMandator_ID = @p0 AND NOT (tbSupportTeam_ID = ANY(@p1)) ORDER BY name", _mandator, UsersSortClause.Ids(_assignedSupportTeams));
+            return LoadCollection<SupportTeam>("SELECT * FROM tbSupportTeam WHERE tbMandator_ID = @p0 AND NOT (tbSupportTeam_ID = ANY(@p1)) ORDER BY name", _mandator, CaseQueryFilter.Ids(_assignedSupportTeams));
         }
 
         public void DeleteAssignedTeamsOfCategory(SupportCategory _currentCategory)

@@ -66,7 +66,7 @@ namespace CalsaVel.Dal.Impl
 
         public void SaveAssignedSubstitutesOfUser(long _tbUserID, IList _substituteUserIDs)
         {
-            foreach (long substituteId in UsersSortClause.Ids(_substituteUserIDs))
+            foreach (long substituteId in CaseQueryFilter.Ids(_substituteUserIDs))
             {
                 Execute("INSERT INTO tbUser_tbSubstitute (tbUser_ID, tbSubstituteUser_ID) SELECT @p0, @p1 WHERE NOT EXISTS (SELECT 1 FROM tbUser_tbSubstitute WHERE tbUser_ID = @p0 AND tbSubstituteUser_ID = @p1)", _tbUserID, substituteId);
             }
@@ -119,7 +119,7 @@ namespace CalsaVel.Dal.Impl
         /// </summary>
         public DataTable SearchUsersOfSupportTeams(UserSearchParams _filters, string _right, Mandator _mandator, List<SupportCategory> _supportCategories)
         {
-            List<object> values = new List<object> { _mandator, UsersSortClause.Ids(_supportCategories) };
+            List<object> values = new List<object> { _mandator, CaseQueryFilter.Ids(_supportCategories) };
             StringBuilder sql = new StringBuilder("SELECT u.* FROM tbUser u WHERE EXISTS (SELECT 1 FROM tbUser_tbSupportTeam ut JOIN tbSupportTeam t ON t.tbSupportTeam_ID = ut.tbSupportTeam_ID "
                 + "JOIN tbSupportCategory_tbSupportTeam ct ON ct.tbSupportTeam_ID = t.tbSupportTeam_ID WHERE ut.tbUser_ID = u.tbUser_ID AND t.tbMandator_ID = @p0 AND ct.tbSupportCategory_ID = ANY(@p1))");
             if (!string.IsNullOrEmpty(_right))
@@ -138,7 +138,7 @@ namespace CalsaVel.Dal.Impl
         /// </summary>
         public DataTable SearchUsersQualifiedForEightDReport(UserSearchParams _filters, IList _alreadyAssignedUsers, Mandator _mandator, int _selectTop)
         {
-            List<object> values = new List<object> { _mandator, UsersSortClause.Ids(_alreadyAssignedUsers) };
+            List<object> values = new List<object> { _mandator, CaseQueryFilter.Ids(_alreadyAssignedUsers) };
             string sql = "SELECT u.* FROM tbUser u WHERE NOT (u.tbUser_ID = ANY(@p1)) AND " + RightCondition("ri.boRightId LIKE '8DReport.%'", "@p0") + UserFilter(_filters, values);
             return Query(sql + UsersSortClause.OrderBy(_filters.SortColumn, _filters.SortDirection, "u.lastName") + Top(_selectTop, values), values.ToArray());
         }
@@ -173,7 +173,7 @@ namespace CalsaVel.Dal.Impl
         public IList LoadAvailableSubstitutesForUser(IList _usersToExclude, bool _searchOnlyNonCustomerRoles)
         {
             return LoadCollection<User>("SELECT u.* FROM tbUser u WHERE u.status <> @p1 AND NOT (u.tbUser_ID = ANY(@p0)) AND EXISTS (SELECT 1 FROM tbUser_tbRole ur JOIN tbRole r ON r.tbRole_ID = ur.tbRole_ID WHERE ur.tbUser_ID = u.tbUser_ID"
-                + (_searchOnlyNonCustomerRoles ? " AND r.isCustomerRole = FALSE" : string.Empty) + ") ORDER BY u.lastName, u.firstName", UsersSortClause.Ids(_usersToExclude), Status.Deleted);
+                + (_searchOnlyNonCustomerRoles ? " AND r.isCustomerRole = FALSE" : string.Empty) + ") ORDER BY u.lastName, u.firstName", CaseQueryFilter.Ids(_usersToExclude), Status.Deleted);
         }
 
         /// <summary>
@@ -228,7 +228,7 @@ namespace CalsaVel.Dal.Impl
 
         public IList LoadUsersByIds(IList _usersIDsList)
         {
-            return LoadCollection<User>("SELECT * FROM tbUser WHERE tbUser_ID = ANY(@p0) ORDER BY lastName, firstName", (object)UsersSortClause.Ids(_usersIDsList));
+            return LoadCollection<User>("SELECT * FROM tbUser WHERE tbUser_ID = ANY(@p0) ORDER BY lastName, firstName", (object)CaseQueryFilter.Ids(_usersIDsList));
         }
 
         public User LoadByRegistrationIdentificationParameter(string _registrationGuId)
@@ -345,7 +345,7 @@ namespace CalsaVel.Dal.Impl
             }
             if (_filters.Status != UserSearchParams.StatusEmpty) where.Append(" AND u.status = " + Bind(_values, _filters.Status));
             if (_filters.OmitDeleted) where.Append(" AND u.status <> " + Bind(_values, Status.Deleted));
-            if (_filters.LoggedInOnly) where.Append(" AND u.tbUser_ID = ANY(" + Bind(_values, UsersSortClause.Ids(_filters.LoggedInUserList)) + ")");
+            if (_filters.LoggedInOnly) where.Append(" AND u.tbUser_ID = ANY(" + Bind(_values, CaseQueryFilter.Ids(_filters.LoggedInUserList)) + ")");
             return where.ToString();
         }
 

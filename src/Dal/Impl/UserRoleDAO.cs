@@ -35,7 +35,7 @@ namespace CalsaVel.Dal.Impl
         public IList LoadUserRoles(IList _rolesToExclude, long _tbMandator_ID, bool _onlyCustomerRoles)
         {
             return LoadCollection<Role>("SELECT * FROM tbRole WHERE tbMandator_ID = @p0 AND NOT (tbRole_ID = ANY(@p1))"
-                + CustomerRoles(_onlyCustomerRoles, string.Empty) + " ORDER BY boRoleId", _tbMandator_ID, UsersSortClause.Ids(_rolesToExclude));
+                + CustomerRoles(_onlyCustomerRoles, string.Empty) + " ORDER BY boRoleId", _tbMandator_ID, CaseQueryFilter.Ids(_rolesToExclude));
         }
 
         public void DeleteAssignedRolesOfUser(long _tbUserID, long _tbMandator_ID)
@@ -45,7 +45,7 @@ namespace CalsaVel.Dal.Impl
 
         public void SaveAssignedRolesOfUser(long _tbUserID, IList _substituteRoleIDs)
         {
-            foreach (long roleId in UsersSortClause.Ids(_substituteRoleIDs))
+            foreach (long roleId in CaseQueryFilter.Ids(_substituteRoleIDs))
             {
                 SaveAssignedRoleOfUser(_tbUserID, roleId);
             }

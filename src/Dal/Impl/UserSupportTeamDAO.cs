@@ -26,7 +26,7 @@ namespace CalsaVel.Dal.Impl
         /// </summary>
         public IList LoadAvailableUserSupportTeams(IList _excludeSupportTeams, long _tbMandatorID)
         {
-            return LoadCollection<SupportTeam>("SELECT * FROM tbSupportTeam WHERE tbMandator_ID = @p0 AND NOT (tbSupportTeam_ID = ANY(@p1)) ORDER BY name", _tbMandatorID, UsersSortClause.Ids(_excludeSupportTeams));
+            return LoadCollection<SupportTeam>("SELECT * FROM tbSupportTeam WHERE tbMandator_ID = @p0 AND NOT (tbSupportTeam_ID = ANY(@p1)) ORDER BY name", _tbMandatorID, CaseQueryFilter.Ids(_excludeSupportTeams));
         }
 
         public void DeleteAssignedUsersOfSupportTeam(long _tbSupportTeam)
