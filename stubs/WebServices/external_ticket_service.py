@@ -8,14 +8,12 @@
 # did not create HTTP 404. Every request is appended to the record file as one JSON line:
 # {"operation", "path", "fields": {...}, "answer"} or {..., "error"}.
 # Usage: python3 external_ticket_service.py PORT RECORD_FILE   (PORT 0 picks a free port; the port is printed)
-import json
-import sys
-import threading
-from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qsl
 
+import standin
+from standin import lock
+
 tickets = {}   # ticket id -> list of notes
-lock = threading.Lock()
 
 
 class Refused(Exception):
@@ -41,11 +39,11 @@ def answer(operation, fields):
     raise Refused(404, "Unknown operation " + operation)
 
 
-class Handler(BaseHTTPRequestHandler):
-    protocol_version = "HTTP/1.1"
+class Handler(standin.Handler):
+    content_type = "text/plain; charset=utf-8"
 
     def do_POST(self):
-        body = self.rfile.read(int(self.headers.get("Content-Length", 0))).decode("utf-8")
+        body = self.body().decode("utf-8")
         fields = dict(parse_qsl(body, keep_blank_values=True))
         operation = self.path.rstrip("/").rsplit("/", 1)[-1]
         record = {"operation": operation, "path": self.path, "fields": fields}
@@ -56,23 +54,8 @@ class Handler(BaseHTTPRequestHandler):
         except Refused as refused:
             record["error"] = str(refused)
             status, data = refused.status, str(refused).encode("utf-8")
-        # Recorded before answering, so a caller that has its answer finds the record in the file.
-        with lock, open(self.server.record_file, "a", encoding="utf-8") as f:
-            f.write(json.dumps(record) + "\n")
-        self.send_response(status)
-        self.send_header("Content-Type", "text/plain; charset=utf-8")
-        self.send_header("Content-Length", str(len(data)))
-        self.end_headers()
-        self.wfile.write(data)
-
-    def log_message(self, format, *args):
-        pass
+        self.record_and_reply(record, status, data)
 
 
 if __name__ == "__main__":
-    if len(sys.argv) != 3:
-        sys.exit("usage: external_ticket_service.py PORT RECORD_FILE")
-    server = ThreadingHTTPServer(("127.0.0.1", int(sys.argv[1])), Handler)
-    server.record_file = sys.argv[2]
-    print(server.server_address[1], flush=True)
-    server.serve_forever()
+    standin.serve(Handler)

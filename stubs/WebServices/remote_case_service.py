@@ -10,44 +10,19 @@
 # a SOAP fault. Every request is appended to the record file as one JSON line:
 # {"operation", "soapAction", "path", "params": {"user/Email": ..., ...}, "answer" or "fault"}.
 # Usage: python3 remote_case_service.py PORT RECORD_FILE   (PORT 0 picks a free port; the port is printed)
-import json
-import sys
-import threading
 import zlib
-import xml.etree.ElementTree as ET
-from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from xml.sax.saxutils import escape
 
+import standin
+from standin import envelope, fault, flatten, local, lock, soap_call
+
 NS = "http://helpdesk.example/webservices"
-SOAP_NS = "http://schemas.xmlsoap.org/soap/envelope/"
 
 users = {}   # key (login name or e-mail, lower case) -> {"id", "email", "prepared"}
-lock = threading.Lock()
 
 
 class Fault(Exception):
     pass
-
-
-def local(tag):
-    return tag.rsplit("}", 1)[-1]
-
-
-def flatten(element, prefix, out):
-    for name, value in element.attrib.items():
-        out[prefix + "@" + local(name)] = value
-    children = list(element)
-    if not children:
-        if prefix:
-            out[prefix] = element.text or ""
-        return
-    names = [local(child.tag) for child in children]
-    seen = {}
-    for child, name in zip(children, names):
-        if names.count(name) > 1:
-            seen[name] = seen.get(name, 0) + 1
-            name += "[%d]" % seen[name]
-        flatten(child, (prefix + "/" if prefix else "") + name, out)
 
 
 def user_key(params):
@@ -84,22 +59,14 @@ def answer(operation, params):
     raise Fault("Unknown operation " + operation)
 
 
-def envelope(content):
-    return ('<?xml version="1.0" encoding="utf-8"?><soap:Envelope xmlns:soap="%s"><soap:Body>%s</soap:Body>'
-            '</soap:Envelope>' % (SOAP_NS, content)).encode("utf-8")
-
-
-class Handler(BaseHTTPRequestHandler):
-    protocol_version = "HTTP/1.1"
-
+class Handler(standin.Handler):
     def do_POST(self):
-        body = self.rfile.read(int(self.headers.get("Content-Length", 0)))
+        body = self.body()
         record = {"operation": None, "soapAction": (self.headers.get("SOAPAction") or "").strip('"'),
                   "path": self.path, "params": {}}
         try:
-            try:
-                call = list(ET.fromstring(body).find("{%s}Body" % SOAP_NS))[0]
-            except (ET.ParseError, TypeError, IndexError):
+            call = soap_call(body)
+            if call is None:
                 raise Fault("No SOAP request body")
             operation = local(call.tag)
             params = {}
@@ -109,30 +76,11 @@ class Handler(BaseHTTPRequestHandler):
             record["answer"] = result
             inner = "" if result is None else "<%sResult>%s</%sResult>" % (operation, escape(result), operation)
             status, data = 200, envelope('<%sResponse xmlns="%s">%s</%sResponse>' % (operation, NS, inner, operation))
-        except Fault as fault:
-            record["fault"] = str(fault)
-            status, data = 500, envelope("<soap:Fault><faultcode>soap:Client</faultcode><faultstring>%s</faultstring>"
-                                         "<detail/></soap:Fault>" % escape(str(fault)))
-        # Recorded before answering, so a caller that has its answer finds the record in the file.
-        with lock, open(self.server.record_file, "a", encoding="utf-8") as f:
-            f.write(json.dumps(record) + "\n")
-        self.reply(status, data)
-
-    def reply(self, status, data):
-        self.send_response(status)
-        self.send_header("Content-Type", "text/xml; charset=utf-8")
-        self.send_header("Content-Length", str(len(data)))
-        self.end_headers()
-        self.wfile.write(data)
-
-    def log_message(self, format, *args):
-        pass
+        except Fault as refused:
+            record["fault"] = str(refused)
+            status, data = 500, fault(str(refused))
+        self.record_and_reply(record, status, data)
 
 
 if __name__ == "__main__":
-    if len(sys.argv) != 3:
-        sys.exit("usage: remote_case_service.py PORT RECORD_FILE")
-    server = ThreadingHTTPServer(("127.0.0.1", int(sys.argv[1])), Handler)
-    server.record_file = sys.argv[2]
-    print(server.server_address[1], flush=True)
-    server.serve_forever()
+    standin.serve(Handler)

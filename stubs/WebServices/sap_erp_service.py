@@ -9,41 +9,15 @@
 # {"operation", "soapAction", "path", "user", "params": {"ServiceRequest/TypeCode": ..., ...}, "id", "log"}.
 # Usage: python3 sap_erp_service.py PORT RECORD_FILE   (PORT 0 picks a free port; the port is printed)
 import base64
-import json
-import sys
-import threading
-import xml.etree.ElementTree as ET
-from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from xml.sax.saxutils import escape
 
+import standin
+from standin import envelope, fault, flatten, local, soap_call
+
 NS = "http://sap.com/xi/SAPGlobal20/Global"
-SOAP_NS = "http://schemas.xmlsoap.org/soap/envelope/"
 REQUEST = "ServiceRequestERPCreateRequest_sync"
 CONFIRMATION = "ServiceRequestERPCreateConfirmation_sync"
 REQUIRED = ("ServiceRequest/TypeCode", "ServiceRequest/BuyerDocument/BuyerDocumentID")
-
-lock = threading.Lock()
-
-
-def local(tag):
-    return tag.rsplit("}", 1)[-1]
-
-
-def flatten(element, prefix, out):
-    for name, value in element.attrib.items():
-        out[prefix + "@" + local(name)] = value
-    children = list(element)
-    if not children:
-        if prefix:
-            out[prefix] = element.text or ""
-        return
-    names = [local(child.tag) for child in children]
-    seen = {}
-    for child, name in zip(children, names):
-        if names.count(name) > 1:
-            seen[name] = seen.get(name, 0) + 1
-            name += "[%d]" % seen[name]
-        flatten(child, (prefix + "/" if prefix else "") + name, out)
 
 
 def confirm(params):
@@ -56,16 +30,9 @@ def confirm(params):
                     % (sr_id, params[REQUIRED[0]].strip()))]
 
 
-def envelope(content):
-    return ('<?xml version="1.0" encoding="utf-8"?><soap:Envelope xmlns:soap="%s"><soap:Body>%s</soap:Body>'
-            '</soap:Envelope>' % (SOAP_NS, content)).encode("utf-8")
-
-
-class Handler(BaseHTTPRequestHandler):
-    protocol_version = "HTTP/1.1"
-
+class Handler(standin.Handler):
     def do_POST(self):
-        body = self.rfile.read(int(self.headers.get("Content-Length", 0)))
+        body = self.body()
         auth = self.headers.get("Authorization") or ""
         if not auth.startswith("Basic "):
             self.reply(401, b"", ("WWW-Authenticate", 'Basic realm="SAP ERP"'))
@@ -73,14 +40,10 @@ class Handler(BaseHTTPRequestHandler):
         record = {"operation": None, "soapAction": (self.headers.get("SOAPAction") or "").strip('"'),
                   "path": self.path, "user": base64.b64decode(auth[6:]).decode("utf-8").split(":", 1)[0],
                   "params": {}}
-        try:
-            call = list(ET.fromstring(body).find("{%s}Body" % SOAP_NS))[0]
-        except (ET.ParseError, TypeError, IndexError):
-            call = None
+        call = soap_call(body)
         if call is None or local(call.tag) != REQUEST:
             record["fault"] = "No %s in the request" % REQUEST
-            status, data = 500, envelope("<soap:Fault><faultcode>soap:Client</faultcode><faultstring>%s"
-                                         "</faultstring><detail/></soap:Fault>" % record["fault"])
+            status, data = 500, fault(record["fault"])
         else:
             record["operation"] = "CallServiceRequestERPCreateRequestConfirmation_Out_V1"
             flatten(call, "", record["params"])
@@ -91,28 +54,8 @@ class Handler(BaseHTTPRequestHandler):
             status, data = 200, envelope('<n0:%s xmlns:n0="%s"><ServiceRequest><ID>%s</ID></ServiceRequest>'
                                          '<Log>%s</Log></n0:%s>' % (CONFIRMATION, NS, escape(sr_id), items,
                                                                     CONFIRMATION))
-        # Recorded before answering, so a caller that has its answer finds the record in the file.
-        with lock, open(self.server.record_file, "a", encoding="utf-8") as f:
-            f.write(json.dumps(record) + "\n")
-        self.reply(status, data)
-
-    def reply(self, status, data, *headers):
-        self.send_response(status)
-        for name, value in headers:
-            self.send_header(name, value)
-        self.send_header("Content-Type", "text/xml; charset=utf-8")
-        self.send_header("Content-Length", str(len(data)))
-        self.end_headers()
-        self.wfile.write(data)
-
-    def log_message(self, format, *args):
-        pass
+        self.record_and_reply(record, status, data)
 
 
 if __name__ == "__main__":
-    if len(sys.argv) != 3:
-        sys.exit("usage: sap_erp_service.py PORT RECORD_FILE")
-    server = ThreadingHTTPServer(("127.0.0.1", int(sys.argv[1])), Handler)
-    server.record_file = sys.argv[2]
-    print(server.server_address[1], flush=True)
-    server.serve_forever()
+    standin.serve(Handler)
