@@ -21,6 +21,8 @@ namespace CalsaVel.Tests
         public static void Start()
         {
             if (server != null) return;
+            // Messages of an earlier run are dropped: case ids repeat in a database made anew.
+            File.Delete(record);
             string script = Script(AppDomain.CurrentDomain.BaseDirectory);
             server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "\"" + script + "\" " + Port + " \"" + record + "\"") { UseShellExecute = false });
             AppDomain.CurrentDomain.ProcessExit += (_sender, _args) => { try { server.Kill(); } catch (InvalidOperationException) { } };
