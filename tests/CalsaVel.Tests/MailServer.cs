@@ -16,10 +16,16 @@ namespace CalsaVel.Tests
     {
         private static readonly string maildir = Path.Combine(Path.GetTempPath(), "calsavel-mail");
         private static Process server;
+        private static bool started;
 
         public static void Start()
         {
-            if (server != null || Answers()) return;
+            if (started) return;
+            started = true;
+            // Messages of an earlier run are dropped: case ids repeat in a database made anew.
+            string newDir = Path.Combine(maildir, "new");
+            if (Directory.Exists(newDir)) foreach (string file in Directory.GetFiles(newDir)) File.Delete(file);
+            if (Answers()) return;
             server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:25 -c aiosmtpd.handlers.Mailbox " + maildir) { UseShellExecute = false });
             AppDomain.CurrentDomain.ProcessExit += (_sender, _args) => { try { server.Kill(); } catch (InvalidOperationException) { } };
             for (int i = 0; i < 100 && !Answers(); i++) Thread.Sleep(100);
