@@ -1411,6 +1411,14 @@ INSERT INTO tbDynamicGUIType (name, schemaType) VALUES
     ('CustomerCockpit.ASP', 'Display'), ('CustomerCockpit.Company', 'Display'),
     ('Case.ProblemDescription.Edit', 'Edit'), ('Company.Edit', 'Edit'), ('Customer.Edit', 'Edit'), ('User.Edit', 'Edit');
 
+-- One internal (core) configuration per GUI type, of no mandator: the plainest document of its
+-- schema, served where a type has no custom configuration.
+INSERT INTO tbDynamicGUIConfiguration (xmlConfiguration, name, internal, tbDynamicGUIType_ID)
+SELECT CASE schemaType WHEN 'Edit' THEN '<DynamicEditConfiguration xmlns="http://CalsaVel/EditSchema.xsd" customizeLayout="false" />'
+                       ELSE '<DynamicDisplayConfiguration xmlns="http://CalsaVel/DisplaySchema.xsd" />' END,
+       name, true, tbDynamicGUIType_ID
+FROM tbDynamicGUIType;
+
 -- Relation tables of users, roles and teams (no domain class): the roles of a user, the rights of
 -- a role, the descriptions of a role, the teams of a user, and the substitutes of a user
 -- (tbSubstituteUser_ID may log in as tbUser_ID).

@@ -313,6 +313,13 @@ namespace CalsaVel.Tests
             Assert.Equal(new[] { area.Category.emailSenderAddress }, model.From.ToArray());
             Assert.Equal(new[] { created.Id, solved.Id }, model.Templates.Select(_template => _template.Id).ToArray());
             Assert.Equal("Printer jammed works again", model.ParsedTemplates.Single(_parsed => _parsed.Key.Id == solved.Id).Value.body);
+
+            string first = area.Category.emailSenderAddress, second = UserArea.Unique("support") + "@example.org";
+            area.Category.emailSenderAddress = first + "; " + second;
+            area.Get<ISupportCategoryManager>("supportCategoryManager").SaveCategory(area.Category, null, null);
+            controller.SetModel(view, new Message { SupportCase = supportCase, From = customer.email, To = first + ";" + second, Cc = second, Subject = "Printer", Text = "jammed" }, "RE", string.Empty, string.Empty);
+            Assert.Equal(customer.email, view.Model.To);
+            Assert.Equal(string.Empty, view.Model.Cc);
         }
 
         [Fact]

@@ -95,6 +95,8 @@ namespace CalsaVel.Tests
             DataTable history = fixture.Get<ICustomAttributeHistoryManager>("customAttributeHistoryManager").GetCustomAttributeHistoryEntriesForRelatedObject(caseId, OwnerClass.SupportCase);
             Assert.Equal("high", history.Rows.Cast<DataRow>().Single()["changeTextValue"]);
             Assert.Equal(urgency.Id.ToString(), history.Rows[0]["changeText"]);
+            string tag = "[ATTRIBUTE:attribute" + urgency.boCustomAttributeTemplateId + "]";
+            Assert.Equal("high/high", fixture.Get<TemplateManager>("templateManager").ParseTemplate(tag + "/" + tag, new Case { customAttributeHeader = adapted.Key }));
         }
 
         [Fact]

@@ -168,31 +168,20 @@ namespace CalsaVel.Tests
         }
 
         [Fact]
-        public void AnInternalConfigurationStandsInForAMissingCustomOneAndIsNotDeleted()
+        public void ATypeWithoutACustomConfigurationIsServedItsShippedCoreOne_WhichIsNotDeleted()
         {
             new CiTenant(fixture);
-            IDynamicGUIConfigurationDAO dao = fixture.Get<IDynamicGUIConfigurationDAO>("dynamicGUIConfigurationDAO");
-            DynamicGUIConfiguration internalConfiguration = new DynamicGUIConfiguration
-            {
-                Name = "core", Internal = true, XmlConfiguration = EDIT,
-                DynamicGUIType = fixture.Get<IDynamicGUITypeManager>("dynamicGUITypeManager").GetGuiTypeByType(DynamicGUITypes.USER_EDIT)
-            };
-            dao.SaveGuiConfiguration(internalConfiguration);
-            try
-            {
-                Assert.Equal("MasterData", guiConfigurations.GetParsedConfigurationByGuiType<DynamicEditConfiguration>(DynamicGUITypes.USER_EDIT).Areas[0].Type);
-                Assert.Throws<ArgumentException>(() => guiConfigurations.DeleteDynamicGuiConfiguration(internalConfiguration.Id));
+            Assert.Null(guiConfigurations.GetParsedConfigurationByGuiType<DynamicDisplayConfiguration>(DynamicGUITypes.CASE_INFO_PANEL).Display);
+            DynamicGUIConfiguration core = fixture.Get<IDynamicGUIConfigurationDAO>("dynamicGUIConfigurationDAO").LoadDynamicGuiConfigurationForGuiType(DynamicGUITypes.USER_EDIT, null, true).Single();
+            Assert.Empty(guiConfigurations.GetParsedConfigurationByGuiType<DynamicEditConfiguration>(DynamicGUITypes.USER_EDIT).Areas);
+            Assert.Throws<ArgumentException>(() => guiConfigurations.DeleteDynamicGuiConfiguration(core.Id));
 
-                guiConfigurations.SaveDynamicGuiConfiguration(Document(EDIT), DynamicGUITypes.USER_EDIT, "custom", null, true);
-                Assert.True(guiConfigurations.CheckIfCustomDynamicGuiConfigurationExists(DynamicGUITypes.USER_EDIT, true));
-                guiConfigurations.DeleteCustomDynamicGuiConfiguration(DynamicGUITypes.USER_EDIT, true);
-                Assert.False(guiConfigurations.CheckIfCustomDynamicGuiConfigurationExists(DynamicGUITypes.USER_EDIT, true));
-                Assert.Equal(internalConfiguration.Id, guiConfigurations.GetDynamicGuiConfigurationById(internalConfiguration.Id).Id);
-            }
-            finally
-            {
-                dao.DeleteDynamicGuiConfigurationById(internalConfiguration.Id);
-            }
+            guiConfigurations.SaveDynamicGuiConfiguration(Document(EDIT), DynamicGUITypes.USER_EDIT, "custom", null, true);
+            Assert.Equal("MasterData", guiConfigurations.GetParsedConfigurationByGuiType<DynamicEditConfiguration>(DynamicGUITypes.USER_EDIT).Areas[0].Type);
+            Assert.True(guiConfigurations.CheckIfCustomDynamicGuiConfigurationExists(DynamicGUITypes.USER_EDIT, true));
+            guiConfigurations.DeleteCustomDynamicGuiConfiguration(DynamicGUITypes.USER_EDIT, true);
+            Assert.False(guiConfigurations.CheckIfCustomDynamicGuiConfigurationExists(DynamicGUITypes.USER_EDIT, true));
+            Assert.Equal(core.Id, guiConfigurations.GetDynamicGuiConfigurationById(core.Id).Id);
         }
 
         [Fact]

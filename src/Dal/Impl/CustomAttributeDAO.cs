@@ -111,7 +111,7 @@ namespace CalsaVel.Dal.Impl
             }
             return Query("SELECT t.boCustomAttributeTemplateId, a.tbCustomAttributeHeader_ID, a.value FROM tbCustomAttribute a"
                          + " JOIN tbCustomAttributeTemplate t ON t.tbCustomAttributeTemplate_ID = a.tbCustomAttributeTemplate_ID"
-                         + " JOIN unnest(@p0, @p1) AS f(headerId, templateId) ON f.headerId = a.tbCustomAttributeHeader_ID AND f.templateId = t.boCustomAttributeTemplateId",
+                         + " WHERE (a.tbCustomAttributeHeader_ID, t.boCustomAttributeTemplateId) IN (SELECT * FROM unnest(@p0, @p1))",
                          headers.ToArray(), templates.ToArray());
         }
     }

@@ -155,7 +155,9 @@ namespace CalsaVel.Dal.Impl
         {
             DataTable table = Query("SELECT DISTINCT emailSenderAddress FROM tbSupportCategory WHERE emailSenderAddress <> '' ORDER BY emailSenderAddress");
             List<string> addresses = new List<string>();
-            foreach (DataRow row in table.Rows) addresses.Add((string)row["emailSenderAddress"]);
+            foreach (DataRow row in table.Rows)
+                foreach (string address in ((string)row["emailSenderAddress"]).Split(new char[] { ';', ',' }))
+                    if (address.Trim().Length > 0) addresses.Add(address.Trim());
             return addresses;
         }
 
