@@ -149,7 +149,7 @@ namespace CalsaVel.Tests
 
         private Company NewCompany(string _name)
         {
-            Company company = new Company { CompanyName = _name, ExternalCompanyNumber = UserArea.Unique("C"), City = "Berlin", SearchPhone = "+49 30 1234" };
+            Company company = new Company { CompanyName = _name, ExternalCompanyNumber = UserArea.Unique("C"), City = "Berlin", Phone = "+49 30 1234" };
             companies.SaveCompany(company);
             return company;
         }
@@ -168,6 +168,7 @@ namespace CalsaVel.Tests
             customers.SaveCustomer(customer, null);
             Assert.Equal(customer.Id, customers.GetCustomerByExternalContactNumber(customer.externalContactNumber).Id);
             Assert.Equal(1, customers.SearchCustomers(new CustomerSearchParams { LastName = customer.lastName }).Rows.Count);
+            Assert.Equal(1, customers.SearchCustomers(new CustomerSearchParams { LastName = customer.lastName, Phone = "+49 30 1234" }).Rows.Count);
 
             CompanyPSCCards cards = new CompanyPSCCards { externalCompanyNumber = company.ExternalCompanyNumber, cardNumbers = "4711;4712" };
             ICompanyPSCCardsManager pscCards = area.Get<ICompanyPSCCardsManager>("companyPSCCardsManager");
@@ -211,7 +212,7 @@ namespace CalsaVel.Tests
             Company company = NewCompany(name);
             Company other = NewCompany(UserArea.Unique("Other "));
             Assert.Equal(company.Id, companies.IsCompanyDuplicate(new Company { CompanyName = name }).Single().Id);
-            Assert.Null(companies.IsCompanyDuplicate(new Company { CompanyName = UserArea.Unique("None ") }).Single());
+            Assert.Empty(companies.IsCompanyDuplicate(new Company { CompanyName = UserArea.Unique("None ") }));
             Assert.Equal(company.Id, companies.GetCompanyByExternalCompanyNumber(company.ExternalCompanyNumber).Id);
             Assert.Equal(2, companies.GetCompaniesByIds(new List<long> { company.Id, other.Id }).Count);
             Assert.True(companies.HasCurrentUserRightToSeeCompanyData(other.Id));
@@ -220,6 +221,13 @@ namespace CalsaVel.Tests
             employee.company = company;
             Assert.True(companies.HasCurrentUserRightToSeeCompanyData(company.Id));
             Assert.False(companies.HasCurrentUserRightToSeeCompanyData(other.Id));
+
+            Customer colleague = new Customer { lastName = UserArea.Unique("Colleague"), company = company }, stranger = new Customer { lastName = UserArea.Unique("Stranger"), company = other };
+            customers.SaveCustomer(colleague, null);
+            customers.SaveCustomer(stranger, null);
+            area.ActAs(employee, "Customer.Display.MyCompany");
+            Assert.True(customers.HasCurrentUserRightToSeeCustomerData(colleague.Id));
+            Assert.False(customers.HasCurrentUserRightToSeeCustomerData(stranger.Id));
         }
 
         [Fact]

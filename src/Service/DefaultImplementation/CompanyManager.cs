@@ -615,8 +615,8 @@ namespace CalsaVel.Service.DefaultImplementation
             _company.DateCreated = _company.isPersistent() ? _company.DateCreated : _company.DateLastChanged;
 
             // Create Search Format Phone Numbers
-            _company.SearchPhone = PhoneNumberUtils.CreateSearchPhoneString( _company.SearchPhone );
-            _company.SearchFax = PhoneNumberUtils.CreateSearchPhoneString( _company.SearchFax );
+            _company.SearchPhone = PhoneNumberUtils.CreateSearchPhoneString( _company.Phone );
+            _company.SearchFax = PhoneNumberUtils.CreateSearchPhoneString( _company.Fax );
 
             this.companyDAO.SaveCompany(_company);
         }
@@ -657,13 +657,16 @@ namespace CalsaVel.Service.DefaultImplementation
         }
 
         /// <summary>
-        /// Matches on name only. If the lookup returns null, the list holds a single null entry
-        /// instead of being empty.
+        /// Matches on name only. If the lookup returns null, the list is empty.
         /// </summary>
         public IList<Company> IsCompanyDuplicate(Company _company)
         {
             List<Company> companies = new List<Company>();
-            companies.Add(GetCompanyByCompanyName(_company.CompanyName));
+            Company company = GetCompanyByCompanyName(_company.CompanyName);
+            if (company != null)
+            {
+                companies.Add(company);
+            }
             
             return companies;
         }

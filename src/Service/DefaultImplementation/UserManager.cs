@@ -592,16 +592,14 @@ namespace CalsaVel.Service.DefaultImplementation {
 		}
 
 		/// <summary>
-		/// Searches for the single customer id through the MyCompany filter, then adds the current
-		/// user's own restriction on top. When the user's own restriction is also MyCompany,
-		/// BuildSearchMyCompany removes the id filter added here and replaces it. It returns true
-		/// only if at least one row survives, and a null result counts as no access.
+		/// Searches for the single customer id through the Customer filter, then adds the current
+		/// user's own restriction on top. It returns true only if at least one row survives, and a
+		/// null result counts as no access.
 		/// </summary>
 		public virtual bool HasCurrentUserRightToSeeCustomerData(long _customerId) {
 			ISearch search = CreateSearch();
-			IMetaFilter metaFilter = customerMetaSearch.MetaFilters["MyCompany"];
+			IMetaFilter metaFilter = customerMetaSearch.MetaFilters["Customer"];
 			FilterParameterCollection parameters = metaFilter.CreateBlankParameters();
-			parameters["CompanyId"].Value = 0;
 			parameters["UserId"].Value = _customerId;
 			search.AddFilter(metaFilter.Name, parameters);
 
