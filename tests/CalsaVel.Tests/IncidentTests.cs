@@ -391,6 +391,8 @@ namespace CalsaVel.Tests
         {
             MailServer.Start();
             Case incident = area.NewCase("Records");
+            incident.ownerUser = area.Users.NewUser(new[] { area.AgentRole }, new SupportTeam[0]);
+            incident.ownerUser.email = string.Empty;
 
             CaseNote note = new CaseNote { supportCase = incident, noteText = "Called the customer", sendToCustomer = true };
             area.Get<ICaseNoteManager>("caseNoteManager").SaveCaseNote(note, true);

@@ -1102,12 +1102,13 @@ namespace CalsaVel.Service.DefaultImplementation
         {
             if (_supportCase.ownerUser != null)
             {
-                // Conversion happens before the emailNotification and empty checks, so an owner
-                // with an empty or malformed address throws here even if notifications are off.
-                MailAddress ownerMailAddress = TransformMailAddress(_supportCase.ownerUser.email);
-                if (_supportCase.ownerUser.emailNotification && !string.IsNullOrEmpty(_supportCase.ownerUser.email.Trim()) && !_recipients.Contains(ownerMailAddress))
+                if (_supportCase.ownerUser.emailNotification && !string.IsNullOrEmpty(_supportCase.ownerUser.email.Trim()))
                 {
-                    _recipients.Add(ownerMailAddress);
+                    MailAddress ownerMailAddress = TransformMailAddress(_supportCase.ownerUser.email);
+                    if (!_recipients.Contains(ownerMailAddress))
+                    {
+                        _recipients.Add(ownerMailAddress);
+                    }
                 }
 
                 Dictionary<string, string> rightsMapping = new Dictionary<string, string>();
