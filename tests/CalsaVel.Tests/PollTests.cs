@@ -69,15 +69,24 @@ namespace CalsaVel.Tests
             Assert.Equal("Wie schnell waren wir?", active.question01);
             Assert.Equal("Please tell us", active.pollText);
             Assert.Equal(new[] { "schnell", "slow" }, polls.GetLocalizedPollAnswersForQuestionWithFallbackToDefaultAnswer(active, 1).Cast<PollAnswer>().Select(_answer => _answer.text).ToArray());
+            Assert.Equal(new[] { "fast", "slow" }, polls.GetLocalizedPollAnswersForQuestionWithFallbackToDefaultAnswer(poll, 1).Cast<PollAnswer>().Select(_answer => _answer.text).ToArray());
 
             string recipient = UserArea.Unique("quality") + "@example.org";
-            area.Category.escalationLevel1RecipientList = recipient;
+            area.Category.escalationLevel1RecipientList = recipient + ";";
             fixture.Get<ISupportCategoryManager>("supportCategoryManager").SaveCategory(area.Category, null, null);
             area.NewTemplate("incident.poll.completed", "Poll on case [DATA:supportCase.boSupportCaseId]: [DATA:answer01.text]", "[DATA:comment]", true, area.Locale);
             Customer customer = area.NewCustomer("Lind");
             Case supportCase = new Case { problemTitle = "Printer jammed", customer = customer, supportCategory = area.Category, supportLocale = area.Locale, user = area.Agent,
                                           pollIdentificationParameter = Guid.NewGuid().ToString() };
             fixture.Get<ICaseWorkflowManager>("caseWorkflowManager").SaveCase(supportCase);
+            Customer associate = area.NewCustomer("Berg");
+            supportCase.customerAssociate = associate;
+            supportCase.communicationMode = CaseCommunicationMode.CustomerAndAssociate;
+            supportCase.SendPollMail = 1;
+            area.Category.sendSurveyEmailNotifications = true;
+            area.NewTemplate("incident.poll", "Survey", "[DATA:pollIdentificationParameter]", false, area.Locale);
+            fixture.Get<ICommunicationManager>("communicationManager").SendNotificationToCustomerAboutSurvey(supportCase);
+            Assert.Equal("Survey", MailArea.Subject(MailServer.Received(associate.email).Single()));
             CasePoll casePoll = new CasePoll { poll = poll, supportCase = new Case { pollIdentificationParameter = supportCase.pollIdentificationParameter }, answer01 = slow, comment = "Too slow" };
 
             fixture.Get<IPollWorkflowManager>("pollWorkflowManager").SaveCasePoll(casePoll);

@@ -141,9 +141,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
             if (!_casePoll.supportCase.supportCategory.escalationLevel1RecipientList.Equals(String.Empty))
             {
-                // The list is split on ';' without trimming or dropping empty entries, so
-                // "a@x;;b@x" adds an empty string as a recipient.
-                String[] escalationLevel1RecipientList = _casePoll.supportCase.supportCategory.escalationLevel1RecipientList.Split(';');
+                String[] escalationLevel1RecipientList = _casePoll.supportCase.supportCategory.escalationLevel1RecipientList.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < escalationLevel1RecipientList.Length; i++)
                 {
                     recipientList.Add(escalationLevel1RecipientList[i]);
@@ -321,9 +319,7 @@ namespace CalsaVel.Service.DefaultImplementation
     
                     if ((_case.SendPollMail.Equals(-1) && _case.customerAssociate != null && _case.customerAssociate.pollEmails) || (_case.SendPollMail.Equals(1) && _case.customerAssociate != null))
                     {
-                        // The associate only gets a survey in mode GuiShownEmail; mode Both does
-                        // not include them here, unlike the other customer notifications.
-                        if (!_case.customerAssociate.email.Equals(String.Empty) && (_case.communicationMode == (short)CaseCommunicationMode.OnlyAssociate))
+                        if (!_case.customerAssociate.email.Equals(String.Empty) && ((_case.communicationMode == (short)CaseCommunicationMode.OnlyAssociate) || (_case.communicationMode == (short)CaseCommunicationMode.CustomerAndAssociate)))
                         {
                             message = communicationManagerMailSupport.SendNotificationToCustomerAboutSurvey(_case, _case.customerAssociate);
                         }

@@ -502,8 +502,11 @@ namespace CalsaVel.Service.DefaultImplementation
                 {
                     pollAnswers.Add( pollAnswer );
                     // The parent id is recorded, so the base answer of a translation is skipped
-                    // below. Every translated answer must have a parent answer here.
-                    alreadyAddedPollAnswersIds.Add( pollAnswer.parentPollAnswer.Id );
+                    // below. Answers of a base poll have no parent.
+                    if ( pollAnswer.parentPollAnswer != null )
+                    {
+                        alreadyAddedPollAnswersIds.Add( pollAnswer.parentPollAnswer.Id );
+                    }
                 }
             }
             // A base poll has no parent, so only its own answers are returned.
