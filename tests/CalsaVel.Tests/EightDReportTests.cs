@@ -126,7 +126,8 @@ namespace CalsaVel.Tests
         [Fact]
         public void AMeasureEndingBeforeItStartsIsClamped_AMovedEndRestartsEscalation_AndOverdueMeasuresAreDue()
         {
-            EightDReport report = NewReport(area.NewCase("Noise "), NewUser());
+            User responsible = NewUser();
+            EightDReport report = NewReport(area.NewCase("Noise "), responsible);
             EightDReportMeasure measure = NewMeasure(report, area.Start.AddDays(4), area.Start.AddDays(2));
             Assert.Equal(new[] { area.Start.AddDays(2), area.Start.AddDays(2) }, new[] { measure.DateStart, measures.GetMeasureById(measure.Id).NextEscalationDate });
             measure.EscalationLevel = 2;
@@ -139,11 +140,16 @@ namespace CalsaVel.Tests
 
             EightDReportMeasure overdue = NewMeasure(report, DateTime.UtcNow.AddDays(-10), DateTime.UtcNow.AddDays(-2));
             Assert.Contains(overdue.Id, measures.GetEightDReportMeasuresMeetingRequirementsForEscalation().Cast<EightDReportMeasure>().Select(_measure => _measure.Id));
+            area.Mail.NewTemplate("8DReport.MeasureEscalate", "Overdue [DATA:Title]", "[DATA:Title]", true, area.Mail.Locale);
+            area.Agent.locale = area.Mail.Locale;
+            measures.SendMeasureEscalationMailAndCreateHistoryEntry(overdue);
+            Assert.Single(MailServer.Received(responsible.email), _mail => MailArea.Subject(_mail) == "Overdue " + overdue.Title);
             measures.DeleteMeasure(measure);
             Assert.Throws<EmptyResultDataAccessException>(() => measures.GetMeasureById(measure.Id));
             Assert.Equal(new[] { overdue.Id }, measures.GetAllMeasuresByDiscriminatorAndEightDReport(EightDReportMeasureType.D3, report).Cast<EightDReportMeasure>().Select(_measure => _measure.Id));
-            Assert.Contains("EightDReportMeasureHistory.Deleted", area.Fields(area.Get<IEightDReportHistoryEntryAndUserListManager>("eightDReportHistoryEntryAndUserListManager")
-                .GetEightDReportHistoryEntryAndUserListAndOrderByDateCreated(report), "field"));
+            DataTable history = area.Get<IEightDReportHistoryEntryAndUserListManager>("eightDReportHistoryEntryAndUserListManager").GetEightDReportHistoryEntryAndUserListAndOrderByDateCreated(report);
+            Assert.Contains("EightDReportMeasureHistory.Deleted", area.Fields(history, "field"));
+            Assert.Equal("Overdue " + overdue.Title, history.Rows.Cast<DataRow>().Single(_row => (string)_row["field"] == "MeasureEscalationMail.Send")["changeText"]);
         }
 
         [Fact]

@@ -154,9 +154,8 @@ namespace CalsaVel.Service.DefaultImplementation
         {
             EightDReportHistoryEntry history = CreateEightDReportHistoryEntryFromEightDReport(_measure.EightDReport);
             history.Field = "MeasureEscalationMail.Send";
-            // Saved straight through the data access object, skipping the fallback step. The mail
-            // container is not recorded.
-            this.eightDReportHistoryEntryDAO.Save(history);
+            history.ChangeText = _mailcont.subject;
+            this.SaveEightDReportHistoryEntry(history);
         }
 
         protected EightDReportHistoryEntry CreateEightDReportHistoryEntryFromEightDReport(EightDReport _report)
