@@ -36,9 +36,7 @@ namespace CalsaVel.Support
       catch(Exception ex)
       {
         log.ErrorFormat("Could not load wordTemplate {0} as xml, Reason: {1}", _template.FullName, ex);
-        // The message holds the literal text _template.FullName; the real path appears only in the
-        // log line above.
-        throw new TemplateParseException("Could not load word template '_template.FullName' as xml.", ex);
+        throw new TemplateParseException("Could not load word template '" + _template.FullName + "' as xml.", ex);
       }
 
       //parse the xml to get fields

@@ -102,6 +102,8 @@ namespace CalsaVel.Tests
             Assert.Equal(new object[] { "offer.xml" }, offered.Rows.Cast<DataRow>().Select(_row => _row["fileName"]).ToArray());
             Assert.Equal(new[] { "letter.xml" }, wordTemplates.GetUnassignedWordTemplates().Cast<WordTemplate>().Select(_template => _template.FileName).ToArray());
             Assert.Null(wordTemplates.GetWordTemplateByFileName("letter.xml"));
+            FileInfo notes = new FileInfo(Path.Combine(area.Mandator.WordTemplatePath, "notes.txt"));
+            Assert.Contains(notes.FullName, Assert.Throws<TemplateParseException>(() => wordTemplates.GetParsedTemplateAsByteArray(notes, null, OwnerClass.SupportCase)).Message);
             Assert.Throws<ArgumentException>(() => wordTemplates.SaveWordTemplateFile(new WordDocumentCache { Filename = "../outside.xml", Content = new byte[1], Size = 1 }));
         }
 

@@ -119,6 +119,14 @@ namespace CalsaVel.Tests
         }
 
         [Fact]
+        public void AValueListThatCannotBeParsedNamesTheTypeBeingParsed()
+        {
+            Configure("SAP_VALUELIST_CONFIGURATION", VALUE_LIST.Replace("<ServicePlants />", string.Empty));
+            Exception error = Assert.Throws<Exception>(() => area.Get<ISapValueListManager>("sapValueListManager").GetParsedValueListBySalesOrganisation("2000"));
+            Assert.Contains("ServicePlants mapped with COLLECTION for CalsaVel.Support.Xml.TypeCode", error.Message);
+        }
+
+        [Fact]
         public void AnErrorLogFromSapStoresNoNotification()
         {
             Configure("SAP_SERVICE_REQUEST", REQUEST.Replace("<TypeCode>ZS01</TypeCode>", string.Empty));

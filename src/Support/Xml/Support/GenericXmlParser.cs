@@ -121,9 +121,8 @@ namespace CalsaVel.Support.Xml.Support
                 catch (Exception e)
                 {
                     // Every failure is wrapped in a plain Exception with only the inner message;
-                    // the stack trace is lost. The name shown is the attribute's own type, not the
-                    // parsed class.
-                    throw new Exception("Error parsing xmlProperty " + xmlProperty.TransientName + " mapped with " + xmlProperty.XmlNodeType + " for " + xmlClass.GetType().FullName + "\n" + e.Message);
+                    // the stack trace is lost.
+                    throw new Exception("Error parsing xmlProperty " + xmlProperty.TransientName + " mapped with " + xmlProperty.XmlNodeType + " for " + _parsingType.FullName + "\n" + e.Message);
                 }
             }
 
