@@ -786,10 +786,7 @@ namespace CalsaVel.Service.DefaultImplementation
             }
 
             mailMessage.To.Add(TransformMailAddresses(_currentMeasure.User.email));
-            if (!string.IsNullOrEmpty(_currentMeasure.EightDReport.User.email))
-            {
-                mailMessage.To.Add(TransformMailAddresses(_currentMeasure.EightDReport.User.email));
-            }
+            mailMessage.To.Add(TransformMailAddresses(_currentMeasure.EightDReport.User.email));
 
             for (int i = 0; i < _eightDReportResponsibleSubstitutes.Count; i++)
             {
