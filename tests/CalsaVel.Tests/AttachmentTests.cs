@@ -19,9 +19,11 @@ namespace CalsaVel.Tests
         private readonly IAttachmentManager attachments;
         private readonly IAttachmentHeaderManager headers;
         private readonly IAttachmentFilterManager filters;
+        private readonly ContextFixture fixture;
 
         public AttachmentTests(ContextFixture _fixture)
         {
+            fixture = _fixture;
             attachments = _fixture.Get<IAttachmentManager>("attachmentManager");
             headers = _fixture.Get<IAttachmentHeaderManager>("attachmentHeaderManager");
             filters = _fixture.Get<IAttachmentFilterManager>("attachmentFilterManager");
@@ -110,6 +112,20 @@ namespace CalsaVel.Tests
             attachments.DeleteAttachment(attachment.Id);
 
             Assert.Throws<EmptyResultDataAccessException>(() => attachments.GetAttachmentByBoId(attachment.boAttachmentId));
+        }
+
+        [Fact]
+        public void AFileOfAConfigurationItemIsAttachedAndDeletedWithHistory()
+        {
+            ConfigurationItem item = new CiTenant(fixture, "CI.Display.All").NewItem("scanner");
+            Attachment attachment = NewAttachment(null, "manual" + NewExtension(true), false);
+
+            attachments.SaveAttachmentOfConfigurationItem(attachment, item);
+            attachments.DeleteAttachmentOfConfigurationItem(attachment, item);
+
+            Assert.Throws<EmptyResultDataAccessException>(() => attachments.GetAttachmentByBoId(attachment.boAttachmentId));
+            DataTable history = fixture.Get<IConfigurationItemHistoryManager>("configurationItemHistoryManager").GetConfigurationItemHistoryEntriesForCI(item.Id);
+            Assert.Equal(new object[] { "ConfigurationItemHistory.Attachment.Removed", "ConfigurationItemHistory.Attachment.Added" }, history.Rows.Cast<DataRow>().Take(2).Select(_row => _row["field"]));
         }
     }
 }

@@ -29,11 +29,7 @@ namespace CalsaVel.Service.DefaultImplementation
             set {attachmentHeaderManager = value; }
         }
 
-        /// <summary>
-        /// This setter is protected, unlike its siblings, so a container that uses public setters
-        /// leaves it unset.
-        /// </summary>
-        protected IConfigurationItemHistoryManager ConfigurationItemHistoryManager
+        public IConfigurationItemHistoryManager ConfigurationItemHistoryManager
         {
             set { configurationItemHistoryManager = value; }
         }
