@@ -104,6 +104,9 @@ namespace CalsaVel.Tests
             Assert.Equal(new object[] { open.Id }, IncidentArea.Column(list.GetKnowledgeBaseArticleAttachmentAndUserList(article, "title", "ASC"), "tbKnowledgeBaseAttachment_ID").ToArray());
             area.Get<IKnowledgeBaseAttachmentManager>("knowledgeBaseAttachmentManager").DeleteKnowledgeBaseAttachment(open);
             Assert.Empty(IncidentArea.Column(list.GetKnowledgeBaseArticleAttachmentAndUserList(article, "title", "ASC"), "tbKnowledgeBaseAttachment_ID"));
+            DataRow deleted = area.Get<IKnowledgeBaseArticleHistoryEntryAndUserListManager>("knowledgeBaseArticleHistoryEntryAndUserListManager")
+                                  .GetKnowledgeBaseArticleHistoryEntryAndUserListAndOrderByDateCreated(article).Rows.Cast<DataRow>().Last();
+            Assert.Equal(new object[] { "KnowledgeBaseArticleHistoryEntry.Attachment.Deleted", open.filename, area.Manager.loginName }, new[] { deleted["field"], deleted["changeText"], deleted["loginName"] });
 
             Case supportCase = area.Mail.NewCase(UserArea.Unique("Fax "), area.Mail.NewCustomer(UserArea.Unique("Customer")));
             area.Get<ICaseAndKnowledgeBaseArticleRelationManager>("caseAndKnowledgeBaseArticleRelationManager").AddCaseAndKnowledgeBaseArticleRelation(supportCase, article);

@@ -86,6 +86,11 @@ namespace CalsaVel.Service.DefaultImplementation
 
       public void CreateHistoryEntryOnKnowledgeBaseAttachmentDeleted(KnowledgeBaseAttachment _knowledgeBaseAttachment)
       {
+         KnowledgeBaseArticleHistoryEntry historyEntry = CreateKnowledgeBaseArticleHistoryEntryFromKnowledgeBaseArticle(_knowledgeBaseAttachment.knowledgeBaseArticle);
+         historyEntry.field = "KnowledgeBaseArticleHistoryEntry.Attachment.Deleted";
+         historyEntry.changeText = _knowledgeBaseAttachment.filename;
+
+         knowledgeBaseArticleHistoryEntryDAO.Save(historyEntry);
       }
 
       private IKnowledgeBaseArticleHistoryEntryDAO knowledgeBaseArticleHistoryEntryDAO;
