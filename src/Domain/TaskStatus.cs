@@ -7,7 +7,7 @@ namespace CalsaVel.Domain
     public static class TaskStatus
     {
         /// <summary>
-        /// The values are not contiguous: 5 is unused, and unknown is -1.
+        /// The values run from 0 to 8, and unknown is -1.
         /// </summary>
         public const int unknown = -1;
         public const int scheduled = 0;
@@ -26,11 +26,11 @@ namespace CalsaVel.Domain
         /// </summary>
         public static int[] TaskStatuses
         {
-            get { return new int[] { TaskStatus.scheduled, TaskStatus.complete, TaskStatus.cancelled, TaskStatus.cisynchronized, TaskStatus.final, TaskStatus.proposed, TaskStatus.readyForBilling };}
+            get { return new int[] { TaskStatus.scheduled, TaskStatus.complete, TaskStatus.cancelled, TaskStatus.cisynchronized, TaskStatus.final, TaskStatus.inProgress, TaskStatus.proposed, TaskStatus.readyForBilling };}
         }
 
         /// <summary>
-        /// Returns string.Empty for any value with no case, including unknown (-1) and 5.
+        /// Returns string.Empty for any value with no case, including unknown (-1).
         /// </summary>
         public static string getName(int _status)
         {
@@ -46,6 +46,8 @@ namespace CalsaVel.Domain
                     return "CISynchronized";
                 case final:
                     return "Final";
+                case inProgress:
+                    return "InProgress";
                 case proposed:
                     return "Proposed";
                 case deleted:
@@ -121,6 +123,7 @@ namespace CalsaVel.Domain
                     list.Add(TaskStatus.complete);
                     list.Add(TaskStatus.cancelled);
                     list.Add(TaskStatus.cisynchronized);
+                    list.Add(TaskStatus.inProgress);
                     return list;
                 case TaskType.Maintenance:
                     list.Add(TaskStatus.scheduled);

@@ -93,7 +93,13 @@ namespace CalsaVel.Tests
             task.status = TaskStatus.inProgress;
             workflow.SaveTask(task);
             task.status = TaskStatus.complete;
+            User substitute = area.Mail.Users.NewUser(new[] { area.Mail.Role }, new SupportTeam[0]);
+            area.Get<IUserContextManager>("userContextManager").OriginalUser = substitute;
             workflow.SaveTask(task, incident);
+            area.Get<IUserContextManager>("userContextManager").OriginalUser = null;
+            Assert.Equal(substitute.Id, history.GetUserFromLastStatusChangedHistoryEntry(task, TaskStatus.complete, true).Id);
+            Assert.Contains("InProgress", area.Fields(history.GetHistoryEntriesByTaskId(task.Id), "changeTextFallback"));
+            Assert.Contains(TaskStatus.inProgress, TaskStatus.GetAvalibleStatusesByTypes(TaskType.ChangeManagement));
             Assert.Equal(new[] { "Task.Created", "Task.EstimatedStartChanged", "Task.EstimatedEndChanged", "Task.UserChanged", "Task.StatusChanged", "Task.StatusChanged", "Task.StatusChanged" },
                 area.Fields(history.GetHistoryEntriesByTaskId(task.Id), "field"));
             Assert.Equal(area.Agent.Id, history.GetUserFromLastStatusChangedHistoryEntry(task, TaskStatus.complete, false).Id);
@@ -124,8 +130,10 @@ namespace CalsaVel.Tests
             Assert.Equal(written, history.GetHistoryEntriesByTaskId(appointment.Id).Rows.Count);
             appointment.dateEnd = appointment.dateEnd.AddHours(1);
             appointment.user = area.Agent;
-            workflow.SaveTask(appointment);
+            workflow.SaveTask(appointment, incident);
             Assert.Equal(new[] { "Task.EstimatedEndChanged", "Task.UserChanged" }, area.Fields(history.GetHistoryEntriesByTaskId(appointment.Id), "field").Skip(written));
+            Assert.Equal(2, area.Fields(area.Get<ICaseHistoryEntryAndUserListManager>("caseHistoryEntryAndUserListManager").GetCaseHistoryEntryAndUserListAndOrderByDateCreated(incident), "field")
+                .Count(_field => _field == "CaseHistory.Task.User.Assigned"));
             Assert.Null(history.GetUserFromLastStatusChangedHistoryEntry(appointment, TaskStatus.complete, false));
             Assert.Null(history.GetUserFromLastStatusChangedHistoryEntry(appointment, TaskStatus.scheduled, true));
 

@@ -255,9 +255,8 @@ namespace CalsaVel.Service.DefaultImplementation
             {
                 taskHistoryEntry.User = currentUser;
             }
-            // SubstituteUser is only set when the current and original users compare equal under
-            // Persistent.AreEqual.
-            if ((originalUser != null) && (currentUser != null) && Persistent.AreEqual(currentUser, originalUser))
+            // SubstituteUser is only set when the current and original users differ.
+            if ((originalUser != null) && (currentUser != null) && !Persistent.AreEqual(currentUser, originalUser))
             {
                 taskHistoryEntry.SubstituteUser = originalUser;
             }

@@ -300,13 +300,13 @@ namespace CalsaVel.Service.DefaultImplementation
       this.taskManager.SaveTask(task);
     }
     /// <summary>
-    /// Only a change between two non-null users counts. A user being set or cleared does not count.
+    /// A user being set or cleared counts as a change.
     /// </summary>
     private Boolean IsUserChanged(PersistenceSupport.Persistent user, PersistenceSupport.Persistent oldUser)
     {
       if (user == null && oldUser == null)
         return false;
-      if (user != null && oldUser != null && user.Id != oldUser.Id)
+      if (user == null || oldUser == null || user.Id != oldUser.Id)
         return true;
       return false;
     }
