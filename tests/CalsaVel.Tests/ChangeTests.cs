@@ -231,7 +231,8 @@ namespace CalsaVel.Tests
             area.NewTask(request, null);
             changeWorkflow.AddRequestForChangeToExistingChange(request, change);
             Assert.Equal(change.Id, requests.GetRequestForChangeById(request.Id).Change.Id);
-            Assert.Single(area.Get<ITaskManager>("taskManager").GetTasksOfChange(change).Cast<Task>());
+            Task moved = area.Get<ITaskManager>("taskManager").GetTasksOfChange(change).Cast<Task>().Single();
+            Assert.Equal(moved.Id.ToString(), moved.boTaskId);
 
             change.status = ChangeStatus.APPROVED;
             changes.SaveChange(change);
@@ -420,6 +421,12 @@ namespace CalsaVel.Tests
             Assert.Equal(new object[] { "ForwardScheduleOfChangesHistory.Created", "ForwardScheduleOfChangesHistory.Task.Status.Changed", "ForwardScheduleOfChangesHistory.Task.Status.Changed",
                                         "ForwardScheduleOfChangesHistory.Status", "ForwardScheduleOfChangesHistory.Saved" },
                          IncidentArea.Column(area.Get<IForwardScheduleOfChangesHistoryEntryManager>("forwardScheduleOfChangesHistoryEntryManager").GetForwardScheduleOfChangesHistoryEntriesForFSC(id), "field").ToArray());
+
+            string actionLog = " Fan replaced" + new string('.', 300);
+            taskWorkflow.UpdateTicket(first.Id.ToString(), "TK1", actionLog, "Open", "N", "1", "2031-06-03", log4net.LogManager.GetLogger(GetType()));
+            taskWorkflow.UpdateTicket(first.Id.ToString(), "TK1", actionLog, "Open", "N", "1", "2031-06-03", log4net.LogManager.GetLogger(GetType()));
+            Assert.Single(IncidentArea.Column(area.Get<IForwardScheduleOfChangesHistoryEntryManager>("forwardScheduleOfChangesHistoryEntryManager").GetForwardScheduleOfChangesHistoryEntriesForFSC(id), "field"),
+                          "ForwardScheduleOfChangesHistory.Task.Comment.Changed");
         }
 
         [Fact]

@@ -174,9 +174,10 @@ namespace CalsaVel.Service.DefaultImplementation
 					Task archivedParentTask = requestForChangeTasks[i] as Task;
 					if (archivedParentTask != null)
 					{
-						// Same copy-by-reset as when creating a change, but no boTaskId is
-						// assigned here.
+						// Same copy-by-reset as when creating a change.
 						archivedParentTask.Id = 0;
+						taskManager.SaveTask(archivedParentTask);
+						archivedParentTask.boTaskId = archivedParentTask.Id.ToString();
 						taskManager.SaveTask(archivedParentTask);
 						changeAndTaskRelationManager.AddChangeAndTaskRelation(_change, archivedParentTask);
 					}

@@ -269,9 +269,9 @@ namespace CalsaVel.Service.DefaultImplementation
           foundTask.dateEnd2 = lastModified;
         }
 
-        // The comparison uses the untrimmed log. A null current comment never creates a history
-        // entry.
-        if (currentAction_Log != null && !currentAction_Log.Equals(TH_Action_Log))
+        // The comparison uses the log as it is stored. A null current comment never creates a
+        // history entry.
+        if (currentAction_Log != null && !currentAction_Log.Equals(new_Action_Log))
         {
           try
           {
