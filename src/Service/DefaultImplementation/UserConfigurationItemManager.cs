@@ -175,8 +175,6 @@ namespace CalsaVel.Service.DefaultImplementation {
         /// </summary>
         /// <param name="_userConfigurationItem">UserConfigurationItem object.</param>
         public void Save(UserConfigurationItem _userConfigurationItem, IList _customAttributes) {
-            // Captured before any saving, for the same reason as in the single-argument Save.
-            var isNew = !_userConfigurationItem.isPersistent();
             // A null or empty attribute list skips header creation and attribute writing
             // completely. The item is then only saved.
             if (_customAttributes != null && _customAttributes.Count > 0) {
@@ -189,11 +187,6 @@ namespace CalsaVel.Service.DefaultImplementation {
 
             // Delegates to the single-argument Save, which applies the POS/ASP exclusivity.
             this.Save(_userConfigurationItem);
-
-            if (isNew) {
-                this.CreateConfigurationItemHistoryEntryOnUserAssigned(
-                    _userConfigurationItem);
-            }
         }
 
         /// <summary>
