@@ -269,9 +269,9 @@ namespace CalsaVel.Service.DefaultImplementation
           foundTask.dateEnd2 = lastModified;
         }
 
-        // The comparison uses the untrimmed log. A null current comment never creates a history
-        // entry.
-        if (currentAction_Log != null && !currentAction_Log.Equals(TH_Action_Log))
+        // The comparison uses the log as it is stored. A null current comment never creates a
+        // history entry.
+        if (currentAction_Log != null && !currentAction_Log.Equals(new_Action_Log))
         {
           try
           {
@@ -300,13 +300,13 @@ namespace CalsaVel.Service.DefaultImplementation
       this.taskManager.SaveTask(task);
     }
     /// <summary>
-    /// Only a change between two non-null users counts. A user being set or cleared does not count.
+    /// A user being set or cleared counts as a change.
     /// </summary>
     private Boolean IsUserChanged(PersistenceSupport.Persistent user, PersistenceSupport.Persistent oldUser)
     {
       if (user == null && oldUser == null)
         return false;
-      if (user != null && oldUser != null && user.Id != oldUser.Id)
+      if (user == null || oldUser == null || user.Id != oldUser.Id)
         return true;
       return false;
     }
