@@ -166,10 +166,15 @@ namespace CalsaVel.Tests
             Assert.Equal(new[] { "CaseHistory.Created", "CaseHistory.Category", "CaseHistory.Priority", "CaseHistory.UnAssigned" },
                          area.History(incident).Where(_field => _field != "CaseHistory.AutomaticMailToCustomer" && _field != "CaseHistory.Level"));
 
-            // The customer finds it among the incidents of the my-incidents search.
+            // The customer finds it among the incidents of the my-incidents search, not another customer's case.
+            Case foreign = area.NewCase("Foreign");
+            foreign.customer = new Customer { loginName = UserArea.Unique("cust"), lastName = "Other" };
+            area.Get<ICustomerManager>("customerManager").SaveCustomer(foreign.customer, null);
+            area.Get<ICaseWorkflowManager>("caseWorkflowManager").SaveCase(foreign);
             area.Users.ActAs(area.Customer, new string[0]);
             area.Customer.currentRole = area.AgentRole;
             Assert.True(cases.CheckIfCurrentUserCanAccessCaseCauseOfMyIncidentRules(incident));
+            Assert.False(cases.CheckIfCurrentUserCanAccessCaseCauseOfMyIncidentRules(foreign));
             area.Users.ActAs(area.Agent, IncidentArea.AgentRights);
 
             Case other = area.NewCase("Scanner");

@@ -669,9 +669,6 @@ namespace CalsaVel.Service.DefaultImplementation
 	
   	public DataTable PerformMyIncidentsSearch(ISearch _search)
   	{
-    	// Filters are cleared first, so any filter added by the caller before this call, such as
-    	// the case filter in CheckIfCurrentUserCanAccessCaseCauseOfMyIncidentRules, is removed
-    	// too.
     	_search.ClearFilters();
 
 		//clear, cause otherwise the filter parameters will be added for each single search 
@@ -761,7 +758,8 @@ namespace CalsaVel.Service.DefaultImplementation
 		search.AddFilter(caseFilter.Name, caseFilterParameters);
 		
 		//NOTE: just check for assignment here, cause we search for single case only .. 
-    	DataTable resultTable = this.PerformMyIncidentsSearch(search);
+		this.AddMyIncidentListDefaultFilters(search, this.caseMetaSearch);
+    	DataTable resultTable = this.Searcher.Execute(search);
     	
     	if (resultTable != null && resultTable.Rows.Count > 0)
     	{
