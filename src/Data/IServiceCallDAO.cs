@@ -78,7 +78,7 @@ namespace CalsaVel.Data {
 		CustomAttributeHeader LoadCustomAttributeHeaderOfCaseByServiceCall(ServiceCall _serviceCall);
 
 		/// <summary>
-		/// Returns the service calls of the incident whose status is in the list.
+		/// Returns the service calls of the incident whose status is in the list, or all of them when the list is null.
 		/// </summary>
 		List<ServiceCall> LoadServiceCallsForCase(Case _incident, List<int> _serviceCallStatus);
 	}

@@ -100,17 +100,34 @@ namespace CalsaVel.Tests
             workflow.SaveServiceCall(owned);
             Assert.False(workflow.AssignServiceCall(owned));
 
+            Customer first = incident.customer;
             incident.customer = area.Mail.NewCustomer(UserArea.Unique("Moved"));
+            incident.customer.company = new Company { CompanyName = UserArea.Unique("Moved ") };
+            area.Get<ICompanyManager>("companyManager").SaveCompany(incident.customer.company);
+            area.Get<ICustomerManager>("customerManager").SaveCustomer(incident.customer, null);
             Assert.True(workflow.CheckIfServiceCallAddressesMustBeUpdated(incident));
             Assert.Equal(" " + owned.Id, workflow.UpdateServiceCallAddresses(incident));
             Assert.Equal(incident.customer.Id, calls.GetServiceCallById(free.Id).Customer.Id);
             Assert.NotEqual(incident.customer.Id, calls.GetServiceCallById(owned.Id).Customer.Id);
+
+            Searcher searcher = area.Get<Searcher>("searcher");
+            ISearch search = searcher.CreateSearch(area.Get<IMetaSearch>("taskMetaSearch"));
+            Func<long> found = () => Convert.ToInt64(searcher.Execute(search).Rows.Cast<DataRow>().Single()["tbServiceCall_ID"]);
+            calls.CreateServiceCallSearchFilter(search, incident.customer, 0);
+            Assert.Equal(free.Id, found());
+            calls.CreateServiceCallSearchFilter(search, first, 0);
+            Assert.Equal(owned.Id, found());
+            search = searcher.CreateSearch(area.Get<IMetaSearch>("taskMetaSearch"));
+            calls.CreateServiceCallSearchFilter(search, new Company(), 0);
+            calls.CreateServiceCallSearchFilter(search, incident.customer.company, 0);
+            Assert.Equal(free.Id, found());
 
             workflow.UnassignServiceCall(owned);
             Assert.Null(calls.GetServiceCallById(owned.Id).User);
             workflow.RejectServiceCall(owned, null);
             Assert.True(workflow.HasReadOnlyStatus(calls.GetServiceCallById(owned.Id)));
             Assert.Equal(1, calls.GetUncompletedServiceCallCount(incident));
+            Assert.Equal(new[] { owned.Id, free.Id }, calls.LoadServiceCallsForCase(incident, false).Select(_call => _call.Id));
             workflow.RestoreServiceCall(owned);
             Assert.Equal(2, calls.GetUncompletedServiceCallCount(incident));
             Assert.False(calls.AreAllServiceCallsFinal(incident));

@@ -73,7 +73,7 @@ namespace CalsaVel.Dal.Impl
 
         public List<ServiceCall> LoadServiceCallsForCase(Case _incident, List<int> _serviceCallStatus)
         {
-            return LoadCollection<ServiceCall>(CallsOfCase + " AND t.status = ANY(@p1) ORDER BY s.tbServiceCall_ID", _incident, _serviceCallStatus.ToArray()).Cast<ServiceCall>().ToList();
+            return LoadCollection<ServiceCall>(CallsOfCase + (_serviceCallStatus != null ? " AND t.status = ANY(@p1)" : string.Empty) + " ORDER BY s.tbServiceCall_ID", _incident, _serviceCallStatus?.ToArray()).Cast<ServiceCall>().ToList();
         }
     }
 }

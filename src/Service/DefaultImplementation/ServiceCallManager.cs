@@ -67,9 +67,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
         public List<ServiceCall> LoadServiceCallsForCase(Case _case, bool _onlyUncompleted)
         {
-            // The _onlyUncompleted flag is ignored; only calls in the uncompleted states are ever
-            // returned.
-            return ServiceCallDAO.LoadServiceCallsForCase(_case, GetUncompletedServiceCallStatus());
+            return ServiceCallDAO.LoadServiceCallsForCase(_case, _onlyUncompleted ? GetUncompletedServiceCallStatus() : null);
         }
 
         public int GetUncompletedServiceCallCount(Case _supportCase)
@@ -180,7 +178,7 @@ namespace CalsaVel.Service.DefaultImplementation
             CreateDefaultSearchFilter(_search);
 
             // Any earlier company filter is removed first so repeated calls do not stack filters.
-            _search.RemoveFilter("ServiceCallCompany");
+            _search.RemoveFilterByName("ServiceCallCompany");
             _search.AddFilterWithParameter("ServiceCallCompany", "CompanyID", _company.Id, TaskMetaSearch);
 
             AddConfigurationItemFilter(_search, _configurationItemId);
@@ -190,7 +188,7 @@ namespace CalsaVel.Service.DefaultImplementation
         public void CreateServiceCallSearchFilter(ISearch _search, Customer _customer, long _configurationItemId)
         {
             CreateDefaultSearchFilter(_search);
-            _search.RemoveFilter("ServiceCallCustomer");
+            _search.RemoveFilterByName("ServiceCallCustomer");
             _search.AddFilterWithParameter("ServiceCallCustomer", "CustomerID", _customer.Id, TaskMetaSearch);
 
             AddConfigurationItemFilter(_search, _configurationItemId);
