@@ -140,6 +140,10 @@ namespace CalsaVel.Tests
             SmsGateway.Start();
             communication.SendFreeFormNotification(CommunicationType.Sms, "+49 (171) 7654321", "Case " + supportCase.boSupportCaseId + " solved");
             Assert.Contains("\"handynr\": \"491717654321\"", SmsGateway.Received("Case " + supportCase.boSupportCaseId + " solved").Single());
+            ICaseHistoryEntryManager history = fixture.Get<ICaseHistoryEntryManager>("caseHistoryEntryManager");
+            history.CreateCaseHistoryEntryOnSms(supportCase, "<Lind>", "a & b");
+            DataRow sms = fixture.Get<ICaseHistoryEntryAndUserListManager>("caseHistoryEntryAndUserListManager").GetCaseHistoryEntryAndUserListAndOrderByDateCreated(supportCase).Rows.Cast<DataRow>().Single(_row => (string)_row["field"] == "CaseHistory.SmsMessaged");
+            Assert.Equal("&lt;Lind&gt;:<br>a &amp; b", Encoding.UTF8.GetString(history.GetCaseHistoryEntryById(Convert.ToInt64(sms["tbCaseHistoryEntry_ID"])).content));
 
             INoteManager notes = fixture.Get<INoteManager>("noteManager");
             notes.Save(new Note(DateTime.UtcNow, "Call Lind back", area.Agent));

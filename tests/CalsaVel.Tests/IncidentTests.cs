@@ -310,7 +310,7 @@ namespace CalsaVel.Tests
             Case closed = area.Reload(incident);
             Assert.Equal(CaseStatus.Closed, closed.caseStatus);
             Assert.NotEqual(DateTime.MinValue, closed.dateClosed);
-            Assert.Equal("3", LastStatusEntry(incident).changeText);
+            Assert.Equal(new[] { "3", "Closed" }, new[] { LastStatusEntry(incident).changeText, LastStatusEntry(incident).changeTextFallback });
 
             workflow.ReopenCase(closed, area.Agent);
             Case reopened = area.Reload(incident);

@@ -69,6 +69,7 @@ namespace CalsaVel.Tests
 
             Problem closed = problems.GetProblemById(problem.Id);
             Assert.Equal(ProblemStatus.Closed, closed.caseStatus);
+            Assert.Equal("Closed", area.Get<ICaseHistoryEntryManager>("caseHistoryEntryManager").GetCaseHistoryEntriesOfTypeCaseStatusChangedByCase(closed).Cast<CaseHistoryEntry>().Last().changeTextFallback);
             Assert.NotEqual(DateTime.MinValue, closed.dateClosed);
             Assert.Equal(0, problems.GetNumberOfUnclosedProblemsByCase(incident));
             KnowledgeBaseArticle article = area.Get<IKnowledgeBaseArticleManager>("knowledgeBaseArticleManager").GetKnowledgeBaseArticleById(knownError.Id);

@@ -217,7 +217,6 @@ namespace CalsaVel.Service.DefaultImplementation {
             }
             // changeText holds the numeric status, which the on-hold lookup above matches against.
             cae.changeText = Convert.ToString(_case.caseStatus);
-            cae.changeTextFallback = Convert.ToString(_case.caseStatus);
                 SaveCaseHistoryEntry(cae);
         }
         public void CreateCaseHistoryEntryOnUserAssigned(Case _case) {
@@ -387,9 +386,7 @@ namespace CalsaVel.Service.DefaultImplementation {
         }
 
         public void CreateCaseHistoryEntryOnSms(Case _case, string _to, string _body) {
-            // Only the ":<br>" separator is HTML-encoded. The recipient and body are put in
-            // unchanged.
-            byte[] _content = Encoding.UTF8.GetBytes(_to + System.Web.HttpUtility.HtmlEncode(":<br>") + _body);
+            byte[] _content = Encoding.UTF8.GetBytes(System.Web.HttpUtility.HtmlEncode(_to) + ":<br>" + System.Web.HttpUtility.HtmlEncode(_body));
             CaseHistoryEntry cae = CreateCaseHistoryEntryFromCase(_case);
             cae.field = "CaseHistory.SmsMessaged";
             cae.changeText = _to;
