@@ -47,13 +47,14 @@ namespace CalsaVel.Support
 
       if (_text != null)
       {
-        foreach (char t in _text)
+        for (int i = 0; i < _text.Length; i++)
         {
-          // Keeps only characters allowed by XML 1.0; a char never exceeds 0xFFFF, so surrogate
-          // halves are dropped.
+          char t = _text[i];
+          // Keeps only characters allowed by XML 1.0; one outside the basic plane is kept as a
+          // whole surrogate pair.
           if ((t >= 0x00020 && t <= 0xD7FF) ||
             (t >= 0xE000 && t <= 0xFFFD) ||
-            (t >= 0x10000 && t <= 0x10FFFF) ||
+            char.IsSurrogatePair(_text, i) || (i > 0 && char.IsSurrogatePair(_text, i - 1)) ||
             (t == 0x0009 || t == 0x000A || t == 0x000D))
           {
             convertedText.Append (t);

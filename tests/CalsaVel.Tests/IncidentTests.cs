@@ -397,11 +397,11 @@ namespace CalsaVel.Tests
             MailServer.Start();
             Case incident = area.NewCase("Records");
 
-            CaseNote note = new CaseNote { supportCase = incident, noteText = "Called the customer", sendToCustomer = true };
+            CaseNote note = new CaseNote { supportCase = incident, noteText = "Called the customer \U0001F600", sendToCustomer = true };
             area.Get<ICaseNoteManager>("caseNoteManager").SaveCaseNote(note, true);
             Assert.Single(area.Mails("incident.comment.external"));
             DataTable notes = area.Get<ICaseNoteAndUserListManager>("caseNoteAndUserListManager").GetCaseNoteAndUserListAndOrderByDateCreated(incident);
-            Assert.Equal(new object[] { "Called the customer" }, IncidentArea.Column(notes, "noteText").ToArray());
+            Assert.Equal(new object[] { "Called the customer \U0001F600" }, IncidentArea.Column(notes, "noteText").ToArray());
             Assert.Equal(area.Agent.lastName, notes.Rows[0]["lastName"]);
 
             string extension = "." + UserArea.Unique("x").ToLowerInvariant();
