@@ -166,10 +166,15 @@ namespace CalsaVel.Tests
             Assert.Equal(new[] { "CaseHistory.Created", "CaseHistory.Category", "CaseHistory.Priority", "CaseHistory.UnAssigned" },
                          area.History(incident).Where(_field => _field != "CaseHistory.AutomaticMailToCustomer" && _field != "CaseHistory.Level"));
 
-            // The customer finds it among the incidents of the my-incidents search.
+            // The customer finds it among the incidents of the my-incidents search, not another customer's case.
+            Case foreign = area.NewCase("Foreign");
+            foreign.customer = new Customer { loginName = UserArea.Unique("cust"), lastName = "Other" };
+            area.Get<ICustomerManager>("customerManager").SaveCustomer(foreign.customer, null);
+            area.Get<ICaseWorkflowManager>("caseWorkflowManager").SaveCase(foreign);
             area.Users.ActAs(area.Customer, new string[0]);
             area.Customer.currentRole = area.AgentRole;
             Assert.True(cases.CheckIfCurrentUserCanAccessCaseCauseOfMyIncidentRules(incident));
+            Assert.False(cases.CheckIfCurrentUserCanAccessCaseCauseOfMyIncidentRules(foreign));
             area.Users.ActAs(area.Agent, IncidentArea.AgentRights);
 
             Case other = area.NewCase("Scanner");
@@ -305,7 +310,7 @@ namespace CalsaVel.Tests
             Case closed = area.Reload(incident);
             Assert.Equal(CaseStatus.Closed, closed.caseStatus);
             Assert.NotEqual(DateTime.MinValue, closed.dateClosed);
-            Assert.Equal("3", LastStatusEntry(incident).changeText);
+            Assert.Equal(new[] { "3", "Closed" }, new[] { LastStatusEntry(incident).changeText, LastStatusEntry(incident).changeTextFallback });
 
             workflow.ReopenCase(closed, area.Agent);
             Case reopened = area.Reload(incident);
@@ -394,11 +399,11 @@ namespace CalsaVel.Tests
             incident.ownerUser = area.Users.NewUser(new[] { area.AgentRole }, new SupportTeam[0]);
             incident.ownerUser.email = string.Empty;
 
-            CaseNote note = new CaseNote { supportCase = incident, noteText = "Called the customer", sendToCustomer = true };
+            CaseNote note = new CaseNote { supportCase = incident, noteText = "Called the customer \U0001F600", sendToCustomer = true };
             area.Get<ICaseNoteManager>("caseNoteManager").SaveCaseNote(note, true);
             Assert.Single(area.Mails("incident.comment.external"));
             DataTable notes = area.Get<ICaseNoteAndUserListManager>("caseNoteAndUserListManager").GetCaseNoteAndUserListAndOrderByDateCreated(incident);
-            Assert.Equal(new object[] { "Called the customer" }, IncidentArea.Column(notes, "noteText").ToArray());
+            Assert.Equal(new object[] { "Called the customer \U0001F600" }, IncidentArea.Column(notes, "noteText").ToArray());
             Assert.Equal(area.Agent.lastName, notes.Rows[0]["lastName"]);
 
             string extension = "." + UserArea.Unique("x").ToLowerInvariant();
