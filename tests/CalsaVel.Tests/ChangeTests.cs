@@ -422,7 +422,7 @@ namespace CalsaVel.Tests
                                         "ForwardScheduleOfChangesHistory.Status", "ForwardScheduleOfChangesHistory.Saved" },
                          IncidentArea.Column(area.Get<IForwardScheduleOfChangesHistoryEntryManager>("forwardScheduleOfChangesHistoryEntryManager").GetForwardScheduleOfChangesHistoryEntriesForFSC(id), "field").ToArray());
 
-            string actionLog = " Fan replaced" + new string('.', 300);
+            string actionLog = " Fan replaced" + new string('.', 242) + " " + new string('.', 45);
             taskWorkflow.UpdateTicket(first.Id.ToString(), "TK1", actionLog, "Open", "N", "1", "2031-06-03", log4net.LogManager.GetLogger(GetType()));
             taskWorkflow.UpdateTicket(first.Id.ToString(), "TK1", actionLog, "Open", "N", "1", "2031-06-03", log4net.LogManager.GetLogger(GetType()));
             Assert.Single(IncidentArea.Column(area.Get<IForwardScheduleOfChangesHistoryEntryManager>("forwardScheduleOfChangesHistoryEntryManager").GetForwardScheduleOfChangesHistoryEntriesForFSC(id), "field"),

@@ -144,12 +144,16 @@ namespace CalsaVel.Tests
             area.Agent.locale = area.Mail.Locale;
             measures.SendMeasureEscalationMailAndCreateHistoryEntry(overdue);
             Assert.Single(MailServer.Received(responsible.email), _mail => MailArea.Subject(_mail) == "Overdue " + overdue.Title);
+            overdue.EightDReport.User.email = string.Empty;
+            measures.SendMeasureEscalationMailAndCreateHistoryEntry(overdue);
+            Assert.Equal(2, MailServer.Received(area.Agent.email).Count(_mail => MailArea.Subject(_mail) == "Overdue " + overdue.Title));
             measures.DeleteMeasure(measure);
             Assert.Throws<EmptyResultDataAccessException>(() => measures.GetMeasureById(measure.Id));
             Assert.Equal(new[] { overdue.Id }, measures.GetAllMeasuresByDiscriminatorAndEightDReport(EightDReportMeasureType.D3, report).Cast<EightDReportMeasure>().Select(_measure => _measure.Id));
             DataTable history = area.Get<IEightDReportHistoryEntryAndUserListManager>("eightDReportHistoryEntryAndUserListManager").GetEightDReportHistoryEntryAndUserListAndOrderByDateCreated(report);
             Assert.Contains("EightDReportMeasureHistory.Deleted", area.Fields(history, "field"));
-            Assert.Equal("Overdue " + overdue.Title, history.Rows.Cast<DataRow>().Single(_row => (string)_row["field"] == "MeasureEscalationMail.Send")["changeText"]);
+            Assert.Equal(new[] { "Overdue " + overdue.Title, "Overdue " + overdue.Title },
+                         history.Rows.Cast<DataRow>().Where(_row => (string)_row["field"] == "MeasureEscalationMail.Send").Select(_row => (string)_row["changeText"]));
         }
 
         [Fact]

@@ -136,6 +136,10 @@ namespace CalsaVel.Tests
                 .Count(_field => _field == "CaseHistory.Task.User.Assigned"));
             Assert.Null(history.GetUserFromLastStatusChangedHistoryEntry(appointment, TaskStatus.complete, false));
             Assert.Null(history.GetUserFromLastStatusChangedHistoryEntry(appointment, TaskStatus.scheduled, true));
+            appointment.user = null;
+            workflow.SaveTask(appointment, incident);
+            DataRow cleared = history.GetHistoryEntriesByTaskId(appointment.Id).Rows.Cast<DataRow>().Last();
+            Assert.Equal(new[] { "Task.UserChanged", "", "" }, new[] { cleared["field"], cleared["changeText"], cleared["changeTextFallback"] }.Select(Convert.ToString));
 
             Task userDefined = area.NewTask(TaskType.UserDefined, area.Agent, 1);
             workflow.SaveTask(userDefined, incident);

@@ -786,7 +786,10 @@ namespace CalsaVel.Service.DefaultImplementation
             }
 
             mailMessage.To.Add(TransformMailAddresses(_currentMeasure.User.email));
-            mailMessage.To.Add(TransformMailAddresses(_currentMeasure.EightDReport.User.email));
+            if (!string.IsNullOrWhiteSpace(_currentMeasure.EightDReport.User.email))
+            {
+                mailMessage.To.Add(TransformMailAddresses(_currentMeasure.EightDReport.User.email));
+            }
 
             for (int i = 0; i < _eightDReportResponsibleSubstitutes.Count; i++)
             {

@@ -105,10 +105,9 @@ namespace CalsaVel.Service.DefaultImplementation
             TaskHistoryEntry taskHistoryEntry = CreateTaskHistoryEntry(_task);
             User user = _task.user;
             taskHistoryEntry.Field = "Task.UserChanged";
-            // The user must not be null here; callers only reach this with an assigned user or a
-            // changed one, and a change to null would throw.
-            taskHistoryEntry.ChangeText = user.Id.ToString();
-            taskHistoryEntry.ChangeTextFallback = user.lastName;
+            // A cleared user is a change too; its entry has an empty change text and fallback.
+            taskHistoryEntry.ChangeText = user == null ? string.Empty : user.Id.ToString();
+            taskHistoryEntry.ChangeTextFallback = user == null ? string.Empty : user.lastName;
             SaveTaskHistoryEntry(taskHistoryEntry);
         }
 

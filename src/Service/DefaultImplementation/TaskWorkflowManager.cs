@@ -238,10 +238,10 @@ namespace CalsaVel.Service.DefaultImplementation
       {
         string currentAction_Log = foundTask.comment;
         string new_Action_Log = TH_Action_Log.Trim();
-        // The comment is cut to 255 characters. A 300-character log keeps its first 255.
+        // The comment is cut to 255 characters and trimmed again, as SaveTask stores it.
         if (new_Action_Log.Length > 255)
         {
-          new_Action_Log = new_Action_Log.Substring(0, 255);
+          new_Action_Log = new_Action_Log.Substring(0, 255).Trim();
         }
         foundTask.comment = new_Action_Log;
 
