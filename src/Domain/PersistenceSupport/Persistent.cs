@@ -24,7 +24,7 @@ namespace CalsaVel.Domain.PersistenceSupport
         private long id;
 
         [NonSerialized]
-        private readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof (Persistent));
+        private static readonly log4net.ILog log = log4net.LogManager.GetLogger(typeof (Persistent));
 
         /// <summary>
         /// PersistentTemplate used to read from persistent Datastore (e.g Database)
@@ -95,8 +95,8 @@ namespace CalsaVel.Domain.PersistenceSupport
             bool proper = thisClazz.IsAssignableFrom(compareClazz) || compareClazz.IsAssignableFrom(thisClazz);
 
             // same type, so check id values
-            bool sameIdValue = (Id == objectToCompare.Id);
-            // Two transient instances of compatible types are equal because both ids are 0.
+            bool sameIdValue = (Id == objectToCompare.Id) && (isPersistent() || ReferenceEquals(this, objectToCompare));
+            // A transient instance is equal only to itself.
             return proper && sameIdValue;
         }
 
@@ -120,9 +120,9 @@ namespace CalsaVel.Domain.PersistenceSupport
 
         public override int GetHashCode()
         {
-            // The hash code is the reference hash and ignores the id, so two instances that are
-            // Equal can still land in different hash buckets.
-            return base.GetHashCode();
+            // Persistent instances hash by id; transient instances use the reference hash,
+            // matching Equals.
+            return isPersistent() ? id.GetHashCode() : base.GetHashCode();
         }
 
         /// <summary>
