@@ -653,6 +653,7 @@ namespace CalsaVel.Tests
             Assert.Equal(Status.Locked, locked.status);
             Assert.Equal(0, locked.failedLogins);
             Assert.Equal(AuthenticationState.UserIsLocked, authentication.LoginUser(user.loginName, UserArea.Password).authenticationState);
+            Assert.Throws<AuthenticationException>(() => authentication.LoginUserByWsse(Wsse(locked, DateTime.UtcNow, locked.password)));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Configuration;
+using System.Globalization;
 using System.Security.Authentication;
 using System.Security.Cryptography;
 using System.Text;
@@ -147,7 +148,7 @@ string base64SHAHash = Convert.ToBase64String(hash);
 
 // Unlike the password login, a wrong digest here neither counts failed logins nor locks the user;
 // it only throws.
-if (base64SHAHash.Equals(_wsseAuthenticationParams.PasswordDigest))
+if (user.status == Status.Active && base64SHAHash.Equals(_wsseAuthenticationParams.PasswordDigest))
 {
 // password is correct let's log the user
 user = LoginUser(user);
@@ -211,9 +212,9 @@ DateTime validUntil;
 // calculate the difference between the timestamps. default = 60 sec
 try
 {
-// Convert.ToDateTime follows the current culture and may return local time, while it is compared
-// with UtcNow below.
-validUntil = Convert.ToDateTime(_wsseAuthenticationParams.Created);
+// Parsing follows the current culture and yields UTC, as it is compared with UtcNow below.
+validUntil = DateTime.Parse(_wsseAuthenticationParams.Created, CultureInfo.CurrentCulture,
+DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal);
 
 }
 catch (Exception)
