@@ -74,6 +74,7 @@ namespace CalsaVel.Tests
 
             Assert.Throws<AttachmentInvalidException>(() => attachments.SaveAttachment(NewAttachment(header, "a" + denied, false)));
             Assert.True(filters.ValidateAttachments(NewAttachment(header, "a" + allowed, false)));
+            Assert.True(filters.ValidateAttachments(NewAttachment(header, "A" + allowed.ToUpperInvariant(), false)));
             Assert.False(filters.GetAttachmentFilterByExtension(denied).isAllowed);
             Assert.Empty(attachments.GetAttachmentsByAttachmentHeaderId(header.Id, null).Rows);
         }

@@ -93,9 +93,9 @@ namespace CalsaVel.Service.DefaultImplementation
 			{
 				AttachmentFilter filter = (AttachmentFilter)filters[index];
 
-				// The match is a case-sensitive suffix test with no dot required, so the filter
+				// The match is a case-insensitive suffix test with no dot required, so the filter
 				// "doc" also matches "mydoc".
-				if (_attachment.filename.EndsWith(filter.extension))
+				if (_attachment.filename.EndsWith(filter.extension, StringComparison.OrdinalIgnoreCase))
 				{
 					isValid = filter.isAllowed;
 					break;
