@@ -602,7 +602,7 @@ namespace CalsaVel.Service.DefaultImplementation
 	    private bool UserIsCustomerOfCase(Case _case)
 	    {
 	        var user = userContextManager.CurrentUser;
-	        return _case.customer.Id == user.Id;
+	        return _case.customer != null && _case.customer.Id == user.Id;
 	    }
 
 	    private bool UserAccessByMy1StAnswerRules(Case _case)
