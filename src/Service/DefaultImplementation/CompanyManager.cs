@@ -196,9 +196,10 @@ namespace CalsaVel.Service.DefaultImplementation
         public DataTable GetCompanyContactRelations(Customer _customer, string _searchTerm, bool _assigned, SortCommand _command)
         {
             ISearch search = CreateSearch();
-            // No role filter is added here, unlike the parent and child lookups. A customer
+            // The role filter is added here, as in the parent and child lookups. A customer
             // without a company passes 0.
             AddCompanySingleRelationFilter(search, _customer.company, _assigned);
+            AddCompanyDataRestrictiveFilter(search);
             DataTable assigned = PerformCompanyQuickSearch(search, _searchTerm, _command);
 
             return assigned;
