@@ -428,8 +428,8 @@ namespace CalsaVel.Service.DefaultImplementation
 
         /// <summary>
         /// Replaces any sort and keyword from earlier runs on the same search, so the search can be
-        /// reused. An empty or null keyword means no keyword filter. Unlike PerformCISearch, this
-        /// adds no mandator or security filters, only the exclusion of deleted items.
+        /// reused. An empty or null keyword means no keyword filter. Like PerformCISearch, this
+        /// adds the mandator, deleted items and security filters.
         /// </summary>
         protected DataTable PerformCIQuickSearch(ISearch _search, string _keyword, SortCommand _sortCommand)
         {
@@ -447,7 +447,7 @@ namespace CalsaVel.Service.DefaultImplementation
                 _search.AddFilter("Keyword", parameterCollection);
             }
 
-            _search.AddFilter("IgnoreDeletedConfigurationItems", this.ciMetaSearch);
+            this.AddDefaultFilters(_search);
             DataTable result = this.searcher.Execute(_search);
             return result;
         }
