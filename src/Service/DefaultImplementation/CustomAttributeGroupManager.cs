@@ -147,17 +147,19 @@ namespace CalsaVel.Service.DefaultImplementation
         /// to the given CustomAttributeGroup.
         public void RemoveObsoleteCustomAttributesFromAllBusinessObjects(CustomAttributeGroup _customAttributeGroup)
         {
+            lock (threadDictionary) {
             if (!threadDictionary.ContainsKey(_customAttributeGroup.Id))
             {
                 Thread thread = new Thread(() => Thread_RemoveObsoleteCustomAttributesFromAllBusinessObjects(_customAttributeGroup));
                 thread.Name = "Thread_RemoveObsoleteCustomAttributesFromAllBusinessObjects_" + _customAttributeGroup.Id;
                 log.Info("Start Thread '" + thread.Name + "'");
-                thread.Start();
                 threadDictionary.Add(_customAttributeGroup.Id, thread);
+                thread.Start();
             }
             else
             {
                 throw new CustomAttributeGroupThreadAlreadyRunningException(_customAttributeGroup);
+            }
             }
         }
 
@@ -180,9 +182,10 @@ namespace CalsaVel.Service.DefaultImplementation
             catch (Exception ex)
             {
                 log.Error("Unexpected error in Thread '" + Thread.CurrentThread.Name + "' occurred, Aborting...", ex);
-                throw;
             }
-            threadDictionary.Remove(_customAttributeGroup.Id);
+            lock (threadDictionary) {
+                threadDictionary.Remove(_customAttributeGroup.Id);
+            }
         }
 
         #endregion
