@@ -250,6 +250,8 @@ namespace CalsaVel.Service.DefaultImplementation
                 mandator = UserContextManager.CurrentUser.currentRole.mandator;
             }
             DynamicGUIConfigurationDAO.DeleteCustomDynamicGuiConfiguration( _guiType, mandator );
+            // Rebuild Cache
+            RebuildDynamicGuiConfigurationCache( );
         }
 
         //************************
@@ -302,8 +304,8 @@ namespace CalsaVel.Service.DefaultImplementation
             dynamicGuiLog.Debug("Create DynamicGuiCache");
             DynamicGuiCache guiConfigurationCache = new DynamicGuiCache();
 
-            // Loads configurations of every mandator, not only the current user's. A parse failure
-            // for one of them aborts the whole build.
+            // Loads configurations of every mandator, not only the current user's. A configuration
+            // that fails to parse is logged and left out of the cache.
             IList<DynamicGUIConfiguration> guiConfigurationList = DynamicGUIConfigurationDAO.LoadAllDynamicGuiConfigurations();
             dynamicGuiLog.DebugFormat("Loaded {0} configurations from database", guiConfigurationList.Count);
             DynamicConfigurationBaseObject dynamicGuiObject;
@@ -311,7 +313,16 @@ namespace CalsaVel.Service.DefaultImplementation
             foreach (DynamicGUIConfiguration guiConfiguration in guiConfigurationList)
             {
                 // Get the Parsed XML Configuration Form Type
-                dynamicGuiObject = ConfigurationXMLHandler.GetParsedDynamicConfiguration(guiConfiguration);
+                try
+                {
+                    dynamicGuiObject = ConfigurationXMLHandler.GetParsedDynamicConfiguration(guiConfiguration);
+                }
+                catch (Exception e)
+                {
+                    log.Error("Error occurred while parsing GUI Configuration with ID: '" + guiConfiguration.Id + "'. It is not added to the DynamicGuiCache.", e);
+                    dynamicGuiLog.Error("Error occurred while parsing GUI Configuration with ID: '" + guiConfiguration.Id + "'. It is not added to the DynamicGuiCache.", e);
+                    continue;
+                }
 
                 // Add the Created Dynamic Control for Type to the Cache
                 guiConfigurationCache.Add(guiConfiguration, dynamicGuiObject);
