@@ -156,13 +156,14 @@ namespace CalsaVel.Tests
         public void TheWorkflowOffersOnlyWhatTheRightsAndTheStatusAllow()
         {
             KnowledgeBaseArticle article = NewArticle(UserArea.Unique("W "), KnowledgeBaseArticleType.KBA, true);
-            Assert.Equal(new[] { "CancelAction", "SaveAction" }, workflow.GetFollowUpActions(article, true).Cast<string>().Take(2));
+            Assert.DoesNotContain("SaveAction", workflow.GetFollowUpActions(article, true).Cast<string>());
             Assert.Equal(new[] { "CancelAction", "PublishKBA", "RejectKBA", "DeleteAction", "CloseAction" }, workflow.GetFollowUpActions(article, false).Cast<string>());
             article.status = KnowledgeBaseArticleStatus.Published;
             Assert.Equal(new[] { "CancelAction", "RejectKBA", "CloseAction" }, workflow.GetFollowUpActions(article, false).Cast<string>());
 
             area.Users.ActAs(area.Manager, "KBA.Edit.Private");
             Assert.Equal(new[] { "CancelAction", "EditAction" }, workflow.GetFollowUpActions(article, false).Cast<string>());
+            Assert.Equal(new[] { "CancelAction", "SaveAction" }, workflow.GetFollowUpActions(article, true).Cast<string>());
             Assert.Equal(new[] { "CancelAction" }, workflow.GetFollowUpActions(null, false).Cast<string>());
 
             article.supportCategory = area.Mail.Category;

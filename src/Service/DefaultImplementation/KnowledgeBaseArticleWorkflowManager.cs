@@ -61,9 +61,9 @@ namespace CalsaVel.Service.DefaultImplementation
 
                 if (tmp_isKBAPersistent)
                 {
-                    // Save is offered only while editing, and only with KBA.Edit; private articles
-                    // are not checked for Save.
-                    if (tmp_user.IsInRole("KBA.Edit"))
+                    // Save is offered only while editing, with the same role rule as Edit:
+                    // KBA.Edit.Private for private articles and KBA.Edit for public ones.
+                    if ((tmp_user.IsInRole("KBA.Edit") && !_kba.isPrivate) || (tmp_user.IsInRole("KBA.Edit.Private") && _kba.isPrivate))
                     {
                         if (_isInEditMode)
                         {
