@@ -128,8 +128,7 @@ namespace CalsaVel.Service.DefaultImplementation
                 }
 
                 // support category
-                if (_problem.supportCategory != null && !_problem.supportCategory.Equals(oldProblem.supportCategory)
-                    && _problem.caseStatus == 0)
+                if (_problem.supportCategory != null && !_problem.supportCategory.Equals(oldProblem.supportCategory))
                 {
                     caseHistoryEntryManager.CreateCaseHistoryEntryOnSupportCategoryChanged(_problem);
                     sendNotification = true;
