@@ -124,9 +124,9 @@ namespace CalsaVel.Service.DefaultImplementation
                 requestForChangeDAO.Save(_requestForChange);
             }
             // No notification is sent when the current user assigned the request to themselves.
-            // processorUser is dereferenced before any null check, so a request without a
-            // processor throws here.
-            if (_requestForChange.processorUser.Id != userContextManager.CurrentUser.Id)
+            // A request without a processor gets no notification.
+            if (_requestForChange.processorUser != null &&
+                _requestForChange.processorUser.Id != userContextManager.CurrentUser.Id)
             {
                 if (previousReqForChange.processorUser == null && _requestForChange.processorUser != null ||
                     _requestForChange.processorUser.Id != previousReqForChange.processorUser.Id)
