@@ -160,6 +160,9 @@ namespace CalsaVel.Tests
             Assert.Equal(request.Id.ToString(), request.boRequestForChangeId);
             Assert.Contains(area.Subject("RequestForChange.ProcessorUser.changed"), area.Mails(area.Processor));
             Assert.Contains(area.Subject("requestforchange.created"), area.Mails(area.Manager));
+            RequestForChange unsorted = new RequestForChange { title = UserArea.Unique("Unsorted "), description = "No processor or category yet", mandator = area.Mandator, createdByUser = area.Manager };
+            requestWorkflow.SaveRequestForChange(unsorted, 0, string.Empty);
+            Assert.Equal(ChangeStatus.PROPOSED, requests.GetRequestForChangeById(unsorted.Id).status);
             Task task = area.NewTask(request, null);
             Assert.Equal(request.Id, requests.GetByTaskId(task.Id).Id);
             Assert.Equal(new[] { "CancelAction", "RejectAction", "AcceptAction", "BackToPoolAndSaveAction", "SaveAction" }, requestWorkflow.getAvailableWorkflowActions("EditAction", request).Cast<string>());

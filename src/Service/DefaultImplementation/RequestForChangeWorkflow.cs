@@ -67,11 +67,11 @@ namespace CalsaVel.Service.DefaultImplementation
                 bool isRfCManager = user.IsInRole("RFC.Manage");
                 // Without the manage right, the creator of a persisted request counts as manager
                 // when its change category allows release by owner. That branch expects a non-null
-                // category and creator.
+                // creator.
                 if(!isRfCManager && _requestForChange.isPersistent())
                 {
                     var changeCategory = _requestForChange.changeCategory;
-                    isRfCManager = changeCategory.releaseByOwner && _requestForChange.createdByUser.Id == userContextManager.CurrentUser.Id;
+                    isRfCManager = changeCategory != null && changeCategory.releaseByOwner && _requestForChange.createdByUser.Id == userContextManager.CurrentUser.Id;
                 }
 
                 switch(_requestForChange.status)
@@ -178,7 +178,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
             // Managers are notified only about new requests whose category is not released by the
             // owner. A failed notification is logged and does not undo the save.
-            if (isNew && !_requestForChange.changeCategory.releaseByOwner)
+            if (isNew && (_requestForChange.changeCategory == null || !_requestForChange.changeCategory.releaseByOwner))
             {
                 IList rfcManagersList = userManager.GetUsersByRight("RFC.Manage", _requestForChange.mandator);
                 try
@@ -193,7 +193,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
             // A category 0 request in status 7 immediately gets a change, and the current user is
             // recorded as supervisor first.
-            if (_requestForChange.changeCategory.category == 0 &&
+            if (_requestForChange.changeCategory != null && _requestForChange.changeCategory.category == 0 &&
                 _requestForChange.status == 7)
             {
                _requestForChange.supervisorUser = userContextManager.CurrentUser;
