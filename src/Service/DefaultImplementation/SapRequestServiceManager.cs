@@ -213,12 +213,20 @@ namespace CalsaVel.Service.DefaultImplementation
 
             if(sapResponse.Successful)
             {
-                // Only successful replies are stored, together with the XML that was sent, so the
-                // stored notification shows exactly what SAP received.
+                // Only successful replies are stored, together with the XML that was sent when it
+                // can be built, so the stored notification shows what SAP received.
                 SapServiceNotification sapServiceNotification = new SapServiceNotification();
                 sapServiceNotification.BoSapServiceNotificationId = sapResponse.SapNotificationId;
                 sapServiceNotification.Case = _case;
-                sapServiceNotification.SentXmlData = GetXmlFromRequest(_srvcReqErpCrteReqMsgSV1);
+                try
+                {
+                    sapServiceNotification.SentXmlData = GetXmlFromRequest(_srvcReqErpCrteReqMsgSV1);
+                }
+                catch (NullReferenceException exception)
+                {
+                    sapServiceNotification.SentXmlData = string.Empty;
+                    serviceLog.Error(string.Format("Could not build the sent Xml for SAP Notification '{0}'", sapResponse.SapNotificationId), exception);
+                }
                 SapServiceNotificationManager.SaveSapServiceNotification(sapServiceNotification);
                 serviceLog.InfoFormat("Successfully created SAP Notification '{0}'", sapResponse.SapNotificationId);
             }
