@@ -67,7 +67,7 @@ namespace CalsaVel.Service.DefaultImplementation
             if (isUpdatedExistingSearch)
             {
                 //update the Search.
-                actualSearchKey = GetSearchKey(_name, isRoleSearch);
+                actualSearchKey = key;
                 savedSearches[key] = _search;
             }
             else
