@@ -284,9 +284,9 @@ namespace CalsaVel.Service.DefaultImplementation {
                     AddSearchFilterMyCompanyHierarchy(_search, companyId);
                     
                 } else if (principal.IsInRole("Contract.Display.MyCompany")) {
-                    AddSearchCompanyFilter(slaMetaSearchQuery, _search, companyId);
+                    _search.AddFilterWithParameter("Company", "CompanyID", companyId, slaMetaSearchQuery);
                 } else {
-                    AddSearchCompanyFilter(slaMetaSearchQuery, _search, companyId);
+                    _search.AddFilterWithParameter("Company", "CompanyID", companyId, slaMetaSearchQuery);
                 }
             }
         }
