@@ -518,23 +518,23 @@ namespace CalsaVel.Service.DefaultImplementation
         /// </summary>
         public DataTable FindTasksOfCase40(Case _supportCase, CalsaVel.Support.TaskSearchParam _searchParam, SortCommand _sortCommand)
 		{
-			// Uses the shared lazily created search, so filters from the previous call are cleared
-			// first.
-			this.Search.ClearFilters();
+			// Uses a search created for this call, so filters and sort commands of other calls do
+			// not carry over.
+			ISearch caseSearch = this.Searcher.CreateSearch(this.TaskMetaSearch);
 
 			IMetaFilter mf = this.TaskMetaSearch.MetaFilters[FilterMandator];
 			FilterParameterCollection fpc = mf.CreateBlankParameters();
 			fpc["MandatorID"].Value = (int)_searchParam.MandatorId;
-			this.Search.AddFilter(FilterMandator,fpc);
+			caseSearch.AddFilter(FilterMandator,fpc);
 
 			mf = this.TaskMetaSearch.MetaFilters[FilterSupportCase];
 			fpc = mf.CreateBlankParameters();
 			fpc["SupportCaseId"].Value = (int)_supportCase.Id;
-			this.Search.AddFilter(FilterSupportCase,fpc);
+			caseSearch.AddFilter(FilterSupportCase,fpc);
 
 			mf = this.TaskMetaSearch.MetaFilters[FilterServiceCallNotDeleted];
 			fpc = mf.CreateBlankParameters();
-			this.Search.AddFilter(FilterServiceCallNotDeleted,fpc);
+			caseSearch.AddFilter(FilterServiceCallNotDeleted,fpc);
 
 			// The assigned and created filters are added only when the corresponding id is set.
 			if(_searchParam.AssignedUserId != null)
@@ -542,7 +542,7 @@ namespace CalsaVel.Service.DefaultImplementation
 				mf = this.TaskMetaSearch.MetaFilters[FilterAssignedToMe];
 				fpc = mf.CreateBlankParameters();
 				fpc[FilterAssignedToMe].Value = (int)_searchParam.AssignedUserId.Value;
-				this.Search.AddFilter(FilterAssignedToMe,fpc);
+				caseSearch.AddFilter(FilterAssignedToMe,fpc);
 			}
 
 			if(_searchParam.CreatedByUserId != null)
@@ -551,17 +551,16 @@ namespace CalsaVel.Service.DefaultImplementation
 				mf = this.TaskMetaSearch.MetaFilters[FilterCreatedByMe];
 				fpc = mf.CreateBlankParameters();
 				fpc[FilterCreatedByMe].Value = (int)_searchParam.CreatedByUserId.Value;
-				this.Search.AddFilter(FilterCreatedByMe,fpc);
+				caseSearch.AddFilter(FilterCreatedByMe,fpc);
 			}
 
-			// A sort command added here is not removed by ClearFilters, so sort commands may
-			// accumulate across calls.
+			// A sort command added here applies only to the search of this call.
 			if(_sortCommand != null)
 			{
-				this.Search.AddSortCommand(_sortCommand);
+				caseSearch.AddSortCommand(_sortCommand);
 			}
 
-			return this.Searcher.Execute(this.Search);
+			return this.Searcher.Execute(caseSearch);
 		}
 
         #region  Phase 4
