@@ -75,14 +75,13 @@ namespace CalsaVel.Service.DefaultImplementation
     	{
     		if(_user.isPersistent())
     		{
-				// With no logged-in user the blank mandator's Id is used, so the delete affects
-				// whatever that id matches.
+				// With no logged-in user the update stops before any assignment is changed.
 				Mandator mandator = new Mandator();
 				try
 				{
 					mandator = userContextManager.CurrentUser.currentRole.mandator;
 				}
-				catch (UserNotFoundException) { }
+				catch (UserNotFoundException) { throw; }
 
     			// Only assignments within this mandator are deleted; roles in other mandators
     			// stay.
