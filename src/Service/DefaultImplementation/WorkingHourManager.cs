@@ -166,7 +166,8 @@ namespace CalsaVel.Service.DefaultImplementation
                             currentWorkingHour = GetCurrentWorkingHour(currentRun, currentRun.DayOfWeek, _workingHourGroup);
                             // The DAO lookup is expected to throw EmptyResultDataAccessException
                             // when no block covers this time; that ends the day.
-                            currentWorkingHourId = currentWorkingHour.Id;
+                            if (currentWorkingHour != null)
+                                currentWorkingHourId = currentWorkingHour.Id;
                         }
                         catch (EmptyResultDataAccessException)
                         {
