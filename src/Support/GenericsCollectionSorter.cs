@@ -13,10 +13,10 @@ namespace CalsaVel.Support
   {
     public static IList<T> GetSortedList(IList<T> _collection, SortDirection _sortDirection, String _sortExpression)
     {
-      // Values are compared as text, so 10 sorts before 9; a null value throws on ToString.
+      // Values are compared as text, so 10 sorts before 9; a null value sorts as empty text.
       IOrderedEnumerable<T> orderResult = _sortDirection == SortDirection.Ascending
-                                           ? _collection.OrderBy(_resultSet => GetPropertyValue(_resultSet, _sortExpression).ToString(), new CaseInsensitiveStringComparer())
-                                           : _collection.OrderByDescending(_resultSet => GetPropertyValue(_resultSet, _sortExpression).ToString(), new CaseInsensitiveStringComparer());
+                                           ? _collection.OrderBy(_resultSet => Convert.ToString(GetPropertyValue(_resultSet, _sortExpression)), new CaseInsensitiveStringComparer())
+                                           : _collection.OrderByDescending(_resultSet => Convert.ToString(GetPropertyValue(_resultSet, _sortExpression)), new CaseInsensitiveStringComparer());
       return orderResult.ToList();
     }
 
