@@ -94,7 +94,11 @@ namespace CalsaVel.Support
       if (bodyMatch.Success)
       {
         string bodyContent = bodyMatch.Groups[1].Value;
-        if (_prefix)
+        if (bodyContent.Length == 0)
+        {
+          convertedString = convertedString.Insert (bodyMatch.Groups[1].Index, _value);
+        }
+        else if (_prefix)
         {
           // Replace affects every occurrence of the body text, not only the one inside body.
           convertedString = convertedString.Replace (bodyContent, _value + bodyContent);
