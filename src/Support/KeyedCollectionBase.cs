@@ -66,8 +66,7 @@ namespace CalsaVel.Support
     /// </summary>
     protected void MethodModifiesCollection()
     {
-      // Only the methods that call this are guarded; the index setter and Move change the
-      // collection even when read-only.
+      // Only the methods that call this are guarded.
       if (IsReadOnly)
         throw new NotSupportedException();
     }
@@ -157,10 +156,16 @@ namespace CalsaVel.Support
       }
       set
       {
+        MethodModifiesCollection();
+
         // Removing the old key before adding lets an item with the same key replace itself; a new
-        // key already present elsewhere throws after the old entry is gone.
+        // key already present elsewhere throws before anything changes.
         TKey keyOld = _keys[index];
         TKey keyNew = GetKeyForItem(value);
+
+        int existing = _keys.IndexOf(keyNew);
+        if (existing >= 0 && existing != index)
+          throw new ArgumentException();
 
         _keys.Remove(keyOld);
         _items.Remove(keyOld);
@@ -171,12 +176,15 @@ namespace CalsaVel.Support
     }
 
     /// <summary>
-    /// Changes only the order; an item that is not present gets its key inserted without a
-    /// dictionary entry.
+    /// Changes only the order; an item that is not present throws.
     /// </summary>
     public void Move(int _index, TItem _item)
     {
+      MethodModifiesCollection();
+
       TKey key = GetKeyForItem(_item);
+      if (!_items.ContainsKey(key))
+        throw new ArgumentException();
       _keys.Remove(key);
       _keys.Insert(_index, key);
     }
@@ -227,9 +235,8 @@ namespace CalsaVel.Support
 
     public void CopyTo(TItem[] array, int arrayIndex)
     {
-      // Copies in dictionary order, which need not match the key order used by enumeration and
-      // indexing.
-      _items.Values.CopyTo(array, arrayIndex);
+      // Copies in the key order used by enumeration and indexing.
+      _keys.ConvertAll(k => _items[k]).CopyTo(array, arrayIndex);
     }
 
     public int Count
