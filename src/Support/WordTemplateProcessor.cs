@@ -78,11 +78,13 @@ namespace CalsaVel.Support
     /// </summary>
     private void ParseXml(XmlNode _xmlNode, ref bool _customPropertiesNodeExisting)
     {
-      foreach (XmlNode xmlNode in _xmlNode.ChildNodes)
+      for (int i = 0; i < _xmlNode.ChildNodes.Count; i++)
       {
+        XmlNode xmlNode = _xmlNode.ChildNodes[i];
+        int siblingsAfter = _xmlNode.ChildNodes.Count - i - 1;
         if (xmlNode.LocalName.Equals("sdt"))
         {
-          // Every sdt must contain a w:alias element, otherwise this throws on a null node.
+          // An sdt without a w:alias element yields an empty name and is not rewritten.
           string currentPlaceholder = GetAliasNameOfPlaceholder(xmlNode);
 
           //Field + CaseSolution Placeholder
@@ -103,6 +105,7 @@ namespace CalsaVel.Support
           else if (currentPlaceholder.Equals("Repeater"))
           {
             EditXmlForRepeater(xmlNode);
+            i = _xmlNode.ChildNodes.Count - siblingsAfter - 1;
           }
         }
         else if(xmlNode.LocalName.Equals("part") && xmlNode.Attributes["name", xmlNode.NamespaceURI] != null)
@@ -334,6 +337,7 @@ namespace CalsaVel.Support
 
       //Look for 'alias' node as a descendant of _currentNode.
       XmlNode aliasNode = _currentNode.SelectSingleNode("descendant::w:alias[1]", namespaceManager);
+      if (aliasNode == null) return string.Empty;
       string currentPlaceholder = aliasNode.Attributes["val", aliasNode.NamespaceURI].Value;
 
       return currentPlaceholder;

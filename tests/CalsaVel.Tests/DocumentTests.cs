@@ -20,13 +20,15 @@ namespace CalsaVel.Tests
     public class DocumentTests
     {
         /// <summary>
-        /// A Word XML document with one field (the case's title, its name split over two runs).
+        /// A Word XML document with one field (the case's title, its name split over two runs) and
+        /// one content control without a title.
         /// </summary>
         private const string WordXml =
             "<?xml version=\"1.0\" encoding=\"utf-8\"?>"
             + "<pkg:package xmlns:pkg=\"http://schemas.microsoft.com/office/2006/xmlPackage\"><pkg:part pkg:name=\"/word/document.xml\"><pkg:xmlData>"
             + "<w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\"><w:body><w:p><w:r><w:t>Title: </w:t></w:r>"
             + "<w:sdt><w:sdtPr><w:alias w:val=\"Field\"/></w:sdtPr><w:sdtContent><w:r><w:t>problem</w:t></w:r><w:r><w:t>Title</w:t></w:r></w:sdtContent></w:sdt>"
+            + "<w:sdt><w:sdtContent><w:r><w:t>free text</w:t></w:r></w:sdtContent></w:sdt>"
             + "</w:p></w:body></w:document></pkg:xmlData></pkg:part></pkg:package>";
 
         private readonly ContextFixture fixture;
