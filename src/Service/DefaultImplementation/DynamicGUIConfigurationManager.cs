@@ -260,7 +260,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
         private DynamicConfigurationBaseObject GetParsedConfigurationByGuiType( string _guiType )
         {
-            //// FA-920 Here a reparse of the xml is possible if an exception occurs while parsing the saved configuration. probably caused when an old configuration is loaded.
+            //// Here a reparse of the xml is possible if an exception occurs while parsing the saved configuration. probably caused when an old configuration is loaded.
             try
             {
                 // The cache chooses the configuration that fits the type and the current mandator.

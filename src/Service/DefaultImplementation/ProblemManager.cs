@@ -257,7 +257,7 @@ namespace CalsaVel.Service.DefaultImplementation
             return problemDAO.GetRawDataExport(_supportCategory, _currentAndSubCategoryIdList, _includePrivateProblems, _startDate, _endDate, _sortColumn, _sortDirection, _prepareForGUI, _mandator);
         }
 
-        #region Ticket #553009
+        #region Problem searches
 
 
 

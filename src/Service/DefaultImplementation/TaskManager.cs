@@ -563,7 +563,7 @@ namespace CalsaVel.Service.DefaultImplementation
 			return this.Searcher.Execute(caseSearch);
 		}
 
-        #region  Phase 4
+        #region  Overdue tasks
         public IList LoadOverdueTasks()
         {
             return this.taskDAO.LoadOverdueTasks();
