@@ -84,11 +84,11 @@ namespace CalsaVel.Service.DefaultImplementation
                 if (qNodes.Count() > 0)
                 {
                     var qNodesEnum = qNodes.GetEnumerator();
-                    var foo = new ArrayList();
+                    var parsedValueLists = new ArrayList();
 
                     while (qNodesEnum.MoveNext())
                     {
-                        foo.Add(GenericXmlParser.ParseXml(
+                        parsedValueLists.Add(GenericXmlParser.ParseXml(
                             qNodesEnum.Current.ChildNodes, 
                             typeof (SapValueList)
                             ));
@@ -96,7 +96,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
                     // OfType drops any parse result that is not a SapValueList, so the array can
                     // be shorter than the number of matching elements.
-                    valueList = foo.OfType<SapValueList>().ToArray(); 
+                    valueList = parsedValueLists.OfType<SapValueList>().ToArray(); 
                 }
             }
 
