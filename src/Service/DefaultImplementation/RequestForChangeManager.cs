@@ -109,9 +109,9 @@ namespace CalsaVel.Service.DefaultImplementation
             {
                 _requestForChange.dateCreated = DateTime.UtcNow;
 
-                if (_requestForChange.status == 0)
+                if (_requestForChange.status == ChangeStatus.UNKNOWN)
                 {
-                    _requestForChange.status = 1;
+                    _requestForChange.status = ChangeStatus.PROPOSED;
                 }
             }
 
@@ -146,13 +146,13 @@ namespace CalsaVel.Service.DefaultImplementation
             }
 
             // The 8D measure status is updated on any status change, and the acceptance notice
-            // goes out only when the new status is 2.
+            // goes out only when the new status is approved.
             if (_requestForChange.status != previousReqForChange.status)
             {
                 eightDReportMeasureManager.UpdateMeasureStatusFromRequestForChange(_requestForChange,
                                                                                    previousReqForChange);
 
-                if (_requestForChange.status == 2)
+                if (_requestForChange.status == ChangeStatus.APPROVED)
                 {
                     try
                     {
@@ -177,11 +177,11 @@ namespace CalsaVel.Service.DefaultImplementation
             try
             {
                 RequestForChange requestForChange = GetRequestForChangeById(_requestForChangeId);
-                if (requestForChange.status != 8)
+                if (requestForChange.status != ChangeStatus.DELETED)
                 {
-                    if (requestForChange.user == null && requestForChange.status == 1)
+                    if (requestForChange.user == null && requestForChange.status == ChangeStatus.PROPOSED)
                     {
-                        requestForChange.status = 8;
+                        requestForChange.status = ChangeStatus.DELETED;
                         requestForChangeDAO.Save(requestForChange);
                     }
                     else
