@@ -62,24 +62,6 @@ namespace CalsaVel.Service.DefaultImplementation
 
         public CalsaVel.Support.IMetaSearch TaskMetaSearch { get; set; }
 
-		private CalsaVel.Support.ISearch search;
-
-		/// <summary>
-		/// Created lazily on first access and reused afterwards, so filters and sort commands added
-		/// through it persist until the next ClearFilters call.
-		/// </summary>
-		private CalsaVel.Support.ISearch Search
-		{
-			get{
-				if( search == null)
-				{
-				    search = Searcher.CreateSearch(this.TaskMetaSearch);
-				}
-
-				return search;
-			}
-		}
-
         /// <summary>
         /// Saves the task, writes history entries for tasks of discriminator "t", and assigns a bo
         /// id. The old state must be loaded before the save, because history for an existing task
