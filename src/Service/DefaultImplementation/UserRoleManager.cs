@@ -76,12 +76,7 @@ namespace CalsaVel.Service.DefaultImplementation
     		if(_user.isPersistent())
     		{
 				// With no logged-in user the update stops before any assignment is changed.
-				Mandator mandator = new Mandator();
-				try
-				{
-					mandator = userContextManager.CurrentUser.currentRole.mandator;
-				}
-				catch (UserNotFoundException) { throw; }
+				Mandator mandator = userContextManager.CurrentUser.currentRole.mandator;
 
     			// Only assignments within this mandator are deleted; roles in other mandators
     			// stay.
