@@ -61,9 +61,12 @@ namespace CalsaVel.Service.DefaultImplementation
 
                 if (tmp_isKBAPersistent)
                 {
-                    // Save is offered only while editing, with the same role rule as Edit:
-                    // KBA.Edit.Private for private articles and KBA.Edit for public ones.
-                    if ((tmp_user.IsInRole("KBA.Edit") && !_kba.isPrivate) || (tmp_user.IsInRole("KBA.Edit.Private") && _kba.isPrivate))
+                    // Private articles need KBA.Edit.Private and public ones need KBA.Edit.
+                    // Holding one role does not grant the other.
+                    bool tmp_mayEdit = (tmp_user.IsInRole("KBA.Edit") && !_kba.isPrivate) || (tmp_user.IsInRole("KBA.Edit.Private") && _kba.isPrivate);
+
+                    // Save is offered only while editing, with the same role rule as Edit.
+                    if (tmp_mayEdit)
                     {
                         if (_isInEditMode)
                         {
@@ -73,9 +76,7 @@ namespace CalsaVel.Service.DefaultImplementation
 
                     if (!_isInEditMode)
                     {
-                        // Private articles need KBA.Edit.Private and public ones need KBA.Edit.
-                        // Holding one role does not grant the other.
-                        if ((tmp_user.IsInRole("KBA.Edit") && !_kba.isPrivate) || (tmp_user.IsInRole("KBA.Edit.Private") && _kba.isPrivate))
+                        if (tmp_mayEdit)
                         {
                             tmp_list.Add("EditAction");
                         }
