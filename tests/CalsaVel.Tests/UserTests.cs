@@ -622,6 +622,7 @@ namespace CalsaVel.Tests
             User user = area.NewUser(new[] { role }, new SupportTeam[0]);
 
             Assert.Equal(AuthenticationState.InvalidPassword, authentication.LoginUser(user.loginName, "wrong").authenticationState);
+            Assert.Equal(AuthenticationState.InvalidPassword, authentication.LoginUser(user.loginName, null).authenticationState);
             Assert.Equal(1, area.Get<IUserManager>("userManager").GetUserById(user.Id).failedLogins);
 
             User loggedInUser = authentication.LoginUser(user.loginName, UserArea.Password);

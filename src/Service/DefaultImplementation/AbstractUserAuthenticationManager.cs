@@ -301,8 +301,8 @@ return false;
 					}
 					else if (user.authenticationState != AuthenticationState.InvalidRole && _password == null && //Checkstyle: ignore LineLength
                              (string.IsNullOrEmpty(user.authenticationState)))
-					{ //on the first login password should be set to null (LoginSecretKeyUser)
-						user.authenticationState = AuthenticationState.SuccessfullyAuthenticated;
+					{ //a login by name needs a password; the secret key login goes through LoginUser(User, Role, String)
+						user.authenticationState = AuthenticationState.InvalidPassword;
 					}
 				}
 					//If user is not activated or locked then state = no valid role
