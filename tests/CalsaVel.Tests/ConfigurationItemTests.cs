@@ -317,6 +317,7 @@ namespace CalsaVel.Tests
             Assert.Equal("SN-1", attributes.GetCustomAttributesByCustomAttributeHeader(saved.CustomAttributeHeader).Single().Value);
             UserConfigurationItem link = fixture.Get<IUserConfigurationItemManager>("userConfigurationItemManager").GetByUserAndConfigurationItem(owner, phone);
             Assert.Equal("4.12", attributes.GetCustomAttributesByCustomAttributeHeader(link.CustomAttributeHeader).Single().Value);
+            Assert.Equal(1, fixture.Get<ICustomAttributeHistoryManager>("customAttributeHistoryManager").GetCustomAttributeHistoryEntriesForRelatedObject(link.Id, OwnerClass.UserConfigurationItem).Rows.Count);
             Assert.Single(HistoryFields(phone), "ConfigurationItemHistory.Assigned");
         }
 

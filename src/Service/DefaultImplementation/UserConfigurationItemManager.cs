@@ -180,6 +180,8 @@ namespace CalsaVel.Service.DefaultImplementation {
             if (_customAttributes != null && _customAttributes.Count > 0) {
                 // Sicherstellen, dass ein CustomAttributeHeader für diese CI vorhanden ist
                 this.EnsureUserConfigurationItemAttributeHeader(_userConfigurationItem);
+                // A new item is saved first, so its attributes' history is written for its real id.
+                this.Save(_userConfigurationItem);
                 customAttributeManager.SetCustomAttributes(_userConfigurationItem.CustomAttributeHeader,
                                                            _customAttributes, _userConfigurationItem.Id,
                                                            "UserConfigurationItem");
