@@ -240,7 +240,7 @@ CREATE TABLE tbCaseQuotationContact (
 );
 
 CREATE TABLE tbCaseQuotationItem (
-    tbCaseQuotationItem bigserial PRIMARY KEY,
+    tbCaseQuotationItem_ID bigserial PRIMARY KEY,
     tbCaseQuotation_ID bigint,
     boCaseQuotationItemId text,
     quantity integer,

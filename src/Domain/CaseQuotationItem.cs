@@ -8,7 +8,7 @@ namespace CalsaVel.Domain
     /// One line of a quotation, in table tbCaseQuotationItem.
     /// </summary>
     [Serializable]
-    [PersistentClass("tbCaseQuotationItem", "tbCaseQuotationItem")]
+    [PersistentClass("tbCaseQuotationItem", "tbCaseQuotationItem_ID")]
     public class CaseQuotationItem : Persistent
     {
         private string _boCaseQuotationItemId = string.Empty;

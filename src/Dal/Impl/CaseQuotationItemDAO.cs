@@ -18,7 +18,7 @@ namespace CalsaVel.Dal.Impl
 
         public IList LoadCaseQuotationItems(CaseQuotation _caseQuotation)
         {
-            return LoadCollection<CaseQuotationItem>("SELECT * FROM tbCaseQuotationItem WHERE tbCaseQuotation_ID = @p0 ORDER BY tbCaseQuotationItem", _caseQuotation);
+            return LoadCollection<CaseQuotationItem>("SELECT * FROM tbCaseQuotationItem WHERE tbCaseQuotation_ID = @p0 ORDER BY tbCaseQuotationItem_ID", _caseQuotation);
         }
 
         public CaseQuotationItem LoadCaseQuotationItemById(long _tbCaseQuotationItemID)
