@@ -60,11 +60,11 @@ namespace CalsaVel.Support
 
 		/// <summary>
 		/// Decodes entities before stripping HTML so encoded tags are removed too; a null text
-		/// makes the string cast yield null.
+		/// (DBNull) yields null.
 		/// </summary>
 		protected void PrepareDataSourceItemForOutput(DataRow _dataRow)
 		{
-			string text = (string)_dataRow["text"];
+			string text = _dataRow["text"] as string;
 			text = HttpUtility.HtmlDecode(text);
 			text = HtmlParserUtils.StripHTML(text);
 			_dataRow["text"] = text;
