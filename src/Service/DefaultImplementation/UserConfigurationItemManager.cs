@@ -180,15 +180,16 @@ namespace CalsaVel.Service.DefaultImplementation {
             if (_customAttributes != null && _customAttributes.Count > 0) {
                 // Sicherstellen, dass ein CustomAttributeHeader für diese CI vorhanden ist
                 this.EnsureUserConfigurationItemAttributeHeader(_userConfigurationItem);
-                // A new item is saved first, so its attributes' history is written for its real id.
+                // Saved (through the single-argument Save) before its attributes, so a new item's
+                // attribute history is written for its real id.
                 this.Save(_userConfigurationItem);
                 customAttributeManager.SetCustomAttributes(_userConfigurationItem.CustomAttributeHeader,
                                                            _customAttributes, _userConfigurationItem.Id,
                                                            "UserConfigurationItem");
+            } else {
+                // Delegates to the single-argument Save, which applies the POS/ASP exclusivity.
+                this.Save(_userConfigurationItem);
             }
-
-            // Delegates to the single-argument Save, which applies the POS/ASP exclusivity.
-            this.Save(_userConfigurationItem);
         }
 
         /// <summary>
